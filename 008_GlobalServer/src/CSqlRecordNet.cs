@@ -1,0 +1,198 @@
+using System;
+using System.Collections.Generic;
+using Common;
+using System.Threading;
+
+namespace GlobalServer
+{
+    public class CSqlRecordNet
+    {
+        int _nColIndex = 0;
+        int _nRowNum = 0;
+        private string _strSQL = "";
+
+        public Boolean _ExcuteFlag = false;
+        Byte[] _sqlDataBuf = null;
+        List<SSQLColInfo> _colInfoList = new List<SSQLColInfo>();
+        int _nDataLength = 0;
+        private ManualResetEvent eventOver = new ManualResetEvent(false);
+        private static object obj = new object();
+        public bool ExcuteSQL(string strSQL)
+        {
+            lock (obj)
+            {
+                bool bExcuteFlag = false;
+                _strSQL = strSQL;
+                CCommServer.S().eventMasterReceived += new CCommServer.OnRecMasterFrameRec(OnReceive);
+                bool bSendFlag = CCommServer.S().ExcuteSQL(strSQL);
+                if (bSendFlag == false)
+                {
+                    CCommServer.S().eventMasterReceived -= new CCommServer.OnRecMasterFrameRec(OnReceive);
+                    return false;
+                }
+
+                DateTime dtBegin = DateTime.Now;
+                if (eventOver.WaitOne(1000*10, false))
+                {
+                    eventOver.Reset();
+                }
+                DateTime dtEnd = DateTime.Now;
+                TimeSpan spanAll = dtEnd - dtBegin; 
+                CCommServer.S().eventMasterReceived -= new CCommServer.OnRecMasterFrameRec(OnReceive);
+                return _ExcuteFlag;
+            }
+        }
+        public bool GetRecordCol(int nRowNo, int nColNo, ref string strValue)
+        {
+            if (nColNo >= _colInfoList.Count)
+                return false;
+            int width = _colInfoList[nColNo].nWidth;
+            long nStartPos = (long)GetRecordLen() * nRowNo + _colInfoList[nColNo].nOffset;
+            if (_sqlDataBuf == null || nStartPos < 0 || width < 0 || nStartPos + width > _sqlDataBuf.Length)
+                return false;
+            string strTmp = "";
+            Byte[] TmpBuf = new Byte[width];
+            Byte RecordChar;
+            for (int i = 0; i < width; i++)
+            {
+                RecordChar = _sqlDataBuf[GetRecordLen() * nRowNo + _colInfoList[nColNo].nOffset + i];
+                TmpBuf[i] = RecordChar;
+            }
+            strTmp = GlobalBaseFun.AscArr2Str(TmpBuf);
+            strValue = strTmp.Replace("\0", "");
+            return true;
+        }
+        public int RowCount
+        {
+            get
+            {
+                return _nRowNum;
+            }
+        }
+        public int ColCount
+        {
+            get { return _colInfoList.Count; }
+        }
+        int GetRecordLen()
+        {
+            int nRecordLen = _colInfoList[_colInfoList.Count - 1].nOffset + _colInfoList[_colInfoList.Count - 1].nWidth;
+            return nRecordLen;
+        }
+        void EventOperate(Object state, bool timeout)
+        {
+            int nTmp = 0;
+        }
+        private void AddColInfo(int nColIndex, string strColName, int Width, int nOffset, int C_Type)
+        {
+            SSQLColInfo colInfo = new SSQLColInfo();
+            colInfo.nColIndex = nColIndex;
+            colInfo.nOffset = nOffset;
+            colInfo.nWidth = Width;
+            colInfo.strName = strColName;
+            _colInfoList.Add(colInfo);
+        }
+        
+        private void OnReceive(SMASTERFRAME masterFrame)
+        {
+            int nDelLen = masterFrame.HeadTag.LN;
+            byte bLast = 0;
+            byte bData = 0;
+            Byte[] sendBuf = new Byte[1024];
+            int nSendLen;
+            int colIndex = 0;
+            int sendLen = 0;
+            byte[] errBuf = new byte[10];
+            int startIndex = 0;
+            Byte[] buf = new Byte[masterFrame.HeadTag.LN];
+            for (int i = 0; i < masterFrame.HeadTag.LN; i++)
+            {
+                buf[i] = masterFrame.DataBuf[i];
+            }
+            if (buf[startIndex] == 0x01)
+                bData = 1;
+            startIndex += 1;
+
+            if (bData == 0)
+            {
+                eventOver.Set();
+                this._ExcuteFlag = true;
+                return;
+            }
+            if (buf[startIndex] == 0x01)
+                bLast = 1;
+
+            startIndex += 1;
+
+            sendLen = buf[startIndex] + buf[startIndex + 1] * 256 + buf[startIndex + 2] * 0x10000 + buf[startIndex + 3] * 0x1000000;
+            startIndex += 4;
+            int nLongRecordLen = buf[startIndex] + buf[startIndex + 1] * 256 + buf[startIndex + 2] * 0x10000 + buf[startIndex + 3] * 0x1000000;
+            startIndex += 4;
+            int nLeftDl = buf[startIndex] + buf[startIndex + 1] * 256 + buf[startIndex + 2] * 0x10000 + buf[startIndex + 3] * 0x1000000;
+            startIndex += 4;
+            _nRowNum = nLeftDl;
+            startIndex += 1;
+
+            int nColBack = buf[startIndex];
+            startIndex += 1;
+
+            string strNameTmp= "";
+            for (int i = 0; i < nColBack; i++)
+            {
+                int nColIndex = buf[startIndex];
+                startIndex += 1;
+                int nNameLen = buf[startIndex];
+                startIndex += 1;
+                Byte[] abyName = new Byte[nNameLen];
+                for (int k = 0; k < nNameLen; k++)
+                {
+                    abyName[k] = buf[startIndex + k];
+                }
+                startIndex += nNameLen;
+                strNameTmp = GlobalBaseFun.AscArr2Str(abyName);
+                int width = buf[startIndex] + buf[startIndex + 1] * 256;
+                startIndex += 2;
+                int C_Type = buf[startIndex] + buf[startIndex + 1] * 256;
+                startIndex += 2;
+                int key = buf[startIndex];
+                startIndex += 1;
+                AddColInfo(nColIndex, strNameTmp, width, C_Type, key);
+            }
+            if (nLongRecordLen > 0 && _sqlDataBuf == null)
+            {
+                _sqlDataBuf = new Byte[nLongRecordLen];
+            }
+            if (nColBack == 0)
+                startIndex += 1;
+            int dataLen = buf[startIndex] + buf[startIndex + 1] * 256;
+            startIndex += 2;
+            if (dataLen > 0)
+            {
+                if (_sqlDataBuf == null || startIndex + dataLen > buf.Length || _nDataLength + dataLen > _sqlDataBuf.Length)
+                {
+                    eventOver.Set();
+                    return;
+                }
+                for (int i = 0; i < dataLen; i++)
+                {
+                    _sqlDataBuf[_nDataLength + i] = buf[startIndex + i];
+                }
+                _nDataLength = _nDataLength + dataLen;
+                startIndex += dataLen;
+            }
+
+            errBuf[0] = 2;
+            errBuf[1] = Convert.ToByte(sendLen & 0xff);
+            errBuf[2] = Convert.ToByte((sendLen >> 8) & 0xff);
+            errBuf[3] = Convert.ToByte((sendLen >> 16) & 0xff);
+            errBuf[4] = Convert.ToByte((sendLen >> 24) & 0xff);
+
+            nSendLen = CMasterFrame.GetSendPacketFrame(ref sendBuf, masterFrame.HeadTag, errBuf, 5);
+            CCommServer.S().SendData(sendBuf, nSendLen);
+            if (bLast == 1)
+            {
+                eventOver.Set();
+                _ExcuteFlag = true;
+            }
+        }
+    }
+}

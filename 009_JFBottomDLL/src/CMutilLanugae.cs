@@ -1,0 +1,439 @@
+using System.Collections.Generic;
+using System.Windows.Forms;
+using Common;
+
+
+namespace JFBottomDLL
+{
+    /// <summary>
+    /// Singleton translation table. Each item holds one string per language index: 0 is Chinese, 1
+    /// is English, and 2 to 9 are other languages.
+    /// </summary>
+    public class CMutilLanugae
+    {
+        const int _MAX_LanuageKinds_ = 10;//最大支持的语言类别
+        const int _MAX_StatementLen_ = 80;//翻译的字符串最大长度
+        const int _MAX_TranslateItem_ = 1024;//翻译的单词最大数目
+        static CMutilLanugae _this = null;
+
+        private LANUAGESUPPORT _CurLanuage;
+        private LANUAGESUPPORT _PreLanuage;
+
+        /// <summary>
+        /// 保存语言资源的链表
+        /// </summary>
+        List<SLanuageItem> m_ItemLanuageList = new List<SLanuageItem>();
+        #region 单例
+        /// <summary>
+        /// Created on first use and filled by Init at that point.
+        /// </summary>
+        public static CMutilLanugae S()
+        {
+            if (_this == null)
+            {
+                _this = new CMutilLanugae();
+                _this.Init();
+            }
+            return _this;
+        }
+        #endregion
+
+        /// <summary>
+        /// Returns each language's name in that language. Any value not listed gives "Unknown".
+        /// </summary>
+        public static string GetLanuageName(LANUAGESUPPORT lanuage)
+        {
+            string str = "";
+            if(lanuage==LANUAGESUPPORT.CHINESE)
+                str="中文";
+            else if(lanuage==LANUAGESUPPORT.ENGLISH)
+                str="English";
+            else if(lanuage==LANUAGESUPPORT.POLISH)
+                str="Polski";
+            else if(lanuage==LANUAGESUPPORT.GERMANY)
+                str="Deutsch";
+            else if(lanuage==LANUAGESUPPORT.RUSSAIN)
+                str="русский";
+            else
+                str = "Unknown";
+            return str;
+
+        }
+
+        /// <summary>
+        /// Selects the source column for GetTranslateName. The value is not checked.
+        /// </summary>
+        public LANUAGESUPPORT PreviousLanuage
+        {
+            get { return _PreLanuage; }
+            set { _PreLanuage = value; }
+        }
+        /// <summary>
+        /// 切换语言
+        /// </summary>
+        public LANUAGESUPPORT CurrentLanuage
+        {
+            // Selects the output column for all lookups. The value is not checked here.
+            get { return _CurLanuage; }
+            set { _CurLanuage = value; }
+        }
+        private string _strCurRole="";
+        public string CurrentUserName
+        {
+            get { return _strCurRole; }
+            set { _strCurRole = value; }
+        }
+        private CMutilLanugae()
+        {
+        }
+
+        ~CMutilLanugae()
+        {
+            m_ItemLanuageList.Clear();
+        }
+
+        //语言翻译条目
+        #region 保存基本类型的语言资源
+        public struct SLanuageItem
+        {
+            public int nKeyIndex;           //关键字编码
+            public string[] Name;          //相应的语言名称
+        };
+
+        #endregion
+
+        #region 初始化
+        /// <summary>
+        /// 初始化语言资源
+        /// </summary>
+        public  void Init()
+        {
+            int detectrst = -1;
+            detectrst = AddLanuageItem("路灯测试上位机", "Lamp Test");
+            detectrst = AddLanuageItem("电表测试", "Meter Test");
+            detectrst = AddLanuageItem("退出系统", "Exit");
+            detectrst = AddLanuageItem("管理中心", "Manage");
+            detectrst = AddLanuageItem("基站能耗管理上位机", "Base station energy consumption management system");
+            detectrst = AddLanuageItem("参数配置", "Parameter configuration");
+            detectrst = AddLanuageItem("系统配置", "System Configuration");
+            detectrst = AddLanuageItem("通道配置", "Channel configuration");
+            detectrst = AddLanuageItem("修改密码", "Change Password");
+            detectrst = AddLanuageItem("基站测试", "Base station test");
+            detectrst = AddLanuageItem("是否要退出本系统？", "Do you want to log out of this system?");
+            detectrst = AddLanuageItem("提示", "prompt");
+            detectrst = AddLanuageItem("密码:", "password:");
+            detectrst = AddLanuageItem(", 操作者代码:", ", Operator code:");
+            detectrst = AddLanuageItem("无", "none");
+            detectrst = AddLanuageItem("奇", "odd");
+            detectrst = AddLanuageItem("偶", "even");
+            detectrst = AddLanuageItem("通讯参数", "Communication parameters");
+            detectrst = AddLanuageItem("串口", "Serial port");
+            detectrst = AddLanuageItem("波特率", "Baud rate");
+            detectrst = AddLanuageItem("数据位", "Data bit");
+            detectrst = AddLanuageItem("停止位", "Stop bit");
+            detectrst = AddLanuageItem("校验位", "Parity bit");
+            detectrst = AddLanuageItem("确认", "OK");
+            detectrst = AddLanuageItem("成功!", "success!");
+            detectrst = AddLanuageItem("失败!", "failure!");
+            detectrst = AddLanuageItem("数据标识异常:", "Data identification exception:");
+            detectrst = AddLanuageItem("显示密码", "show password");
+            detectrst = AddLanuageItem("软件权限", "Software permissions");
+            detectrst = AddLanuageItem("软件密码", "Software password");
+            detectrst = AddLanuageItem("修改", "modify");
+            detectrst = AddLanuageItem("下发", "Issue");
+            detectrst = AddLanuageItem("写数据异常!", "Write data exception!");
+            detectrst = AddLanuageItem("设置密码", "set password");
+            detectrst = AddLanuageItem("权限长度1", "Permission length 1");
+            detectrst = AddLanuageItem("输入全数字", "Enter all numbers");
+            detectrst = AddLanuageItem("密码长度6", "Password length 6");
+            detectrst = AddLanuageItem("基本参数", "Basic parameters");
+            detectrst = AddLanuageItem("电表参数配置", "Meter parameter configuration");
+            detectrst = AddLanuageItem("电池参数配置", "Battery parameter configuration");
+            detectrst = AddLanuageItem("通讯地址", "Address");
+            detectrst = AddLanuageItem("日期", "date");
+            detectrst = AddLanuageItem("时间", "time");
+            detectrst = AddLanuageItem("轮显时间", "Display time");
+            detectrst = AddLanuageItem("过压阈值", "Overvoltage threshold");
+            detectrst = AddLanuageItem("过压时间", "Overvoltage time");
+            detectrst = AddLanuageItem("欠压阈值", "Undervoltage threshold");
+            detectrst = AddLanuageItem("欠压时间", "Undervoltage time");
+            detectrst = AddLanuageItem("电流阈值", "Current threshold");
+            detectrst = AddLanuageItem("电流时间", "Current time");
+            detectrst = AddLanuageItem("超时时间", "Overtime time");
+            detectrst = AddLanuageItem("电阻时间", "Resistance time");
+            detectrst = AddLanuageItem("温度阈值", "Temperature threshold");
+            detectrst = AddLanuageItem("温度校准", "Temperature calibration");
+            detectrst = AddLanuageItem("电压校准1", "Voltage calibration 1");
+            detectrst = AddLanuageItem("电压校准2", "Voltage calibration 2");
+            detectrst = AddLanuageItem("内阻校准1", "Resistance calibration 1");
+            detectrst = AddLanuageItem("内阻校准2", "Resistance calibration 2");
+            detectrst = AddLanuageItem("超阈值时间", "Time beyond threshold");
+            detectrst = AddLanuageItem("遥控1", "Remote control 1");
+            detectrst = AddLanuageItem("遥控2", "Remote control 2");
+            detectrst = AddLanuageItem("遥控3", "Remote control 3");
+            detectrst = AddLanuageItem("编号", "Numbering");
+            detectrst = AddLanuageItem("开始时间", "Starting time");
+            detectrst = AddLanuageItem("恢复时间", "Recovery Time");
+            detectrst = AddLanuageItem("温度", "temperature");
+            detectrst = AddLanuageItem("电阻", "Resistance");
+            detectrst = AddLanuageItem("温度探头", "Temperature probe");
+            detectrst = AddLanuageItem("国产", "Made in China");
+            detectrst = AddLanuageItem("进口", "Other");
+            detectrst = AddLanuageItem("电阻阈值", "Resistance threshold");
+            detectrst = AddLanuageItem("阈值块", "Threshold block");
+            detectrst = AddLanuageItem("时段数", "Number of periods");
+            detectrst = AddLanuageItem("时段1", "Period 1");
+            detectrst = AddLanuageItem("时段2", "Period 2");
+            detectrst = AddLanuageItem("时段3", "Period 3");
+            detectrst = AddLanuageItem("时段4", "Period 4");
+            detectrst = AddLanuageItem("时段5", "Period 5");
+            detectrst = AddLanuageItem("时段6", "Period 6");
+            detectrst = AddLanuageItem("时段7", "Period 7");
+            detectrst = AddLanuageItem("时段8", "Period 8");
+            detectrst = AddLanuageItem("升级标志", "Upgrade logo");
+            detectrst = AddLanuageItem("密码", "password");
+            detectrst = AddLanuageItem("旧密码", "Old password");
+            detectrst = AddLanuageItem("旧等级0~9", "Old level 0~9");
+            detectrst = AddLanuageItem("旧等级", "Old level");
+            detectrst = AddLanuageItem("新等级0~9", "New level 0~9");
+            detectrst = AddLanuageItem("新等级", "New level");
+            detectrst = AddLanuageItem("新密码", "New password");
+            detectrst = AddLanuageItem("电压", "Voltage");
+            detectrst = AddLanuageItem("电流", "Current");
+            detectrst = AddLanuageItem("有功总电量", "Total active power");
+            detectrst = AddLanuageItem("有功费率电量1", "Active power T1");
+            detectrst = AddLanuageItem("有功费率电量2", "Active power T2");
+            detectrst = AddLanuageItem("有功费率电量3", "Active power T3");
+            detectrst = AddLanuageItem("有功费率电量4", "Active power T4");
+            detectrst = AddLanuageItem("有功电量块", "Active power block");
+            detectrst = AddLanuageItem("状态", "status");
+            detectrst = AddLanuageItem("软件版本号", "Software version");
+            detectrst = AddLanuageItem("硬件版本号", "Hardware version");
+            detectrst = AddLanuageItem("过压事件记录", "Overvoltage event record");
+            detectrst = AddLanuageItem("欠压事件记录", "Undervoltage event record");
+            detectrst = AddLanuageItem("过流事件记录", "Overcurrent event record");
+            detectrst = AddLanuageItem("停电事件记录", "Power failure event record");
+            detectrst = AddLanuageItem("清空表格", "Empty form");
+            detectrst = AddLanuageItem("请输入IP和Port", "Please enter IP and Port");
+            detectrst = AddLanuageItem("4G通讯参数", "4G Parameters");
+            detectrst = AddLanuageItem("系统时间", "System time");
+            detectrst = AddLanuageItem("系统日期", "System date");
+            detectrst = AddLanuageItem("费率时段", "Rate period");
+            detectrst = AddLanuageItem("召读", "Read");
+            detectrst = AddLanuageItem("设置", "Set");
+            detectrst = AddLanuageItem("电量清零", "Power cleared");
+            detectrst = AddLanuageItem("事件清零", "Event reset");
+            detectrst = AddLanuageItem("全部事件", "All events");
+            detectrst = AddLanuageItem("过压事件", "Overvoltage event");
+            detectrst = AddLanuageItem("欠压事件", "Undervoltage event");
+            detectrst = AddLanuageItem("过流事件", "Overcurrent event");
+            detectrst = AddLanuageItem("停电事件", "Power failure event");
+            detectrst = AddLanuageItem("类型", "type");
+            detectrst = AddLanuageItem("开始时间", "Starting time");
+            detectrst = AddLanuageItem("恢复时间", "Recovery Time");
+
+            detectrst = AddLanuageItem("过压,", "Overvoltage,");
+            detectrst = AddLanuageItem("欠压,", "Undervoltage,");
+            detectrst = AddLanuageItem("内阻异常,", "Abnormal internal resistance,");
+            detectrst = AddLanuageItem("温度异常,", "Abnormal temperature,");
+            detectrst = AddLanuageItem("过流,", "Overcurrent,");
+            detectrst = AddLanuageItem("掉电,", "Power down,");
+            detectrst = AddLanuageItem("无事件,", "null,");
+            detectrst = AddLanuageItem("无记录,", "no record,");
+            detectrst = AddLanuageItem("无记录", "no record");
+
+            detectrst = AddLanuageItem("请先读通讯地址", "Please read the mailing address first");
+            detectrst = AddLanuageItem("日期(年月日周)", "Date (year, month, day, week)");
+            detectrst = AddLanuageItem("时钟(时分秒)", "Clock (hours, minutes and seconds)");
+
+            detectrst = AddLanuageItem("序列号", "serial number");
+            detectrst = AddLanuageItem("地址长度12", "Address length 12");
+            detectrst = AddLanuageItem("地址85开头", "Address 85 starts");
+            detectrst = AddLanuageItem("输入全数字", "Enter all numbers");
+            detectrst = AddLanuageItem("输入全数字轮显时间", "Enter the full digital display time");
+            detectrst = AddLanuageItem("输入全数字时段", "Enter all-digit time period");
+            detectrst = AddLanuageItem("输入数字1~9", "Enter numbers 1~9");
+            //密码
+            detectrst = AddLanuageItem("权限长度1", "Permission length 1");
+            detectrst = AddLanuageItem("新权限大于0", "New permissions are greater than 0");
+            detectrst = AddLanuageItem("新权限不能小于旧权限", "The new permissions cannot be less than the old permissions");
+            detectrst = AddLanuageItem("密码长度6", "Password length 6");
+
+            //阈值页面检测
+            detectrst = AddLanuageItem("输入正确过压阈值", "Enter the correct overvoltage threshold");//请输入正确的过压阈值！
+            detectrst = AddLanuageItem("输入小于50的过压阈值", "Enter an overvoltage threshold greater than 50");//请输入小于50.0的过压阈值！
+            detectrst = AddLanuageItem("输入大于9的过压阈值", "Enter an overvoltage threshold greater than 9");/* 请输入大于9.0的过压阈值！*/
+            detectrst = AddLanuageItem("输入正数", "Enter a positive number");//请输入正数！
+            detectrst = AddLanuageItem("输入小于420的过压阈值", "Enter an overvoltage threshold less than 420");//请输入小于42.0的过压阈值！
+            detectrst = AddLanuageItem("输入大于35的过压阈值", "Enter an overvoltage threshold greater than 35");//请输入大于3.5的过压阈值！
+            detectrst = AddLanuageItem("输入小于99的过压阈值时间", "Enter an overvoltage threshold time less than 99");//请输入小于99的过压阈值时间！
+
+            detectrst = AddLanuageItem("输入正确欠压阈值", "Enter the correct undervoltage threshold");//请输入正确的欠压阈值！
+            detectrst = AddLanuageItem("输入小于420的欠压阈值", "Input less than 420 undervoltage threshold");//请输入小于42.0的欠压阈值！
+            detectrst = AddLanuageItem("输入小于50的欠压阈值", "Input less than 50 undervoltage threshold");//请输入小于50.0的欠压阈值！
+            detectrst = AddLanuageItem("输入大于9的欠压阈值", "Enter an undervoltage threshold greater than 9");//请输入大于9.0的欠压阈值！
+            detectrst = AddLanuageItem("输入小于35的欠压阈值", "Input less than 35 undervoltage threshold");//请输入小于3.5的欠压阈值！
+            detectrst = AddLanuageItem("输入小于99的欠压阈值时间", "Input less than 99 undervoltage threshold time");//请输入小于99的欠压阈值时间！
+
+            detectrst = AddLanuageItem("输入正确电流阈值", "Enter the correct current threshold");//请输入正确的电流阈值！
+            detectrst = AddLanuageItem("输入小于200的电流阈值", "Enter a current threshold value less than 200");//请输入小于20.0的电流阈值！
+            detectrst = AddLanuageItem("输入小于99的电流阈值时间", "Enter a current threshold time less than 99");//请输入小于99的电流阈值时间！
+
+            detectrst = AddLanuageItem("输入正确温度阈值", "Enter the correct temperature threshold");//请输入正确的温度阈值！
+            detectrst = AddLanuageItem("输入小于145的温度阈值", "Enter a temperature threshold value less than 145");//请输入小于145的温度阈值！
+            detectrst = AddLanuageItem("输入大于30的温度阈值", "Enter a temperature threshold greater than 30");//请输入大于30的温度阈值！
+
+            detectrst = AddLanuageItem("输入正确温度校准", "Enter the correct temperature calibration");//请输入正确的温度校准！
+            detectrst = AddLanuageItem("输入小于100的温度校准", "Enter a temperature calibration of less than 100");//请输入小于100的温度校准！
+
+            detectrst = AddLanuageItem("输入正确电阻阈值", "Enter the correct resistance threshold");//请输入正确的电阻阈值！
+            detectrst = AddLanuageItem("输入小于9999的电阻阈值", "Enter a resistance threshold value less than 9999");//请输入小于9999的电阻阈值！
+            detectrst = AddLanuageItem("输入小于9999的电阻阈值", "Enter a resistance threshold value less than 9999");//请输入小于9999的电阻阈值！
+
+            //其他
+
+            detectrst = AddLanuageItem("设置通讯地址", "Set Address");
+            detectrst = AddLanuageItem("设置密码", "set password");
+            detectrst = AddLanuageItem("阈值块", "Threshold block");
+            detectrst = AddLanuageItem("日期及星期", "Date and week");
+            detectrst = AddLanuageItem("置起升级标志", "Put the upgrade logo");
+            detectrst = AddLanuageItem("确定清除电量记录？", "Are you sure to clear the battery record?");
+            detectrst = AddLanuageItem("确定清除所有事件记录？", "Are you sure to clear all event records?");
+            detectrst = AddLanuageItem("清除所有事件", "Clear all events");
+            detectrst = AddLanuageItem("清除", "Clear");
+            detectrst = AddLanuageItem("发送:", "send:");
+            detectrst = AddLanuageItem("接收:", "receive:");
+            detectrst = AddLanuageItem("过流阈值", "Overcurrent threshold");
+            detectrst = AddLanuageItem("时段表", "Timetable");
+            detectrst = AddLanuageItem("等待命令返回超时! 自动终止当前命令操作!", "Waiting for the command to return timeout!");
+            detectrst = AddLanuageItem("请选项正确的设备页面!", "Please select the correct device page!");
+
+
+        }
+        #endregion
+
+        /// <summary>
+        /// 添加语言资源
+        /// </summary>
+        /// <param name="ChineseName">中文名称</param>
+        /// <param name="EnglishName">英文名称</param>
+        /// <param name="nLanuageType">语言名称</param>
+        /// <param name="otherName">语言名称</param>
+        private int AddLanuageItem(string ChineseName, string EnglishName, int nLanuageType = -1 , string otherName = "")
+        {
+            // Any name over 80 characters rejects the whole item with -1.
+            if (ChineseName.Length > _MAX_StatementLen_)
+                return -1;
+            if (EnglishName.Length > _MAX_StatementLen_)
+                return -1;
+            if (otherName.Length > _MAX_StatementLen_)
+                return -1;
+            SLanuageItem item;          //临时一个结构体 
+            // The key is the list position, so keys run 0, 1, 2 in the order items are added.
+            item.nKeyIndex = m_ItemLanuageList.Count;
+            item.Name = new string[_MAX_LanuageKinds_];
+            item.Name[0] = ChineseName;
+            item.Name[1]=EnglishName;
+            // Only indices 2 to 9 take otherName. The default of -1 adds nothing, so those columns
+            // stay null.
+            if ((nLanuageType > 1) && (nLanuageType < _MAX_LanuageKinds_))
+                item.Name[nLanuageType] = otherName;
+            m_ItemLanuageList.Add(item);
+            return item.nKeyIndex;
+
+        }
+
+
+        /// <summary>
+        /// 根据输入的前一个语言的名称，返回当前语言的字符串
+        /// </summary>
+        /// <param name="strName"></param>
+        /// <param name="strOutStr"></param>
+        public bool GetTranslateName(string strName, ref string strOutStr)
+        {
+            // Matches the previous-language column and returns the current-language column of the
+            // first match. It returns false with "" when nothing matches, and null if that column
+            // was never filled.
+            strOutStr = "";
+            for (int ccc = 0; ccc < m_ItemLanuageList.Count; ccc++)
+            {
+                if (m_ItemLanuageList[ccc].Name[((int)_PreLanuage)] == strName)
+                {
+                    strOutStr = m_ItemLanuageList[ccc].Name[(int)_CurLanuage];
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// Falls back to the input text when the lookup gives nothing.
+        /// </summary>
+        public string GetTranslateNameByChinese(string strChineseName)
+        {
+            string str = strChineseName;
+            GetTranslateNameByChinese(strChineseName, ref str);
+            return str;
+        }
+      
+        public bool GetTranslateNameByChinese(string strChineseName, ref string strOutStr)
+        {
+            strOutStr = "";
+            // With Chinese selected, the text is returned unchanged without any lookup.
+            if (_CurLanuage == LANUAGESUPPORT.CHINESE)
+            {
+                strOutStr = strChineseName;
+
+                return true;
+            }
+            // An out-of-range language gives false with "", so the wrapper above returns "".
+            if (_CurLanuage < 0 || _CurLanuage >= LANUAGESUPPORT.UNKNOW)
+                return false;
+
+            for (int ccc = 0; ccc < m_ItemLanuageList.Count; ccc++)
+            {
+                if (m_ItemLanuageList[ccc].Name[0] == strChineseName)
+                {
+                    // This is null for a language whose column Init never filled.
+                    strOutStr = m_ItemLanuageList[ccc].Name[(int)_CurLanuage];                    
+                    return true;
+                }
+            }
+            // An unmatched string is returned as-is and still counts as success.
+            strOutStr = strChineseName;
+            return true;
+        }
+
+        /// <summary>
+        /// 根据输入的语言的名称,英文名称，返回当前语言的字符串
+        /// </summary>
+        /// <param name="strEnglishName"></param>
+        /// <param name="strOutStr"></param>
+        public bool GetTranslateNameByEnglish(string strEnglishName, ref string strOutStr)
+        {
+            strOutStr = "";
+            // This mirrors the Chinese lookup, but keys on the English column.
+            if (_CurLanuage == LANUAGESUPPORT.ENGLISH)
+            {
+                strOutStr = strEnglishName;
+
+                return true;
+            }
+            if (_CurLanuage < 0 || _CurLanuage >= LANUAGESUPPORT.UNKNOW)
+                return false;
+
+            for (int ccc = 0; ccc < m_ItemLanuageList.Count; ccc++)
+            {
+                if (m_ItemLanuageList[ccc].Name[(int)LANUAGESUPPORT.ENGLISH] == strEnglishName)
+                {
+                    strOutStr = m_ItemLanuageList[ccc].Name[(int)_CurLanuage];
+                    
+                    return true;
+                }
+            }
+            // An unmatched string is returned as-is and still counts as success.
+            strOutStr = strEnglishName;
+            return true;
+        }
+    }
+}

@@ -1,0 +1,198 @@
+#region 文件说明
+
+/*
+ * 摘    要： 规约处理基类实现文件
+ * 当前版本： V 1.0.0.0
+ */
+#endregion 文件说明
+
+using System;
+
+namespace TreatyDeal
+{
+    /// <summary>
+    /// 规约处理基类实现类
+    /// </summary>
+    public partial class GWFKBase : CTreatyBase
+    {
+        /// <summary>
+        /// 从BCD码字节数组提取出格式02的数值
+        /// </summary>
+        /// <param name="val">输入字节型数组</param>
+        /// <returns>返回字符串</returns>
+        public static string GetFormat02FromByte(byte[] val)
+        {
+            return GetFormat02FromByte(val, 0);
+        }
+
+        public static string GetFormat02FromByte(byte[] val, int nIndex)
+        {
+            if (val == null)
+                return "";
+
+
+            // The BCD nibbles are printed as hex so they read as decimal digits. int.Parse throws
+            // if any nibble is above 9.
+            string strBit = string.Format("{0:X}{1:X2}", val[nIndex + 1] & 0x0f, val[nIndex]);
+
+            // The top three bits of the high byte give the power of ten, so value = 10^(4 - G) *
+            // digits. For example, bytes 0x34, 0x25 give G = 1 and digits 534, which is 534000.
+            double d = Math.Pow(10, 4 - (val[nIndex + 1] >> 5)) * int.Parse(strBit);
+            // Bit 0x10 of the high byte is the sign. Positive values get a leading space instead
+            // of '-'.
+            strBit = string.Format("{0}{1:0.00}", (((val[nIndex + 1] & 0x10) == 0x10)) ? '-' : ' ', d);
+            return strBit;
+        }
+
+        /// <summary>
+        /// 字节码转BCD码
+        /// </summary>
+        /// <param name="Byte">需要转换的数值</param>
+        /// <returns>返回字节类型</returns>
+        public static byte GetBCDFromByte(byte Byte)
+        {
+            // Only the last two decimal digits are kept, so 123 becomes 0x23.
+            return Convert.ToByte(Byte / 10 % 10 * 16 | Byte % 10);
+        }
+
+        /// <summary>
+        /// BCD码转字节码
+        /// </summary>
+        /// <param name="Byte">需要转换的BCD码</param>
+        /// <returns>返回字节类型</returns>
+        public static byte GetByteFromBCD(byte Byte)
+        {
+            // Invalid BCD returns 0, which looks the same as a valid 0x00.
+            if ((Byte & 0x0f) > 0x09 || Byte > 0x99)
+                return 0;
+
+            return Convert.ToByte(((Byte & 0xf0) >> 4) * 10 + ((Byte & 0x0f)));
+        }
+
+        /// <summary>
+        /// 求上个月有多少天
+        /// </summary>
+        /// <param name="mon_tm">给定时间</param>
+        /// <returns>返回天数</returns>
+        public static int GetLastMonthDaysFromCTime(DateTime mon_tm)
+        {
+            DateTime oLast;
+            DateTime oCurret = new DateTime(mon_tm.Year, mon_tm.Month, 1, 0, 0, 0);
+
+            if (mon_tm.Month == 1)
+            {
+                oLast = new DateTime(mon_tm.Year - 1, 12, 1, 0, 0, 0);
+            }
+            else
+            {
+                oLast = new DateTime(mon_tm.Year, mon_tm.Month - 1, 1, 0, 0, 0);
+            }
+
+            // The gap between the first days of the two months is the length of the previous
+            // month. January goes back to December of the previous year, which gives 31.
+            return Convert.ToInt32((oCurret - oLast).TotalDays);
+        }
+
+        public static int GetHourFrozen2009(byte Value)
+        {
+            int ret;
+            int nUnitSecond = Value & 0x0f;
+            int nSecond = (Value >> 4) & 0x03;
+            // Bits 0-3 are units and bits 4-5 are tens, so 0x23 gives 23.
+            ret = nSecond * 10 + nUnitSecond;
+            return ret;
+        }
+
+        /// <summary>
+        /// In every known case nNum * SpanMin = 60. For an unknown code it returns false and leaves
+        /// both refs unchanged.
+        /// </summary>
+        public static bool GetDensityNum2009(byte Value, ref int nNum, ref int SpanMin)
+        {
+            bool ret = true;
+            switch (Value)
+            {
+                case 1:
+                    SpanMin = 15;
+                    nNum = 4;
+                    break;
+                case 2:
+                    SpanMin = 30;
+                    nNum = 2;
+                    break;
+                case 3:
+                    SpanMin = 60;
+                    nNum = 1;
+                    break;
+                case 254:
+                    SpanMin = 5;
+                    nNum = 12;
+                    break;
+                case 255:
+                    SpanMin = 1;
+                    nNum = 60;
+                    break;
+                default:
+                    ret = false;
+                    break;
+            }
+            return ret;
+        }
+
+        /// <summary>
+        /// Writes four bytes from nSartIndex, so the caller's array must have room for them.
+        /// </summary>
+        public static bool SetDIItem(ushort pn, ushort Fn, ref byte[] pData, int nSartIndex, ref ushort len)
+        {
+            len = 4;
+            pData[nSartIndex] = Common.GlobalBaseFun.LOBYTE(pn);
+            pData[nSartIndex + 1] = Common.GlobalBaseFun.HIBYTE(pn);
+            pData[nSartIndex + 2] = Common.GlobalBaseFun.LOBYTE(Fn);
+            pData[nSartIndex + 3] = Common.GlobalBaseFun.HIBYTE(Fn);
+            return true;
+        }
+
+        public static bool SetDIItem(ushort pn, ushort Fn, ref byte[] pData, out int len)
+        {
+            len = 4;
+            pData[0] = Common.GlobalBaseFun.LOBYTE(pn);
+            pData[1] = Common.GlobalBaseFun.HIBYTE(pn);
+            pData[2] = Common.GlobalBaseFun.LOBYTE(Fn);
+            pData[3] = Common.GlobalBaseFun.HIBYTE(Fn);
+            return true;
+        }
+
+        public static byte GetPnFromData(ushort data)
+        {
+            for (int pn = 1; pn < 64; pn++)
+            {
+                // Only pn 1 to 63 are tried. For example, pn 10 gives bit 0x02 in the low byte and
+                // 0x02 in the high byte.
+                if (data == Common.GlobalBaseFun.MAKEWORD(Convert.ToByte(1 << ((pn - 1) % 8)), Convert.ToByte(1 << ((pn - 1) / 8))))
+                    return Convert.ToByte(pn);
+            }
+            return 0;
+        }
+
+        public static byte GetFnFromData(ushort data)
+        {
+            for (int iLow = 0; iLow < 8; iLow++)
+            {
+                // Exactly one bit must be set in the low byte, otherwise the result is 0. For
+                // example, 0x0104 gives 1 * 8 + 2 + 1 = 11.
+                if (1 << iLow == Common.GlobalBaseFun.LOBYTE(data))
+                    return Convert.ToByte(Common.GlobalBaseFun.HIBYTE(data) * 8 + iLow + 1);
+            }
+            return 0;
+        }
+
+        public static ushort GetDataFromPn(byte Pn)
+        {
+            // Pn 0 maps to data 0.
+            if (Pn == 0)
+                return 0;
+            return Common.GlobalBaseFun.MAKEWORD(Convert.ToByte(1 << ((Pn - 1) % 8)),
+                Convert.ToByte(1 << ((Pn - 1) / 8)));
+        }
+    }
+}
