@@ -9,6 +9,7 @@ namespace Common
 		_cmd_MeterAutoTest_CheckReal,
 		_cmd_MeterAutoTest_ErrorModify,
 		_cmd_MeterAutoTest_Upgrade,
+		_Cmd_Channel,
 	}
 
 	public enum _Cmd_Result

@@ -846,7 +846,7 @@ namespace Common
             // The length is low byte first, matching the 0x69 frames built above.
             nDataLength = pRecData[Position + 10] * 256 + pRecData[Position + 9]; //数据域数据长度,低字节+高字节*256
 
-            if (nDataLength + 17 > nRecDataLen)
+            if (nDataLength + 13 > nRecDataLen)
                 return 0;
             if (nDataLength > 0 && (pOutData == null || pOutData.Length < nDataLength))
                 return 0;
@@ -863,7 +863,7 @@ namespace Common
 
             for (i = 0; i < nDataLength; i++)           //返回数据
             {
-                pOutData[i] = RecData[12 + i];
+                pOutData[i] = RecData[11 + i];
             }
             return nDataLength;                         //返回数据长度
         }

@@ -362,5 +362,63 @@ namespace DataAccess
 
             return dt;
         }
+   
+
+        /// <summary>
+        /// 更新DATATABLE
+        /// </summary>
+        /// <param name="dt">要更新的DATATABLE</param>
+        /// <returns>true or false</returns>
+        public override bool UpdateDataTable(DataTable dt)
+        {
+            if (!bSuccess)
+            {
+                if (!ConnectServer())
+                {
+                    return false;
+                }
+            }
+            try
+            {
+                SqlDataAdapter ad = new SqlDataAdapter();
+                SqlCommand cmd = new SqlCommand(SQL_GetAllRecordFromDemand(dt.TableName), conn as SqlConnection);
+                ad.SelectCommand = cmd;
+                SqlCommandBuilder comBuild = new SqlCommandBuilder(ad);
+                comBuild.ConflictOption = ConflictOption.OverwriteChanges;
+
+                SqlTransaction trans = (conn as SqlConnection).BeginTransaction();
+                cmd.Transaction = trans;
+                try
+                {
+                    ad.FillSchema(dt, SchemaType.Mapped);
+                    ad.Update(dt);
+                    trans.Commit();
+                }
+                catch (Exception ex)
+                {
+                    try
+                    {
+                        trans.Rollback();
+                    }
+                    catch (Exception exRollback)
+                    {
+                        if (bImmediatelyClose) CloseServer();
+                        CommonClass.SaveExceptionSqlParameterToFile(exRollback, dt.TableName);
+                        return false;
+                    }
+                    if (bImmediatelyClose) CloseServer();
+                    CommonClass.SaveExceptionSqlParameterToFile(ex, dt.TableName);
+                    return false;
+                }
+            }
+            catch (Exception ex)
+            {
+                if (bImmediatelyClose) CloseServer();
+                CommonClass.SaveExceptionSqlParameterToFile(ex, dt.TableName);
+                return false;
+            }
+            if (bImmediatelyClose) CloseServer();
+            return true;
+        }
     }
 }

@@ -43,6 +43,7 @@ namespace ExceptionHandle
            if(T==null)
            {
               T=new Thread( UploadExeption);
+              T.IsBackground = true;
               T.Start();
            }
 
@@ -83,12 +84,13 @@ namespace ExceptionHandle
                    {
 
                        bool result = false;
-                       // The dequeued entry is always put back at the tail because result stays
-                       // false, so the queue is never emptied.
                        ErrorEntity e = (ErrorEntity)Q.Dequeue();
 
                        try
                        {
+                           WebService.UploadErrorServiceSoapClient client = new WebService.UploadErrorServiceSoapClient();
+                           result = client.UploadError(e.Msg, (int)e.Type);
+                           client.Close();
                            if (!result)
                            {
                                e.Handled = false;
@@ -152,9 +154,9 @@ namespace ExceptionHandle
        {
            string url = "";
 
-           // The endpoint is read from the first endpoint element under client in the host
-           // executable's config; a missing file or address means unreachable.
-           string config =Path.Combine (AppDomain.CurrentDomain.SetupInformation.ApplicationBase, "EnergyManagementSystem.exe.config");
+           // The endpoint is read from the first endpoint element under client in the running
+           // program's config; a missing file or address means unreachable.
+           string config = AppDomain.CurrentDomain.SetupInformation.ConfigurationFile;
            XmlDocument doc = new XmlDocument();
            doc.XmlResolver = null;
            if (!File.Exists(config))

@@ -27,7 +27,11 @@ namespace ExceptionHandle
         /// <summary>
         /// 通信类型错误
         /// </summary>
-        NetError =4
+        NetError =4,
+        /// <summary>
+        /// 数据库参数为空错误
+        /// </summary>
+        SqlDataBaseParameterIsNull = 5
     }
 
     /// <summary>
@@ -40,6 +44,12 @@ namespace ExceptionHandle
         static ILog dbLog = LogManager.GetLogger("dbErr");
         static ILog netLog = LogManager.GetLogger("netErr");
         static ILog otherLog = LogManager.GetLogger("otherErr");
+
+        static WriteToFile()
+        {
+            //加载程序配置文件中的log4net配置
+            log4net.Config.XmlConfigurator.Configure();
+        }
 
         /// <summary>
         /// 把错误写到文件并上传服务器

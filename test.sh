@@ -1,0 +1,13 @@
+#!/bin/bash
+# Builds everything, then runs all the tests under Mono inside Xvfb.
+set -e
+cd "$(dirname "$0")"
+export MONO_IOMAP=all
+dotnet build AutoTest.slnx -v q -nologo
+DB=$(mktemp -d)
+trap 'bash tests/servers.sh stop "$DB"; rm -rf "$DB"' EXIT
+bash tests/servers.sh start "$DB"
+export AUTOTEST_MYSQL="Server=127.0.0.1;Port=13306;Database=autotest;Uid=autotest;Pwd=autotest;SslMode=None"
+export AUTOTEST_ODBC="Driver={PostgreSQL Unicode};Server=127.0.0.1;Port=15432;Database=autotest;Uid=postgres;Pwd=;"
+RUNNER=$(ls "${NUGET_PACKAGES:-$HOME/.nuget/packages}"/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
+xvfb-run -a mono "$RUNNER" tests/bin/Debug/Tests.dll -parallel none "$@"
