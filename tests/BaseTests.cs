@@ -1,8 +1,6 @@
 using System;
 using System.Data;
-using System.Diagnostics;
 using System.IO;
-using System.Threading;
 using Common;
 using DataAccess;
 using DBAccessLogic;
@@ -60,19 +58,11 @@ namespace Tests
         [Fact]
         public void QueuedUploadArrivesAtService()
         {
-            string received = Path.GetTempFileName();
-            string stub = Path.Combine(TestPaths.Root, "stubs", "UploadErrorService.py");
-            using (Process service = Process.Start(new ProcessStartInfo("python3", "\"" + stub + "\" 18765 \"" + received + "\"") { UseShellExecute = false }))
-            {
-                try
-                {
-                    Thread.Sleep(1000);
-                    string mark = "net-error-" + Guid.NewGuid();
-                    WriteToFile.WriteExceptionToFileAndUpload(EnumErrorType.NetError, mark);
-                    Assert.True(TestPaths.WaitFor(() => File.ReadAllText(received).Contains("UploadError\t4\t" + mark), 30000));
-                }
-                finally { service.Kill(); }
-            }
+            string mark = "net-error-" + Guid.NewGuid();
+            WriteToFile.WriteExceptionToFileAndUpload(EnumErrorType.NetError, mark);
+            string received = Environment.GetEnvironmentVariable("AUTOTEST_UPLOADS");
+            // the upload thread rests a minute whenever it finds the queue empty
+            Assert.True(TestPaths.WaitFor(() => File.ReadAllText(received).Contains("UploadError\t4\t" + mark), 75000));
         }
     }
 

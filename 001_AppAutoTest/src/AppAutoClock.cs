@@ -451,9 +451,9 @@ namespace AppAutoTest
                 // Returning to system time reloads both pickers from the PC clock and switches the
                 // date format to "yyyy/MM/dd".
                 dateTimePicker1.CustomFormat = "yyyy/MM/dd";
-                dateTimePicker1.Text = DateTime.Now.ToString();
+                dateTimePicker1.Value = DateTime.Now;
                 dateTimePicker2.CustomFormat = "HH:mm:ss";
-                dateTimePicker2.Text = DateTime.Now.ToString();
+                dateTimePicker2.Value = DateTime.Now;
             }
             else
             {

@@ -66,3 +66,82 @@ namespace AppAutoTest
         _AppView_Restart
     }
 }
+
+namespace AutoTestMain
+{
+    using System;
+    using System.Drawing;
+    using AppAutoTest;
+    using AppBasicForm;
+    using Common;
+    using JFBottomDLL;
+
+    /// <summary>
+    /// 主窗口：各测试面板分页显示，报文窗口在底部
+    /// </summary>
+    public class AutoTestForm : RightMainForm
+    {
+        private TabControl tabCtrlMain = new TabControl();
+
+        public AutoTestForm()
+        {
+            Text = CMutilLanugae.S().GetTranslateNameByChinese("路灯测试上位机");
+            FormBorderStyle = FormBorderStyle.Sizable;
+            ClientSize = new Size(900, 620);
+            tabCtrlMain.Dock = DockStyle.Fill;
+            Controls.Add(tabCtrlMain);
+            MSGShowWindow.S().TopLevel = false;
+            MSGShowWindow.S().FormBorderStyle = FormBorderStyle.None;
+            MSGShowWindow.S().Dock = DockStyle.Bottom;
+            MSGShowWindow.S().Height = 200;
+            MSGShowWindow.S().Parent = this;
+            MSGShowWindow.S().Show();
+            LampSServerManage.S()._onShowEvent = ShowMessage;
+        }
+
+        protected override void OnLoad(EventArgs e)
+        {
+            base.OnLoad(e);
+            AppAutoSystemConfig config = new AppAutoSystemConfig();
+            config.onParaChangedEvent += new ParaChanagedDelegate(OpenChannel);
+            Add_TabPage(tabCtrlMain, CMutilLanugae.S().GetTranslateNameByChinese("通道配置"), config);
+            Add_TabPage(tabCtrlMain, CMutilLanugae.S().GetTranslateNameByChinese("时钟"), new AppAutoClock());
+            Add_TabPage(tabCtrlMain, CMutilLanugae.S().GetTranslateNameByChinese("策略方案"), new AppautoLineScheme());
+            Add_TabPage(tabCtrlMain, CMutilLanugae.S().GetTranslateNameByChinese("参数配置"), new AppLineConfigPara());
+            Add_TabPage(tabCtrlMain, CMutilLanugae.S().GetTranslateNameByChinese("控制"), new AppLineControl());
+            Add_TabPage(tabCtrlMain, CMutilLanugae.S().GetTranslateNameByChinese("修改密码"), new AppLinePassWord());
+            Add_TabPage(tabCtrlMain, CMutilLanugae.S().GetTranslateNameByChinese("恢复出厂设置"), new AppLampRestart());
+            tabCtrlMain.SelectedIndexChanged += new EventHandler(tabCtrlMain_SelectedIndexChanged);
+            tabCtrlMain.SelectTab(0);
+            tabCtrlMain_SelectedIndexChanged(tabCtrlMain, EventArgs.Empty);
+        }
+
+        protected override void OnFormClosed(FormClosedEventArgs e)
+        {
+            LampSServerManage.S().CloseChannel();
+            base.OnFormClosed(e);
+        }
+
+        /// <summary>
+        /// 只有当前显示的面板解析应答
+        /// </summary>
+        private void tabCtrlMain_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            TabPage page = tabCtrlMain.SelectedTab;
+            AppAutoBase panel = (page != null && page.Controls.Count > 0) ? page.Controls[0] as AppAutoBase : null;
+            LampSServerManage.S().SelGUIType = (panel != null) ? panel.UIType : ModuleLampType._AppView_Channel;
+        }
+
+        private void OpenChannel(string strMeterNo, int nLinkType, int PortNo, int BoundNo, int StopNo, int DataNo, int CRCNo)
+        {
+            GlobalDefine.S().strMeterNo = strMeterNo;
+            if (LampSServerManage.S().OpenChannel(PortNo, BoundNo, StopNo, DataNo, CRCNo))
+                ShowMessage(CMutilLanugae.S().GetTranslateNameByChinese("通道配置") + CMutilLanugae.S().GetTranslateNameByChinese("成功!"), Color.Blue, false);
+        }
+
+        private void ShowMessage(string strExplain, Color color, bool bIsBold)
+        {
+            MSGShowWindow.S().TranShowMSG(0, strExplain);
+        }
+    }
+}

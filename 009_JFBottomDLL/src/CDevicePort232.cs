@@ -426,4 +426,32 @@ namespace JFBottomDLL
             set{data=value;}
         }
     }
+
+    /// <summary>
+    /// 串口数据接收事件委托
+    /// </summary>
+    public delegate void PortDataReceivedEventHandle(object sender, PortDataReciveEventArgs e);
+
+    /// <summary>
+    /// Win32串口设备控制块（GetCommState）
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential)]
+    public struct DCB
+    {
+        public int DCBlength;
+        public int BaudRate;
+        public uint Flags;
+        public ushort wReserved;
+        public ushort XonLim;
+        public ushort XoffLim;
+        public byte ByteSize;
+        public byte Parity;
+        public byte StopBits;
+        public sbyte XonChar;
+        public sbyte XoffChar;
+        public sbyte ErrorChar;
+        public sbyte EofChar;
+        public sbyte EvtChar;
+        public ushort wReserved1;
+    }
 }

@@ -44,15 +44,15 @@ namespace JFBottomDLL
         public static string GetLanuageName(LANUAGESUPPORT lanuage)
         {
             string str = "";
-            if(lanuage==LANUAGESUPPORT.CHINESE)
+            if(lanuage==LANUAGESUPPORT._Lanuage_Chinese)
                 str="中文";
-            else if(lanuage==LANUAGESUPPORT.ENGLISH)
+            else if(lanuage==LANUAGESUPPORT._Lanuage_English)
                 str="English";
-            else if(lanuage==LANUAGESUPPORT.POLISH)
+            else if(lanuage==LANUAGESUPPORT._Lanuage_Persian)
                 str="Polski";
-            else if(lanuage==LANUAGESUPPORT.GERMANY)
+            else if(lanuage==LANUAGESUPPORT._Lanuage_German)
                 str="Deutsch";
-            else if(lanuage==LANUAGESUPPORT.RUSSAIN)
+            else if(lanuage==LANUAGESUPPORT._Lanuage_Russian)
                 str="русский";
             else
                 str = "Unknown";
@@ -261,7 +261,7 @@ namespace JFBottomDLL
 
             //阈值页面检测
             detectrst = AddLanuageItem("输入正确过压阈值", "Enter the correct overvoltage threshold");//请输入正确的过压阈值！
-            detectrst = AddLanuageItem("输入小于50的过压阈值", "Enter an overvoltage threshold greater than 50");//请输入小于50.0的过压阈值！
+            detectrst = AddLanuageItem("输入小于50的过压阈值", "Enter an overvoltage threshold less than 50");//请输入小于50.0的过压阈值！
             detectrst = AddLanuageItem("输入大于9的过压阈值", "Enter an overvoltage threshold greater than 9");/* 请输入大于9.0的过压阈值！*/
             detectrst = AddLanuageItem("输入正数", "Enter a positive number");//请输入正数！
             detectrst = AddLanuageItem("输入小于420的过压阈值", "Enter an overvoltage threshold less than 420");//请输入小于42.0的过压阈值！
@@ -380,14 +380,14 @@ namespace JFBottomDLL
         {
             strOutStr = "";
             // With Chinese selected, the text is returned unchanged without any lookup.
-            if (_CurLanuage == LANUAGESUPPORT.CHINESE)
+            if (_CurLanuage == LANUAGESUPPORT._Lanuage_Chinese)
             {
                 strOutStr = strChineseName;
 
                 return true;
             }
             // An out-of-range language gives false with "", so the wrapper above returns "".
-            if (_CurLanuage < 0 || _CurLanuage >= LANUAGESUPPORT.UNKNOW)
+            if (_CurLanuage < 0 || _CurLanuage >= LANUAGESUPPORT._Lanuage_Unknown)
                 return false;
 
             for (int ccc = 0; ccc < m_ItemLanuageList.Count; ccc++)
@@ -413,18 +413,18 @@ namespace JFBottomDLL
         {
             strOutStr = "";
             // This mirrors the Chinese lookup, but keys on the English column.
-            if (_CurLanuage == LANUAGESUPPORT.ENGLISH)
+            if (_CurLanuage == LANUAGESUPPORT._Lanuage_English)
             {
                 strOutStr = strEnglishName;
 
                 return true;
             }
-            if (_CurLanuage < 0 || _CurLanuage >= LANUAGESUPPORT.UNKNOW)
+            if (_CurLanuage < 0 || _CurLanuage >= LANUAGESUPPORT._Lanuage_Unknown)
                 return false;
 
             for (int ccc = 0; ccc < m_ItemLanuageList.Count; ccc++)
             {
-                if (m_ItemLanuageList[ccc].Name[(int)LANUAGESUPPORT.ENGLISH] == strEnglishName)
+                if (m_ItemLanuageList[ccc].Name[(int)LANUAGESUPPORT._Lanuage_English] == strEnglishName)
                 {
                     strOutStr = m_ItemLanuageList[ccc].Name[(int)_CurLanuage];
                     
