@@ -102,11 +102,10 @@ namespace Tests
         [Fact]
         public void TableDataCarriesCaptions()
         {
-            TestPaths.FreshDatabase();
-            DBOperate.ExeSQL("create table Co_Para_Rtu (RtuID int primary key, RtuName text, Other text)");
+            TestPaths.Database();
             DataTable dt = DBOperate.GetTableData("Co_Para_Rtu");
             Assert.Equal("终端名称", dt.Columns["RtuName"].Caption);
-            Assert.Equal("Other", dt.Columns["Other"].Caption);
+            Assert.Equal("HighPwd", dt.Columns["HighPwd"].Caption);
         }
     }
 }

@@ -157,15 +157,14 @@ namespace DataDealCache
         /// </summary>
         private Dictionary<ObjDataInfo, PIERCALCITEM> m_DataMap = new Dictionary<ObjDataInfo, PIERCALCITEM>();//<文件时间， 统计数据块>
         /// <summary>
-        /// Array length is _MaxNum; slot 6 gets no data type here, so it keeps the enum's default
-        /// value.
+        /// Array length is _MaxNum, one slot per tracked data type.
         /// </summary>
         private ObjDataInfo[] _MaxTimeDataInfo = new ObjDataInfo[_MaxNum];//缓冲时间最大值，加快速度，减少查询
         /// <summary>
         /// Must match the number of slots filled in the constructor; a larger value only adds
         /// unused default slots.
         /// </summary>
-        private const int _MaxNum = 11;
+        private const int _MaxNum = 13;
         /// <summary>
         /// 构造函数
         /// </summary>
@@ -174,7 +173,7 @@ namespace DataDealCache
         {
 
             _ObjInfo.nObjID = nPierID;
-            _ObjInfo.nObjType = ObjDevDefine.EOBJ_TYPE_PIER;
+            _ObjInfo.nObjType = ObjDevDefine._Pier;
             // Only the types listed here track a newest time; AddDataItem leaves the cached time
             // unchanged for any other type.
             _MaxTimeDataInfo[0].DataType      = EDATATYPE.CALC_DATA_PIER_WIND_MAX;
@@ -187,6 +186,9 @@ namespace DataDealCache
             _MaxTimeDataInfo[8].DataType      = EDATATYPE.CALC_DATA_PIER_WIND_DIFF;
             _MaxTimeDataInfo[9].DataType      = EDATATYPE.CALC_DATA_PIER_FLOW_AVG;
             _MaxTimeDataInfo[10].DataType     = EDATATYPE.CALC_DATA_PIER_FLOW_DIFF;
+            _MaxTimeDataInfo[6].DataType      = EDATATYPE.CALC_DATA_PIER_WIND;
+            _MaxTimeDataInfo[11].DataType     = EDATATYPE.CALC_DATA_PIER_FLOW;
+            _MaxTimeDataInfo[12].DataType     = EDATATYPE.CALC_DATA_PIER_LEVEL;
         }
 
         /// <summary>

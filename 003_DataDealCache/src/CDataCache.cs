@@ -71,8 +71,6 @@ namespace DataDealCache
                 {
                     nRtuID = Convert.ToInt32(rtuDt.Rows[iRtuRow][0]);
 
-                    CObjCacheData objInfo = new CObjCacheData(ObjDevDefine.EOBJ_TYPE_RTU, nRtuID);
-                    objDataCache[_nCurrentNum] = objInfo;
                     for (int i = 0; i < pointDt.Rows.Count; i++)
                     {
                         // Column 3 is taken as the owning RTU ID, matching the RtuID position in
@@ -81,6 +79,8 @@ namespace DataDealCache
                         if (nPointRtuID != nRtuID)
                             continue;
                         nPointID = Convert.ToInt32(pointDt.Rows[i][0]);
+                        CObjCacheData objInfo = new CObjCacheData(ObjDevDefine._measurepoint, nPointID);
+                        objDataCache[_nCurrentNum] = objInfo;
                         // The table name comes from fTime's year and month, e.g. year 2023, month
                         // 5 gives Co_Data_Industry202305; rows in the following month's table are
                         // not read.
@@ -98,10 +98,7 @@ namespace DataDealCache
                                     itemData.nPointID = nPointID;
                                     try
                                     {
-                                        // Convert.ToInt32 throws OverflowException for values
-                                        // outside the int range; such a row is skipped by the
-                                        // catch below.
-                                        itemData.fileTime = Convert.ToInt32(dtInd.Rows[iRow][1]);
+                                        itemData.fileTime = Convert.ToInt64(dtInd.Rows[iRow][1]);
                                         szValue = dtInd.Rows[iRow][2].ToString();  //通用数值
                                         itemData.dataValue = szValue.ToCharArray();
                                     }
@@ -111,15 +108,11 @@ namespace DataDealCache
                                     }
                                 }
                                 if (!bValidInfo) continue;
-                                // All points of one RTU share one time-keyed map, so two points
-                                // with the same file time keep only the first value.
                                 objDataCache[_nCurrentNum].AddItemData(itemData.fileTime, itemData);
                             }//end for row
                         }//end if
+                        _nCurrentNum++;	//实时数据，每个测点一个缓冲
                     } //end for points
-                    // Increments once per RTU even when it has no data, so slot index equals RTU
-                    // row index.
-                    _nCurrentNum++;	//实时数据
                 }//End For rtuID
             }//end if
         }

@@ -47,7 +47,7 @@ namespace DataDealCache
                     // year reads only the older year's table.
                     szQuery = String.Format("select DataType, FileTime,MaxValue,MaxTime,MinValue ,MinTime,AvgValue, DiffValue from Sum_Data_MaxMin{0} where ObjectID={1} and  ObjectType={2} and  FileTime >={3} ",
                         //桥梁特征数据的统计，每种特征值都有最大值，最小值，平均值，波动范围
-                        fTime.Year, nPierID, (int)ObjDevDefine.EOBJ_TYPE_PIER, fTime.ToFileTime());  
+                        fTime.Year, nPierID, (int)ObjDevDefine._Pier, fTime.ToFileTime());  
                     sumTable = CCacheServer.GetSQLTable(szQuery);
                     if (sumTable != null)
                     {
@@ -93,10 +93,19 @@ namespace DataDealCache
         public object FetchItemData(ObjDevDefine objType, int objID, EDATATYPE DataType, Int64 lFileTime)
         {
             // Only pier objects have statistics here; all other types return null.
-            if (objType == ObjDevDefine.EOBJ_TYPE_PIER)
+            if (objType == ObjDevDefine._Pier)
             {
                 return _pierCalc.GetPierMaxMinItemData(objID, DataType, lFileTime);
             }
+            return null;
+        }
+
+        //获取最近一个统计数据
+        public object FetchLastItemData(ObjDevDefine objType, int objID, EDATATYPE DataType)
+        {
+            PIERCALCITEM item = new PIERCALCITEM();
+            if (objType == ObjDevDefine._Pier && _pierCalc.GetPierLastData(objID, DataType, ref item))
+                return item;
             return null;
         }
 

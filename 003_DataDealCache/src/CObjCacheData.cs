@@ -126,6 +126,10 @@ namespace DataDealCache
             {
                 _dirMap.Add(lFileTime, objItem);
                 _Count++;
+                if (_Count == 1 || lFileTime < _minFileTime)
+                    _minFileTime = lFileTime;
+                if (lFileTime > _maxFileTime)
+                    _maxFileTime = lFileTime;
             }
         }
 

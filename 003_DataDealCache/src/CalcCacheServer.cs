@@ -186,7 +186,6 @@ namespace DataDealCache
             // Stays a bare object when the data type matches no case below or the real-value fetch
             // leaves it untouched.
             object obj = new object();
-            // Always 0 here, so calculated types are fetched with a zero file time.
             long lFileTime = 0;
 
             bool bSuccess2 = false;
@@ -207,7 +206,10 @@ namespace DataDealCache
                 case EDATATYPE.VALIDRATE:
                 case EDATATYPE.INTERVAL:
                 case EDATATYPE.COM_ALARM:               //复合报警判断
-                    obj = _CalcServer.FetchItemData(devType, nObjID, DataType, lFileTime);
+                case EDATATYPE.CALC_DATA_PIER_WIND:     //码头统计数据
+                case EDATATYPE.CALC_DATA_PIER_FLOW:
+                case EDATATYPE.CALC_DATA_PIER_LEVEL:
+                    obj = _CalcServer.FetchLastItemData(devType, nObjID, DataType);
                     break;
             }
             return obj;
@@ -218,7 +220,7 @@ namespace DataDealCache
         {
             // Non-point objects always return null.
             object obj = null;
-            if (devType == ObjDevDefine.POINT)        //如果是点，则需要按参数判断进行处理
+            if (devType == ObjDevDefine._measurepoint)        //如果是点，则需要按参数判断进行处理
             {
                 if (nDataType == EDATATYPE.REALVALUE) //实时数据直接从这里取
                 {

@@ -259,6 +259,34 @@ namespace Common
 
 
         _Data_Basic_Building_All,
+
+        //数据缓冲取数的类型
+        REALVALUE = 100,    //实时值
+        HISVALUE,           //历史值
+        SUMVALUE,           //累计值
+        MAXVALUE,           //最大值
+        MINVALUE,           //最小值
+        AVGVALUE,           //平均值
+        MAXTIME,            //最大值发生时间
+        MINTIME,            //最小值发生时间
+        VALIDRATE,          //有效率
+        INTERVAL,           //间隔
+        COM_ALARM,          //复合报警
+
+        //码头统计数据类型（Sum_Data_MaxMin表的DataType列）
+        CALC_DATA_PIER_WIND = 200,  //风速统计
+        CALC_DATA_PIER_FLOW,        //流速统计
+        CALC_DATA_PIER_LEVEL,       //潮位统计
+        CALC_DATA_PIER_WIND_MAX,
+        CALC_DATA_PIER_WIND_MIN,
+        CALC_DATA_PIER_FLOW_MAX,
+        CALC_DATA_PIER_FLOW_MIN,
+        CALC_DATA_PIER_LEVEL_MAX,
+        CALC_DATA_PIER_LEVEL_MIN,
+        CALC_DATA_PIER_WIND_AVG,
+        CALC_DATA_PIER_WIND_DIFF,
+        CALC_DATA_PIER_FLOW_AVG,
+        CALC_DATA_PIER_FLOW_DIFF,
     };
 
     //单个对象的最大最小

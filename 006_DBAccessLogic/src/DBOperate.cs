@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Data.Common;
 using System.Data.OleDb;
 using DataAccess;
 
@@ -134,6 +135,44 @@ namespace DBAccessLogic
 
             IDataAccess ida = CreateInstance();
             return ida.ExeSQL(sql);
+        }
+
+        /// <summary>
+        /// 执行带参数的SQL语句，参数名为@p0、@p1…，依次取values中的值
+        /// </summary>
+        /// <param name="sql">要执行的SQL语句</param>
+        /// <param name="values">参数值</param>
+        /// <returns>影响的行数，失败返回-1</returns>
+        public static int ExeSQL(string sql, object[] values)
+        {
+            IDataAccess ida = CreateInstance();
+            DbConnection conn = ida.GetConn() as DbConnection;
+            if (conn == null)
+                return -1;
+            try
+            {
+                using (DbCommand cmd = conn.CreateCommand())
+                {
+                    cmd.CommandText = sql;
+                    for (int i = 0; i < values.Length; i++)
+                    {
+                        DbParameter para = cmd.CreateParameter();
+                        para.ParameterName = "@p" + i;
+                        para.Value = values[i] ?? DBNull.Value;
+                        cmd.Parameters.Add(para);
+                    }
+                    return cmd.ExecuteNonQuery();
+                }
+            }
+            catch (Exception ex)
+            {
+                ExceptionHandle.WriteToFile.WriteExceptionToFileAndUpload(ExceptionHandle.EnumErrorType.DatabaseError, sql + Environment.NewLine + ex.ToString());
+                return -1;
+            }
+            finally
+            {
+                ida.CloseServer();
+            }
         }
 
         /// <summary>
