@@ -3,6 +3,7 @@ using System.IO;
 using System.Windows.Forms;
 using System.Xml;
 using Common;
+using GlobalServer;
 
 namespace AutoTestMain
 {
@@ -17,7 +18,9 @@ namespace AutoTestMain
             Application.EnableVisualStyles();
             Application.SetCompatibleTextRenderingDefault(false);
             LoadSysConfig();
+            GBackServer.S().InitBackgroundServices();
             Application.Run(new AutoTestForm());
+            GBackServer.S().CloseBackgroundServer();
         }
 
         /// <summary>

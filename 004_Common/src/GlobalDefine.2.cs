@@ -432,7 +432,27 @@ namespace Common
         _treatyInComm,      /// 集中器协议
 		_treatyNL_YW,       /// NL_YW协议
 		_treatyDLMS, //DLMS协议(不使用，DLMS在上次灯光可控型中已经定义)
+        TD_GB_CLOSE,        /// 国网协议链路已关闭（终端退出登录）
         _treatyUnkown = 0xFF,
+    }
+
+    /// <summary>
+    /// 通道的通讯方式
+    /// </summary>
+    public enum CommunicationClent
+    {
+        CC_WIRE_LISTEN = 0,     //普通监听
+        CC_WIRE_SERVER = 1,     //监听，对端为服务器
+    }
+
+    /// <summary>
+    /// 平台0x69帧的报文类型（第8字节）
+    /// </summary>
+    public enum ePlatFormFrameType
+    {
+        MES_PLATFORM_ANSWER_POLLING = 0x73,     //轮询应答
+        MES_PLATFORM_SERVERINFOR = 0x74,        //服务器信息
+        MES_PLATFORM_ANSWER_POPUP_DATA = 0x75,  //透传命令数据
     }
 
     public enum RTUEXETASKSTATUS

@@ -30,7 +30,7 @@ namespace NetSocket
         public int m_nOldUse = 0;
         public int m_nCurUse = 0;
         public int m_nNumber = 0;
-        private TREATYDEFINE _TreatyType = TREATYDEFINE.TD_UNKNOWN;
+        private TREATYDEFINE _TreatyType = TREATYDEFINE._treatyUnkown;
 
         public TREATYDEFINE TreatyType
         {
@@ -295,11 +295,11 @@ namespace NetSocket
                     send[19] = 0x16;
 
                     if (dataHeartHandle != null)
-                        dataHeartHandle(pRecBuf, nLen, TRANTYPE.TRAN_RCVD);
+                        dataHeartHandle(pRecBuf, nLen, TRANTYPE._Tran_Heart_Receive);
 
                     SendData(send, 20);
                     if (dataHeartHandle != null)
-                        dataHeartHandle(pRecBuf, nLen, TRANTYPE.TRAN_SEND);
+                        dataHeartHandle(send, 20, TRANTYPE._Tran_Heart_Send);
                     if (pRecBuf[i + 16] == 2)
                     {
                         m_pServer.CloseClient(this);
