@@ -6,7 +6,7 @@ export MONO_IOMAP=all
 dotnet build AutoTest.slnx -v q -nologo
 gcc -shared -fPIC -o stubs/ptyserial.so stubs/ptyserial.c -ldl
 DB=$(mktemp -d)
-trap 'kill $UPLOAD; bash tests/servers.sh stop "$DB"; rm -rf "$DB"' EXIT
+trap 'kill $UPLOAD 2>/dev/null; bash tests/servers.sh stop "$DB" || true; rm -rf "$DB"' EXIT
 python3 stubs/UploadErrorService.py 18765 "$DB/uploads.txt" & UPLOAD=$!
 bash tests/servers.sh start "$DB"
 export AUTOTEST_UPLOADS="$DB/uploads.txt"

@@ -30,8 +30,9 @@ namespace Tests
             _socat = Ui.Run("socat", "pty,raw,echo=0,link=" + Port + " pty,raw,echo=0,link=" + other);
             Assert.True(TestPaths.WaitFor(() => File.Exists(Port) && File.Exists(other), 10000));
             _controller = Ui.Run("python3", "\"" + Path.Combine(TestPaths.Root, "stubs", "LampController.py") + "\" " + other + " 000000000001");
+            TestPaths.Database();
             Main = Ui.StartWindow(() => { Program.LoadSysConfig(); return new AutoTestForm(); });
-            Assert.True(TestPaths.WaitFor(() => Ui.On(Main, () => Ui.Field<TabControl>(Main, "tabCtrlMain").TabPages.Cast<TabPage>().Count(p => p.Controls.Count > 0)) == 7, 10000));
+            Assert.True(TestPaths.WaitFor(() => Ui.On(Main, () => Ui.Field<TabControl>(Main, "tabCtrlMain").TabPages.Cast<TabPage>().Count(p => p.Controls.Count > 0)) == 11, 10000));
             Ui.On(Main, () =>
             {
                 UCSystemChannel channel = Ui.Field<UCSystemChannel>(Panel<AppAutoSystemConfig>(), "_SystemChannel");
@@ -39,7 +40,9 @@ namespace Tests
                 cboPort.SelectedIndex = cboPort.Items.Cast<object>().Select(o => o.ToString()).ToList().IndexOf(Port);
                 Ui.Field<Button>(channel, "butOK").PerformClick();
             });
-            Assert.True(TestPaths.WaitFor(() => Messages().Contains("通道配置成功!"), 10000));
+            Assert.True(TestPaths.WaitFor(() => Ui.On(Main, () => Ui.Field<UCDataMSGShow>(MSGShowWindow.S(), "_DataMsg").Controls[0].Text).Contains("通道配置成功!"), 10000));
+            AppAutoBase.ShowMessageDelegate show = LampSServerManage.S()._onShowEvent;
+            LampSServerManage.S()._onShowEvent = (text, color, bold) => { lock (_shown) _shown.Add(text); show(text, color, bold); };
         }
 
         /// <summary>The embedded panel of type T, its page selected (call on the UI thread).</summary>
@@ -51,16 +54,21 @@ namespace Tests
             return (T)page.Controls[0];
         }
 
+        readonly System.Collections.Generic.List<string> _shown = new System.Collections.Generic.List<string>();
+
+        /// <summary>What the panels have shown in the message window since the channel opened.</summary>
         public string Messages()
         {
-            return Ui.On(Main, () => Ui.Field<UCDataMSGShow>(MSGShowWindow.S(), "_DataMsg").Controls[0].Text);
+            lock (_shown) return string.Join("\n", _shown);
         }
 
         public void Dispose()
         {
-            if (Main != null) Ui.On(Main, () => Main.Close());
             if (_controller != null) _controller.Kill();
             if (_socat != null) _socat.Kill();
+            LampSServerManage.S().CloseChannel();
+            // hidden, not disposed: under Mono a message box shown after the window is disposed never opens
+            if (Main != null && Main.IsHandleCreated) Ui.On(Main, () => Main.Hide());
         }
     }
 
@@ -174,7 +182,7 @@ namespace Tests
             LampSServerManage.S()._onShowEvent = (text, color, bold) => shown.Add(text);
             try
             {
-                AppAutoClock clock = new AppAutoClock();
+                AppAutoClock clock = Ui.OnUiThread(() => new AppAutoClock());
                 byte[] head = { 0x68, 1, 0, 0, 0, 0, 0, 0x68 };
                 clock.ExplainData(head.Concat(new byte[] { 0x91, 8, 0x34, 0x34, 0x33, 0x37, 0x36, 0x48, 0x45, 0x59, 0, 0x16 }).ToArray(), 20);
                 Assert.Equal("2026-12-15 星期三", Ui.Field<TextBox>(clock, "txtDataTime").Text);

@@ -26,16 +26,38 @@ namespace Tests
             owner.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(owner, args);
         }
 
-        /// <summary>Runs the window that makeForm builds on an STA thread with its own message loop.</summary>
+        static Control _uiThread;
+
+        /// <summary>
+        /// Builds and shows a window on the one UI thread of the test run (Mono's Windows Forms wants a single
+        /// message loop), started on first use.
+        /// </summary>
         public static Form StartWindow(Func<Form> makeForm)
         {
-            Form form = null;
-            Thread ui = new Thread(() => { form = makeForm(); Application.Run(form); });
-            ui.SetApartmentState(ApartmentState.STA);
-            ui.IsBackground = true;
-            ui.Start();
-            TestPaths.WaitFor(() => form != null && form.IsHandleCreated && form.Visible, 30000);
-            return form;
+            return OnUiThread(() => { Form form = makeForm(); form.Show(); form.Activate(); return form; });
+        }
+
+        public static T OnUiThread<T>(Func<T> func)
+        {
+            lock (typeof(Ui))
+            {
+                if (_uiThread == null)
+                {
+                    ManualResetEvent ready = new ManualResetEvent(false);
+                    Thread ui = new Thread(() =>
+                    {
+                        _uiThread = new Control();
+                        _uiThread.CreateControl();
+                        ready.Set();
+                        Application.Run();
+                    });
+                    ui.SetApartmentState(ApartmentState.STA);
+                    ui.IsBackground = true;
+                    ui.Start();
+                    ready.WaitOne();
+                }
+            }
+            return On(_uiThread, func);
         }
 
         public static Form[] OpenForms()
@@ -59,13 +81,20 @@ namespace Tests
             bool shown = false;
             Thread closer = new Thread(() =>
             {
+                Func<Form> findBox = () => OpenForms().FirstOrDefault(f => f.GetType().Name.Contains("MessageBox") && f.Visible && f.IsHandleCreated);
                 Form box = null;
-                if (shown = TestPaths.WaitFor(() => (box = OpenForms().FirstOrDefault(f => f.GetType().Name.Contains("MessageBox") && f.Visible)) != null, 10000))
-                    box.Invoke((Action)(() => { box.DialogResult = DialogResult.OK; box.Close(); }));
+                shown = TestPaths.WaitFor(() => (box = findBox()) != null, 10000);
+                // answered only once its modal loop runs; answered too early, the loop would start on a closed box
+                while (box != null && !box.IsDisposed)
+                {
+                    Thread.Sleep(300);
+                    try { box.BeginInvoke((Action)(() => box.DialogResult = DialogResult.OK)); } catch (InvalidOperationException) { }
+                    box = findBox();
+                }
             });
             closer.IsBackground = true;
             closer.Start();
-            if (owner == null) action(); else owner.Invoke(action);
+            if (owner == null) OnUiThread(() => { action(); return 0; }); else owner.Invoke(action);
             closer.Join(15000);
             return shown;
         }

@@ -111,6 +111,10 @@ namespace AutoTestMain
             Add_TabPage(tabCtrlMain, CMutilLanugae.S().GetTranslateNameByChinese("控制"), new AppLineControl());
             Add_TabPage(tabCtrlMain, CMutilLanugae.S().GetTranslateNameByChinese("修改密码"), new AppLinePassWord());
             Add_TabPage(tabCtrlMain, CMutilLanugae.S().GetTranslateNameByChinese("恢复出厂设置"), new AppLampRestart());
+            Add_TabPage(tabCtrlMain, CMutilLanugae.S().GetTranslateNameByChinese("通道参数"), new BFChanParaList());
+            Add_TabPage(tabCtrlMain, CMutilLanugae.S().GetTranslateNameByChinese("终端参数"), new BFRtuParaList());
+            Add_TabPage(tabCtrlMain, CMutilLanugae.S().GetTranslateNameByChinese("表台终端"), new BFAutoTestRtuParaList());
+            Add_TabPage(tabCtrlMain, CMutilLanugae.S().GetTranslateNameByChinese("采集方案"), new BFSchemeList());
             tabCtrlMain.SelectedIndexChanged += new EventHandler(tabCtrlMain_SelectedIndexChanged);
             tabCtrlMain.SelectTab(0);
             tabCtrlMain_SelectedIndexChanged(tabCtrlMain, EventArgs.Empty);

@@ -233,6 +233,15 @@ namespace AppBasicForm
                 }
             }
             cboChannel.SelectedIndex = nRows;
+            DataRow rtuRow = DataDealCache.CCacheServer.GetObjectRecordRow("Co_Para_Rtu", "RtuID", _nRtuID);
+            for (nRows = 0; rtuRow != null && nRows < cboReadScheme.Items.Count; nRows++)
+            {
+                if (((Common.ComboBoxItem)cboReadScheme.Items[nRows]).Value.ToString() == rtuRow["ReadschemeID"].ToString())
+                {
+                    cboReadScheme.SelectedIndex = nRows;
+                    break;
+                }
+            }
             txtBoxCreateTime.Text = dr.Cells[6].Value.ToString();
 
         }
@@ -300,9 +309,7 @@ namespace AppBasicForm
             nID = -1;
             int nStatus = 0;
             int rows = dataGridView1.Rows.Add();
-            // The new id is the grid row count after the blank row is added. For example, with 3
-            // listed terminals the add makes 4 rows, so nID is 4.
-            nID = dataGridView1.Rows.Count + 1;
+            nID = DataDealCache.CCacheServer.GetMaxKeyID("Co_Para_Rtu", "RtuID") + 1;
             dataGridView1.Rows[rows].Cells[nCols].Value = nID;
             dataGridView1.Rows[rows].Cells[nCols++].Tag = nID;
 
@@ -359,15 +366,16 @@ namespace AppBasicForm
             if (DialogResult.OK !=
                 MessageBox.Show("确定删除该终端记录吗?", "删除提示", MessageBoxButtons.OKCancel))
                 return;
-            if (dataGridView1.CurrentRow.Index >= 0)
-            {
-                // The grid row is removed before the cache records are deleted.
-                dataGridView1.Rows.RemoveAt(dataGridView1.CurrentRow.Index);
-            }
             //从数据库中删除
             DataDealCache.CCacheServer.DeleteRecordFromTable("Co_Para_Rtu", "RtuID", _nRtuID);
             // Deleting a terminal also removes every Co_Para_Point record carrying its RtuID.
             DataDealCache.CCacheServer.DeleteRecordFromTable("Co_Para_Point", "RtuID", _nRtuID);
+            // The grid row is removed after the records, since removing it moves _nRtuID to the
+            // next row.
+            if (dataGridView1.CurrentRow.Index >= 0)
+            {
+                dataGridView1.Rows.RemoveAt(dataGridView1.CurrentRow.Index);
+            }
 
         }
         //修改

@@ -442,10 +442,8 @@ namespace AppBasicForm
             int nCurSel = 0;
             //添加到序号
             int nInd;
-            // The row is added before the key is computed, so the count already includes it.
             nInd = dataGridView1.Rows.Add();
-            // With 3 existing rows the count is 4 after the add, giving key 5.
-            nID = dataGridView1.Rows.Count + 1;
+            nID = DataDealCache.CCacheServer.GetMaxKeyID("Def_Channel", "ChannelID") + 1;
             dataGridView1.Rows[nInd].Cells[n].Value = nID;
             dataGridView1.Rows[nInd].Cells[n++].Tag = 1;
             // The true argument marks ChannelID as the key field for the store.

@@ -119,8 +119,6 @@ namespace AppBasicForm
 
                     dataGridView1.Rows[nRowNo].Cells["编码"].Value = Convert.ToInt32(dt.Rows[i]["RtuID"].ToString());
                     rowNo = Convert.ToInt32(dt.Rows[i]["RtuID"].ToString());
-                    // Flag 0 means the row is unchanged, so save skips it.
-                    dataGridView1.Rows[nRowNo].Cells["编码"].Tag = 0;
                     dataGridView1.Rows[nRowNo].Cells["设备名称"].Value = dt.Rows[i]["RtuName"].ToString();
 
                     // Only "1" shows the second mark; any other stored value shows the first.
@@ -132,6 +130,11 @@ namespace AppBasicForm
                     dataGridView1.Rows[nRowNo].Cells["设备地址"].Value = dt.Rows[i]["RtuAddress"].ToString();
                     dataGridView1.Rows[nRowNo].Cells["密码"].Value = dt.Rows[i]["HighPwd"].ToString();
                     dataGridView1.Rows[nRowNo].Cells["所属通道"].Value =GetChannelNameByID(dt.Rows[i]["Channel1"].ToString());
+                    dataGridView1.Rows[nRowNo].Cells["所属通道"].Tag = GlobalBaseFun.StringToIntValue(dt.Rows[i]["Channel1"].ToString());
+                    dataGridView1.Rows[nRowNo].Cells["抄读方案"].Tag = GlobalBaseFun.StringToIntValue(dt.Rows[i]["ReadschemeID"].ToString());
+                    // Flag 0 means the row is unchanged, so save skips it; set last, since each
+                    // value filled in above marks the row 3.
+                    dataGridView1.Rows[nRowNo].Cells["编码"].Tag = 0;
                 }
             }
         }
@@ -245,6 +248,7 @@ namespace AppBasicForm
             dataGridView1.Rows[nRowNo].Cells["编码"].Value = nMaxID;
             // The flag is set after Value, since a value change marks the current row 3.
             dataGridView1.Rows[nRowNo].Cells["编码"].Tag = 1;
+            dataGridView1.Rows[nRowNo].Cells["抄读方案"].Tag = 0;
         }
 
         private void btnDel_Click(object sender, EventArgs e)
@@ -377,7 +381,7 @@ namespace AppBasicForm
 
         private void dataGridView1_CellValueChanged(object sender, DataGridViewCellEventArgs e)
         {
-            DataGridViewRow row = dataGridView1.CurrentRow;
+            DataGridViewRow row = dataGridView1.Rows[e.RowIndex];
             //改变Tag
             row.Cells["编码"].Tag = 3;
         }

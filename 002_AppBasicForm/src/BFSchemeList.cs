@@ -203,9 +203,7 @@ namespace AppBasicForm
             int m = 0;
             int nSchemeID = -1;
 
-            // Rows.Count already includes the row just added. For example, with 3 schemes the new
-            // row makes the count 4 and the ID becomes 5.
-            nSchemeID = dataGridView1.Rows.Count + 1;
+            nSchemeID = CCacheServer.GetMaxKeyID("Def_CollectScheme", "CollectSchemeID") + 1;
             dataGridView1.Rows[k].Cells[m].Value = nSchemeID;
             // The cell tag 1 marks a row created locally. Loaded rows carry their scheme ID in
             // this tag instead.
@@ -213,6 +211,8 @@ namespace AppBasicForm
             dataGridView1.Rows[k].Cells[m++].Value = "新增方案";
             dataGridView1.Rows[k].Cells[m++].Value = "2012-01-01 00:00:00";
             dataGridView1.Rows[k].Cells[m++].Value = System.DateTime.Now.ToString();
+            // The new scheme becomes the current row, so the editor and _nSchemeID follow it.
+            dataGridView1.CurrentCell = dataGridView1.Rows[k].Cells[1];
             RefreshControlBySelectGrid();
 
             txtName.SelectAll();
@@ -261,7 +261,7 @@ namespace AppBasicForm
             {
                 string str = err.ToString();
             }
-            dateTimePicker1.Text = dt.ToString();
+            dateTimePicker1.Value = dt;
             // Rows are removed from the bottom up so the indices of rows not yet visited stay
             // valid. The delete button tagged with the same index is removed as well, so no button
             // is left pointing at a row that is gone.

@@ -1,0 +1,202 @@
+using System;
+using System.Data;
+using System.Linq;
+using System.Windows.Forms;
+using AppBasicForm;
+using Common;
+using DataDealCache;
+using DBAccessLogic;
+using JFBottomDLL;
+using Xunit;
+
+namespace Tests
+{
+    /// <summary>The parameter forms, each in its own window, driven through their buttons on the run's dbICM.db.</summary>
+    public class ParameterFormTests
+    {
+        public ParameterFormTests() { TestPaths.Database(); }
+
+        static string Unique(string prefix) { return prefix + Guid.NewGuid().ToString("N").Substring(0, 6); }
+
+        static DataTable Rows(string sql) { return DBOperate.GetTable(sql); }
+
+        static int MaxKey(string table, string key) { return Convert.ToInt32(Rows("select ifnull(max(" + key + "), 0) from " + table).Rows[0][0]); }
+
+        /// <summary>Adds a record through the cache with a key past the largest, leaving a gap in the keys.</summary>
+        static int AddWithGap(string table, string key, string nameCol, string name, params string[] zeroCols)
+        {
+            int id = MaxKey(table, key) + 5;
+            CSaveDataInDB save = new CSaveDataInDB(table);
+            save.AddIntValueInList(key, id, true);
+            save.AddTextValueInList(nameCol, name);
+            foreach (string col in zeroCols) save.AddIntValueInList(col, 0);
+            CCacheServer.UpdateRecordInParaTable(save);
+            return id;
+        }
+
+        static void Select(DataGridView grid, Func<DataGridViewRow, bool> which)
+        {
+            DataGridViewRow row = grid.Rows.Cast<DataGridViewRow>().First(which);
+            grid.ClearSelection();
+            grid.CurrentCell = row.Cells[1];
+            row.Selected = true;
+        }
+
+        [Fact]
+        public void ChannelAddModifyDelete()
+        {
+            AddWithGap("Def_Channel", "ChannelID", "Descript", Unique("gap-"), "Status", "ChannelType", "PortType", "CSBit", "BaudRate", "DataBit", "StopBit", "AppType", "MeterNo");
+            int expected = MaxKey("Def_Channel", "ChannelID") + 1;
+            string name = Unique("chan-");
+            Form form = Ui.StartWindow(() => new BFChanParaList());
+            try
+            {
+                Ui.On(form, () =>
+                {
+                    Ui.Field<TextBox>(form, "txtName").Text = name;
+                    Ui.Field<TextBox>(form, "txtIODesic").Text = "/dev/ttyS90";
+                    Ui.Field<ComboBox>(form, "cboAppType").SelectedIndex = 2;
+                    Ui.Field<Button>(form, "btnAdd").PerformClick();
+                });
+                Assert.Equal(name, Rows("select Descript from Def_Channel where ChannelID = " + expected).Rows[0][0].ToString());
+                Assert.Single(Rows("select * from Co_Para_Rtu where Channel1 = " + expected + " and RtuAddress = '99999999'").Rows);
+
+                DataGridView grid = Ui.Field<DataGridView>(form, "dataGridView1");
+                Ui.On(form, () =>
+                {
+                    Select(grid, r => name.Equals(r.Cells[1].Value));
+                    Ui.Field<TextBox>(form, "txtName").Text = name + "-2";
+                    Ui.Field<Button>(form, "btnModify").PerformClick();
+                });
+                Assert.Equal(name + "-2", Rows("select Descript from Def_Channel where ChannelID = " + expected).Rows[0][0].ToString());
+
+                Ui.On(form, () => Select(grid, r => (name + "-2").Equals(r.Cells[1].Value)));
+                Ui.AnswerMessageBox(form, () => Ui.Field<Button>(form, "btnDel").PerformClick());
+                Assert.Empty(Rows("select * from Def_Channel where ChannelID = " + expected).Rows);
+            }
+            finally { Ui.On(form, () => form.Hide()); }   // not disposed: under Mono a disposed form frees fonts that later windows share
+        }
+
+        [Fact]
+        public void TerminalAddEditSaveDelete()
+        {
+            AddWithGap("Co_Para_Rtu", "RtuID", "RtuName", Unique("gap-"));
+            int expected = MaxKey("Co_Para_Rtu", "RtuID") + 1;
+            string name = Unique("rtu-");
+            Form form = Ui.StartWindow(() => new BFRtuParaList());
+            try
+            {
+                DataGridView grid = Ui.Field<DataGridView>(form, "dataGridView1");
+                Ui.On(form, () =>
+                {
+                    Ui.Field<Button>(form, "btnAdd").PerformClick();
+                    DataGridViewRow row = grid.Rows[grid.RowCount - 1];
+                    row.Cells["设备名称"].Value = name;
+                    row.Cells["设备地址"].Value = "20240001";
+                    row.Cells["密码"].Value = "000000";
+                    grid.CurrentCell = row.Cells["所属通道"];
+                    ComboBox channels = Ui.Field<ComboBox>(form, "cbo_ChanList");
+                    channels.SelectedIndex = channels.Items.Count - 1;
+                    Ui.Call(form, "cbo_SelectedIndexChanged", channels, EventArgs.Empty);
+                    Ui.Field<Button>(form, "btnSave").PerformClick();
+                });
+                DataRow saved = Rows("select RtuName, RtuAddress, Channel1 from Co_Para_Rtu where RtuID = " + expected).Rows[0];
+                Assert.Equal(name, saved[0].ToString());
+                Assert.Equal("20240001", saved[1].ToString());
+
+                Ui.On(form, () =>
+                {
+                    grid.Rows.Cast<DataGridViewRow>().First(r => expected.Equals(r.Cells["编码"].Value)).Cells["设备名称"].Value = name + "-2";
+                    Ui.Field<Button>(form, "btnSave").PerformClick();
+                });
+                Assert.Equal(name + "-2", Rows("select RtuName from Co_Para_Rtu where RtuID = " + expected).Rows[0][0].ToString());
+
+                Ui.On(form, () => grid.CurrentCell = grid.Rows.Cast<DataGridViewRow>().First(r => expected.Equals(r.Cells["编码"].Value)).Cells["设备名称"]);
+                Ui.AnswerMessageBox(form, () => Ui.Field<Button>(form, "btnDel").PerformClick());
+                Ui.On(form, () => Ui.Field<Button>(form, "btnSave").PerformClick());
+                Assert.Empty(Rows("select * from Co_Para_Rtu where RtuID = " + expected).Rows);
+            }
+            finally { Ui.On(form, () => form.Hide()); }   // not disposed: under Mono a disposed form frees fonts that later windows share
+        }
+
+        [Fact]
+        public void AutoTestTerminalsWithSchemes()
+        {
+            AddWithGap("Co_Para_Rtu", "RtuID", "RtuName", Unique("gap-"));
+            int firstScheme = AddWithGap("Def_CollectScheme", "CollectSchemeID", "Descript", Unique("s1-"));
+            int secondScheme = AddWithGap("Def_CollectScheme", "CollectSchemeID", "Descript", Unique("s2-"));
+            string a = Unique("at-"), b = Unique("at-");
+            Form form = Ui.StartWindow(() => new BFAutoTestRtuParaList());
+            try
+            {
+                ComboBox schemes = Ui.Field<ComboBox>(form, "cboReadScheme");
+                Action<string, string, int> add = (name, address, scheme) =>
+                {
+                    Ui.Field<TextBox>(form, "txtBoxName").Text = name;
+                    Ui.Field<TextBox>(form, "txtBoxRtuAddress").Text = address;
+                    schemes.SelectedIndex = schemes.Items.Cast<ComboBoxItem>().ToList().FindIndex(i => (int)i.Value == scheme);
+                    Ui.Field<Button>(form, "btnAdd").PerformClick();
+                };
+                Assert.True(Ui.AnswerMessageBox(form, () => add(a, "1234567", secondScheme)));
+                Assert.Empty(Rows("select * from Co_Para_Rtu where RtuName = '" + a + "'").Rows);
+
+                int expected = MaxKey("Co_Para_Rtu", "RtuID") + 1;
+                Ui.On(form, () => add(a, "12345678", secondScheme));
+                Ui.On(form, () => add(b, "87654321", firstScheme));
+                Assert.Equal(secondScheme.ToString(), Rows("select ReadschemeID from Co_Para_Rtu where RtuID = " + expected + " and RtuName = '" + a + "'").Rows[0][0].ToString());
+
+                DataGridView grid = Ui.Field<DataGridView>(form, "dataGridView1");
+                Ui.On(form, () =>
+                {
+                    Select(grid, r => a.Equals(r.Cells[1].Value));
+                    Ui.Field<Button>(form, "btnModify").PerformClick();
+                });
+                Assert.Equal(secondScheme.ToString(), Rows("select ReadschemeID from Co_Para_Rtu where RtuName = '" + a + "'").Rows[0][0].ToString());
+
+                Ui.On(form, () => Select(grid, r => a.Equals(r.Cells[1].Value)));
+                Ui.AnswerMessageBox(form, () => Ui.Field<Button>(form, "btnDel").PerformClick());
+                Assert.Empty(Rows("select * from Co_Para_Rtu where RtuName = '" + a + "'").Rows);
+                Assert.Single(Rows("select * from Co_Para_Rtu where RtuName = '" + b + "'").Rows);
+            }
+            finally { Ui.On(form, () => form.Hide()); }   // not disposed: under Mono a disposed form frees fonts that later windows share
+        }
+
+        [Fact]
+        public void SchemeWithTwoItems()
+        {
+            string old = Unique("old-");
+            int oldID = AddWithGap("Def_CollectScheme", "CollectSchemeID", "Descript", old);
+            int expected = oldID + 1;
+            string name = Unique("sch-");
+            Form form = Ui.StartWindow(() => new BFSchemeList());
+            try
+            {
+                DataGridView items = Ui.Field<DataGridView>(form, "dataGridView2");
+                Ui.On(form, () =>
+                {
+                    Select(Ui.Field<DataGridView>(form, "dataGridView1"), r => old.Equals(r.Cells[1].Value));
+                    Ui.Field<Button>(form, "btnAdd").PerformClick();
+                    Ui.Field<TextBox>(form, "txtName").Text = name;
+                    foreach (int type in new[] { 1, 2 })
+                    {
+                        int r = items.Rows.Add();
+                        items.Rows[r].Cells[0].Value = "item" + type;
+                        items.Rows[r].Cells[0].Tag = type;
+                        items.Rows[r].Cells[1].Value = 15;
+                        items.Rows[r].Cells[2].Value = 3;
+                    }
+                    Ui.Field<Button>(form, "btnModifySave").PerformClick();
+                });
+                Assert.Equal(name, Rows("select Descript from Def_CollectScheme where CollectSchemeID = " + expected).Rows[0][0].ToString());
+                Assert.Equal(old, Rows("select Descript from Def_CollectScheme where CollectSchemeID = " + oldID).Rows[0][0].ToString());
+                Assert.Equal(2, Rows("select * from Def_CollectSchemeDetail where CollectSchemeID = " + expected).Rows.Count);
+
+                Ui.On(form, () => Ui.Call(form, "RefreshControlBySelectGrid"));
+                Button remove = Ui.On(form, () => items.Controls.OfType<Button>().First(btn => 0.Equals(btn.Tag)));
+                Ui.AnswerMessageBox(form, () => remove.PerformClick());
+                Assert.Equal("2", Rows("select DataType from Def_CollectSchemeDetail where CollectSchemeID = " + expected).Rows.Cast<DataRow>().Single()[0].ToString());
+            }
+            finally { Ui.On(form, () => form.Hide()); }   // not disposed: under Mono a disposed form frees fonts that later windows share
+        }
+    }
+}
