@@ -229,9 +229,10 @@ namespace AppBasicForm
         }
         private void RefreshControlBySelectGrid()
         {
-            // The refresh returns early when the grid is empty or any cell of the current row is
+            // The refresh returns early when the grid is empty, has no current row yet (Mono raises
+            // SelectionChanged while the form is being embedded) or any cell of the current row is
             // still null, for example while a row is being filled in.
-            if (dataGridView1.Rows.Count < 1) return;
+            if (dataGridView1.Rows.Count < 1 || dataGridView1.CurrentRow == null) return;
             DataGridViewRow dataGrid = dataGridView1.CurrentRow;
             bool isHavNull = false;
             int i = 0;
