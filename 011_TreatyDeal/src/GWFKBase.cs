@@ -7,6 +7,8 @@
 #endregion 文件说明
 
 using System;
+using System.Collections.Generic;
+using Common;
 
 namespace TreatyDeal
 {
@@ -142,6 +144,87 @@ namespace TreatyDeal
         /// <summary>
         /// Writes four bytes from nSartIndex, so the caller's array must have room for them.
         /// </summary>
+        /// <summary>
+        /// 数据单元的格式（键为AFN&lt;&lt;16|DI）：正数为一个该字节数的字段，-1为费率数M（1字节），
+        /// 其他负数为M+1个该字节数的字段
+        /// </summary>
+        private static readonly Dictionary<int, int[]> _DILayouts = new Dictionary<int, int[]>
+        {
+            //一类数据：终端抄表时间、费率数M、各费率电能示值/最大需量及发生时间
+            { 0x0C0401, new int[] { 5, -1, -5, -4, -4, -4 } },
+            { 0x0C0402, new int[] { 5, -1, -5, -4, -4, -4 } },
+            { 0x0C0404, new int[] { 5, -1, -3, -4, -3, -4 } },
+            { 0x0C0408, new int[] { 5, -1, -3, -4, -3, -4 } },
+            //一类数据：抄表时间、总及分相有功/无功功率、功率因数、电压、电流、零序电流
+            { 0x0C0301, new int[] { 5, 3, 3, 3, 3, 3, 3, 3, 3, 2, 2, 2, 2, 2, 2, 2, 3, 3, 3, 3 } },
+            //二类数据：日冻结（日月年）/月冻结（月年）时标、抄表时间、费率数M、各费率示值/最大需量及发生时间
+            { 0x0D0001, new int[] { 3, 5, -1, -5, -4, -4, -4 } },
+            { 0x0D0002, new int[] { 3, 5, -1, -5, -4, -4, -4 } },
+            { 0x0D0004, new int[] { 3, 5, -1, -3, -4, -3, -4 } },
+            { 0x0D0008, new int[] { 3, 5, -1, -3, -4, -3, -4 } },
+            { 0x0D0201, new int[] { 2, 5, -1, -5, -4, -4, -4 } },
+            { 0x0D0202, new int[] { 2, 5, -1, -5, -4, -4, -4 } },
+            { 0x0D0204, new int[] { 2, 5, -1, -3, -4, -3, -4 } },
+            { 0x0D0208, new int[] { 2, 5, -1, -3, -4, -3, -4 } },
+            //二类数据：日/月冻结时标、总及分相最大有功功率及发生时间、有功功率为零时间
+            { 0x0D0301, new int[] { 3, 3, 3, 3, 3, 3, 3, 3, 3, 2, 2, 2, 2 } },
+            { 0x0D0401, new int[] { 2, 3, 3, 3, 3, 3, 3, 3, 3, 2, 2, 2, 2 } },
+            //二类数据：日/月冻结时标、总及分相最大需量及发生时间
+            { 0x0D0302, new int[] { 3, 3, 3, 3, 3, 3, 3, 3, 3 } },
+            { 0x0D0402, new int[] { 2, 3, 3, 3, 3, 3, 3, 3, 3 } },
+        };
+
+        /// <summary>
+        /// 解析数据标识DI(DT2&lt;&lt;8|DT1)从pData[pos]开始的数据单元，每个字段一个数据项（0xEE为无效），
+        /// nLen返回用掉的字节数；不认识的标识或数据不足返回false
+        /// </summary>
+        public static bool GetDIValue(ushort DI, byte[] pData, int pos, ref List<CDataItem> list, ref int nLen, byte pnNum)
+        {
+            if (pData == null || pData.Length < 13)
+                return false;
+            int nAFN = pData[12];
+            int nEnd = Math.Min(pData.Length, 6 + ((pData[1] + pData[2] * 256) >> 2));
+            int nStart = pos;
+            int nTariff = 0;
+            int[] layout;
+            if (nAFN == 0x0C && (DI == 0xD10 || DI == 0xD20 || DI == 0xD40 || DI == 0xD80))
+            {
+                //小时冻结：时标Td_h（时、冻结密度），每个冻结点4字节
+                int nNum = 0, nMinutes = 0;
+                if (pos + 2 > nEnd || !GetDensityNum2009(pData[pos + 1], ref nNum, ref nMinutes))
+                    return false;
+                layout = new int[nNum + 1];
+                for (int i = 0; i <= nNum; i++)
+                    layout[i] = i == 0 ? 2 : 4;
+            }
+            else if (!_DILayouts.TryGetValue(nAFN << 16 | DI, out layout))
+                return false;
+
+            foreach (int nField in layout)
+            {
+                int nCount = nField < -1 ? nTariff + 1 : 1;
+                int nSize = nField == -1 ? 1 : Math.Abs(nField);
+                for (int i = 0; i < nCount; i++)
+                {
+                    if (pos + nSize > nEnd)
+                        return false;
+                    CDataItem item = new CDataItem();
+                    item.m_DI = DI;
+                    item.m_ByteNum = nSize;
+                    Array.Copy(pData, pos, item.m_ByteValue, 0, nSize);
+                    item.m_Valid = false;
+                    for (int k = 0; k < nSize; k++)
+                        item.m_Valid |= pData[pos + k] != 0xEE;
+                    if (nField == -1)
+                        item.m_LValue = nTariff = pData[pos];
+                    list.Add(item);
+                    pos += nSize;
+                }
+            }
+            nLen = pos - nStart;
+            return true;
+        }
+
         public static bool SetDIItem(ushort pn, ushort Fn, ref byte[] pData, int nSartIndex, ref ushort len)
         {
             len = 4;

@@ -95,37 +95,37 @@ namespace TreatyDeal
             pBuf[nPos] = 0x00;
             nPos++;
             //数据单元标识
-            pBuf[nPos] = GlobalBaseFun.HIBYTE(GlobalBaseFun.HIWORD(Di1));
-            nPos++;
             pBuf[nPos] = GlobalBaseFun.LOBYTE(GlobalBaseFun.HIWORD(Di1));
             nPos++;
-            pBuf[nPos] = GlobalBaseFun.HIBYTE(GlobalBaseFun.LOWORD(Di1));
+            pBuf[nPos] = GlobalBaseFun.HIBYTE(GlobalBaseFun.HIWORD(Di1));
             nPos++;
             pBuf[nPos] = GlobalBaseFun.LOBYTE(GlobalBaseFun.LOWORD(Di1));
             nPos++;
-            pBuf[nPos] = GlobalBaseFun.HIBYTE(GlobalBaseFun.HIWORD(Di2));
+            pBuf[nPos] = GlobalBaseFun.HIBYTE(GlobalBaseFun.LOWORD(Di1));
             nPos++;
             pBuf[nPos] = GlobalBaseFun.LOBYTE(GlobalBaseFun.HIWORD(Di2));
             nPos++;
-            pBuf[nPos] = GlobalBaseFun.HIBYTE(GlobalBaseFun.LOWORD(Di2));
+            pBuf[nPos] = GlobalBaseFun.HIBYTE(GlobalBaseFun.HIWORD(Di2));
             nPos++;
             pBuf[nPos] = GlobalBaseFun.LOBYTE(GlobalBaseFun.LOWORD(Di2));
             nPos++;
-            pBuf[nPos] = GlobalBaseFun.HIBYTE(GlobalBaseFun.HIWORD(Di3));
+            pBuf[nPos] = GlobalBaseFun.HIBYTE(GlobalBaseFun.LOWORD(Di2));
             nPos++;
             pBuf[nPos] = GlobalBaseFun.LOBYTE(GlobalBaseFun.HIWORD(Di3));
             nPos++;
-            pBuf[nPos] = GlobalBaseFun.HIBYTE(GlobalBaseFun.LOWORD(Di3));
+            pBuf[nPos] = GlobalBaseFun.HIBYTE(GlobalBaseFun.HIWORD(Di3));
             nPos++;
             pBuf[nPos] = GlobalBaseFun.LOBYTE(GlobalBaseFun.LOWORD(Di3));
             nPos++;
-            pBuf[nPos] = GlobalBaseFun.HIBYTE(GlobalBaseFun.HIWORD(Di4));
+            pBuf[nPos] = GlobalBaseFun.HIBYTE(GlobalBaseFun.LOWORD(Di3));
             nPos++;
             pBuf[nPos] = GlobalBaseFun.LOBYTE(GlobalBaseFun.HIWORD(Di4));
             nPos++;
-            pBuf[nPos] = GlobalBaseFun.HIBYTE(GlobalBaseFun.LOWORD(Di4));
+            pBuf[nPos] = GlobalBaseFun.HIBYTE(GlobalBaseFun.HIWORD(Di4));
             nPos++;
             pBuf[nPos] = GlobalBaseFun.LOBYTE(GlobalBaseFun.LOWORD(Di4));
+            nPos++;
+            pBuf[nPos] = GlobalBaseFun.HIBYTE(GlobalBaseFun.LOWORD(Di4));
             nPos++;
 
             //组报文

@@ -13,7 +13,7 @@ namespace TreatyDeal
         public override void ExplainData(int nRtuID, byte[] DataBuf, int nLength,
                     ref int ReadContinue, ref DateTime nextTime, ref int nNextMeterIndex)
         {
-            byte DI = DataBuf[8]; //数据标识
+            byte DI = DataBuf[12]; //应用层功能码AFN
 
             //解析相关数据
 
@@ -91,7 +91,7 @@ namespace TreatyDeal
                     return;
 
                 if (valueLst.Count > 0)
-                    SaveClassTwoDataItem(nRtuID, tPn, pData, pos, valueLst, 1);
+                    SaveClassTwoDataItem(nRtuID, tPn, pData.Skip(pos).Take(nLen).ToArray(), nLen, valueLst, 1);
 
                 pos += nLen;
             }
@@ -793,7 +793,29 @@ namespace TreatyDeal
         void SaveOneDataForClassTwo(int nRtuID, byte Type, byte TnCode, DateTime SysTm, DateTime occurTime,
            CDataItem oneData, int SourceType, byte GLType = 0, byte FLType = 0, byte DataType = 1)
         {
+            //电量类型GLType对应的列：0正向有功 1反向有功 2正向无功 3反向无功，FLType为费率（0为总）
+            string[] strEnergyCols = new string[] { "ImportEnergy", "ExportEnergy", "ImportVarEnergy", "ExportVarEnergy" };
+            byte[] v = oneData.m_ByteValue;
+            if (GLType >= strEnergyCols.Length || (oneData.m_ByteNum != 4 && oneData.m_ByteNum != 5))
+                return;
+            for (int l = 0; l < oneData.m_ByteNum; l++)
+            {
+                if ((v[l] & 0x0F) > 9 || (v[l] >> 4) > 9)
+                    return;
+            }
+            //示值：5字节为XXXXXX.XXXX，4字节为XXXXXX.XX
+            string strF = oneData.m_ByteNum == 5
+                ? string.Format("{0:X2}{1:X2}{2:X2}.{3:X2}{4:X2}", v[4], v[3], v[2], v[1], v[0])
+                : string.Format("{0:X2}{1:X2}{2:X2}.{3:X2}", v[3], v[2], v[1], v[0]);
 
+            CSaveDataInDB sqldbPower = new CSaveDataInDB();
+            sqldbPower.TableName = string.Format("Co_Data_Raw{0}{1:D2}", occurTime.Year, occurTime.Month);
+            sqldbPower.AddGetKeyByExcSQL("PointID", string.Format("select PointID from Co_Para_Point where RtuID ={0} and MeterIndex={1} ", nRtuID, TnCode - 1));
+            sqldbPower.AddTextValueInList("CollectTime", string.Format("{0}-{1:D2}-{2:D2} {3:D2}:{4:D2}:00",
+                occurTime.Year, occurTime.Month, occurTime.Day, occurTime.Hour, occurTime.Minute), true);
+            sqldbPower.AddIntValueInList("Tariff", FLType, true);
+            sqldbPower.AddFloatValueInList(strEnergyCols[GLType], float.Parse(strF, System.Globalization.CultureInfo.InvariantCulture));
+            saveDataEvent(sqldbPower);
         }
 
         void MoveNextTime(ref DateTime ST, byte Density)
@@ -836,6 +858,26 @@ namespace TreatyDeal
                 j++;
 
                 if (!oneData.m_Valid) continue;
+
+                //小时冻结的数据单元以时标Td_h开始，没有抄表时间
+                if (oneData.m_DI == 0xD10 || oneData.m_DI == 0xD20 || oneData.m_DI == 0xD40 || oneData.m_DI == 0xD80)
+                {
+                    int iDay = 0;
+                    if (oneData.m_DI == 0xD10) iDay = 0;
+                    else if (oneData.m_DI == 0xD20) iDay = 1;
+                    else if (oneData.m_DI == 0xD40) iDay = 2;
+                    else if (oneData.m_DI == 0xD80) iDay = 3;
+                    List<CDataItem> tempValueList = new List<CDataItem>();
+                    int valueNum = valueLst.Count;
+                    for (int jj = 0; jj < valueLst.Count; jj++)
+                    {
+                        oneData = valueLst[jj];
+                        tempValueList.Add(oneData);
+                        j++;
+                    }
+                    SaveHourFrozenDataForClassOne(nRtuID, TnCode, tempValueList, iDay);
+                    continue;
+                }
 
                 m_min = GlobalBaseFun.GetByteFromBCD(oneData.m_ByteValue[0]);
                 m_hour = GlobalBaseFun.GetByteFromBCD(oneData.m_ByteValue[1]);
@@ -893,26 +935,6 @@ namespace TreatyDeal
                     }
                 }
 
-                if (oneData.m_DI == 0x802)
-                {
-                    if (oneData.m_DI == 0xD10 || oneData.m_DI == 0xD20 || oneData.m_DI == 0xD40 || oneData.m_DI == 0xD80)
-                    {
-                        int iDay = 0;
-                        if (oneData.m_DI == 0xD10) iDay = 0;
-                        else if (oneData.m_DI == 0xD20) iDay = 1;
-                        else if (oneData.m_DI == 0xD40) iDay = 2;
-                        else if (oneData.m_DI == 0xD80) iDay = 3;
-                        List<CDataItem> tempValueList = new List<CDataItem>();
-                        int valueNum = valueLst.Count;
-                        for (int jj = 0; jj < valueLst.Count; jj++)
-                        {
-                            oneData = valueLst[jj];
-                            tempValueList.Add(oneData);
-                            j++;
-                        }
-                        SaveHourFrozenDataForClassOne(nRtuID, TnCode, tempValueList, iDay);
-                    }
-                }
             }
         }
 
