@@ -1,6 +1,8 @@
 #region
 
+using System;
 using System.Data;
+using System.Data.Common;
 
 #endregion
 
@@ -56,6 +58,46 @@ namespace DataAccess {
 			// The table name is concatenated unquoted, so it must be a plain valid identifier;
 			// UpdateDataTable builds its select from this.
 			return "SELECT * FROM " + strTblName;
+		}
+
+		/// <summary>
+		///     用该数据库的命令生成器更新DATATABLE（ODBC、SqlClient、OracleClient共用）
+		/// </summary>
+		/// <param name="dt">要更新的DATATABLE</param>
+		/// <param name="ad">选择命令已设为整表查询的数据适配器</param>
+		/// <param name="comBuild">该适配器的命令生成器</param>
+		/// <returns>true or false</returns>
+		protected bool UpdateDataTableByBuilder(DataTable dt, DbDataAdapter ad, DbCommandBuilder comBuild) {
+			try {
+				comBuild.ConflictOption = ConflictOption.OverwriteChanges;
+				DbTransaction trans = ad.SelectCommand.Connection.BeginTransaction();
+				ad.SelectCommand.Transaction = trans;
+				try {
+					ad.FillSchema(dt, SchemaType.Mapped);
+					ad.Update(dt);
+					trans.Commit();
+				}
+				catch (Exception ex) {
+					try {
+						trans.Rollback();
+					}
+					catch (Exception exRollback) {
+						if (bImmediatelyClose) CloseServer();
+						CommonClass.SaveExceptionSqlParameterToFile(exRollback, dt.TableName);
+						return false;
+					}
+					if (bImmediatelyClose) CloseServer();
+					CommonClass.SaveExceptionSqlParameterToFile(ex, dt.TableName);
+					return false;
+				}
+			}
+			catch (Exception ex) {
+				if (bImmediatelyClose) CloseServer();
+				CommonClass.SaveExceptionSqlParameterToFile(ex, dt.TableName);
+				return false;
+			}
+			if (bImmediatelyClose) CloseServer();
+			return true;
 		}
 
 		#endregion 数据库操作公共函数

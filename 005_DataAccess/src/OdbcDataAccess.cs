@@ -455,47 +455,8 @@ namespace DataAccess
                     return false;
                 }
             }
-            try
-            {
-                OdbcDataAdapter ad = new OdbcDataAdapter();
-                OdbcCommand cmd = new OdbcCommand(SQL_GetAllRecordFromDemand(dt.TableName), conn as OdbcConnection);
-                ad.SelectCommand = cmd;
-                OdbcCommandBuilder comBuild = new OdbcCommandBuilder(ad);
-                comBuild.ConflictOption = ConflictOption.OverwriteChanges;
-
-                OdbcTransaction trans = (conn as OdbcConnection).BeginTransaction();
-                cmd.Transaction = trans;
-                try
-                {
-                    ad.FillSchema(dt, SchemaType.Mapped);
-                    ad.Update(dt);
-                    trans.Commit();
-                }
-                catch (Exception ex)
-                {
-                    try
-                    {
-                        trans.Rollback();
-                    }
-                    catch (Exception exRollback)
-                    {
-                        if (bImmediatelyClose) CloseServer();
-                        CommonClass.SaveExceptionSqlParameterToFile(exRollback, dt.TableName);
-                        return false;
-                    }
-                    if (bImmediatelyClose) CloseServer();
-                    CommonClass.SaveExceptionSqlParameterToFile(ex, dt.TableName);
-                    return false;
-                }
-            }
-            catch (Exception ex)
-            {
-                if (bImmediatelyClose) CloseServer();
-                CommonClass.SaveExceptionSqlParameterToFile(ex, dt.TableName);
-                return false;
-            }
-            if (bImmediatelyClose) CloseServer();
-            return true;
+            OdbcDataAdapter ad = new OdbcDataAdapter(SQL_GetAllRecordFromDemand(dt.TableName), conn as OdbcConnection);
+            return UpdateDataTableByBuilder(dt, ad, new OdbcCommandBuilder(ad));
         }
     }
 }

@@ -20,47 +20,8 @@ namespace DataAccess
                     return false;
                 }
             }
-            try
-            {
-                OracleDataAdapter ad = new OracleDataAdapter();
-                OracleCommand cmd = new OracleCommand(SQL_GetAllRecordFromDemand(dt.TableName), conn as OracleConnection);
-                ad.SelectCommand = cmd;
-                OracleCommandBuilder comBuild = new OracleCommandBuilder(ad);
-                comBuild.ConflictOption = ConflictOption.OverwriteChanges;
-
-                OracleTransaction trans = (conn as OracleConnection).BeginTransaction();
-                cmd.Transaction = trans;
-                try
-                {
-                    ad.FillSchema(dt, SchemaType.Mapped);
-                    ad.Update(dt);
-                    trans.Commit();
-                }
-                catch (Exception ex)
-                {
-                    try
-                    {
-                        trans.Rollback();
-                    }
-                    catch (Exception exRollback)
-                    {
-                        if (bImmediatelyClose) CloseServer();
-                        CommonClass.SaveExceptionSqlParameterToFile(exRollback, dt.TableName);
-                        return false;
-                    }
-                    if (bImmediatelyClose) CloseServer();
-                    CommonClass.SaveExceptionSqlParameterToFile(ex, dt.TableName);
-                    return false;
-                }
-            }
-            catch (Exception ex)
-            {
-                if (bImmediatelyClose) CloseServer();
-                CommonClass.SaveExceptionSqlParameterToFile(ex, dt.TableName);
-                return false;
-            }
-            if (bImmediatelyClose) CloseServer();
-            return true;
+            OracleDataAdapter ad = new OracleDataAdapter(SQL_GetAllRecordFromDemand(dt.TableName), conn as OracleConnection);
+            return UpdateDataTableByBuilder(dt, ad, new OracleCommandBuilder(ad));
         }
     }
 }

@@ -378,47 +378,8 @@ namespace DataAccess
                     return false;
                 }
             }
-            try
-            {
-                SqlDataAdapter ad = new SqlDataAdapter();
-                SqlCommand cmd = new SqlCommand(SQL_GetAllRecordFromDemand(dt.TableName), conn as SqlConnection);
-                ad.SelectCommand = cmd;
-                SqlCommandBuilder comBuild = new SqlCommandBuilder(ad);
-                comBuild.ConflictOption = ConflictOption.OverwriteChanges;
-
-                SqlTransaction trans = (conn as SqlConnection).BeginTransaction();
-                cmd.Transaction = trans;
-                try
-                {
-                    ad.FillSchema(dt, SchemaType.Mapped);
-                    ad.Update(dt);
-                    trans.Commit();
-                }
-                catch (Exception ex)
-                {
-                    try
-                    {
-                        trans.Rollback();
-                    }
-                    catch (Exception exRollback)
-                    {
-                        if (bImmediatelyClose) CloseServer();
-                        CommonClass.SaveExceptionSqlParameterToFile(exRollback, dt.TableName);
-                        return false;
-                    }
-                    if (bImmediatelyClose) CloseServer();
-                    CommonClass.SaveExceptionSqlParameterToFile(ex, dt.TableName);
-                    return false;
-                }
-            }
-            catch (Exception ex)
-            {
-                if (bImmediatelyClose) CloseServer();
-                CommonClass.SaveExceptionSqlParameterToFile(ex, dt.TableName);
-                return false;
-            }
-            if (bImmediatelyClose) CloseServer();
-            return true;
+            SqlDataAdapter ad = new SqlDataAdapter(SQL_GetAllRecordFromDemand(dt.TableName), conn as SqlConnection);
+            return UpdateDataTableByBuilder(dt, ad, new SqlCommandBuilder(ad));
         }
     }
 }
