@@ -198,5 +198,35 @@ namespace Tests
             }
             finally { Ui.On(form, () => form.Hide()); }   // not disposed: under Mono a disposed form frees fonts that later windows share
         }
+   
+        [Fact]
+        public void TerminalMetersAddEditDelete()
+        {
+            Form form = Ui.StartWindow(() => new BFSimpleMeterParaList { RtuID = 1 });
+            try
+            {
+                DataGridView grid = Ui.Field<DataGridView>(form, "dataGridView1");
+                Assert.Contains("meter", Ui.On(form, () => grid.Rows.Cast<DataGridViewRow>().Select(r => r.Cells["电表名称"].Value).ToArray()));
+                int expected = MaxKey("Co_Para_Point", "PointID") + 1;
+                Ui.On(form, () =>
+                {
+                    Ui.Field<Button>(form, "btnAdd").PerformClick();
+                    DataGridViewRow row = grid.Rows[grid.RowCount - 1];
+                    row.Cells["电表名称"].Value = "m2";
+                    row.Cells["电表地址"].Value = "000000000012";
+                    Ui.Field<Button>(form, "btnSave").PerformClick();
+                    row.Cells["电表名称"].Value = "m2-b";
+                    Ui.Field<Button>(form, "btnSave").PerformClick();
+                });
+                DataRow saved = Rows("select RtuID, MeterIndex, MeterAddress, PointName from Co_Para_Point where PointID = " + expected).Rows[0];
+                Assert.Equal(new object[] { "1", "1", "000000000012", "m2-b" }, saved.ItemArray.Select(v => (object)v.ToString()).ToArray());
+
+                Ui.On(form, () => grid.CurrentCell = grid.Rows[grid.RowCount - 1].Cells["电表名称"]);
+                Ui.AnswerMessageBox(form, () => Ui.Field<Button>(form, "btnDel").PerformClick());
+                Ui.On(form, () => Ui.Field<Button>(form, "btnSave").PerformClick());
+                Assert.Empty(Rows("select * from Co_Para_Point where PointID = " + expected).Rows);
+            }
+            finally { Ui.On(form, () => form.Hide()); }
+        }
     }
 }
