@@ -34,6 +34,40 @@ namespace Tests
             return id;
         }
 
+        /// <summary>
+        /// Empties a cached table through the program's delete, runs test, then puts back the rows it had
+        /// (the cache loads once per process, so the other tests keep their records).
+        /// </summary>
+        static void WithEmptyTable(string table, string key, Action test)
+        {
+            Func<DataTable> copy = () => CCacheServer.GetObjectParaTable(table).Copy();
+            DataTable saved = copy();
+            Action clear = () => { foreach (DataRow row in copy().Rows) CCacheServer.DeleteRecordFromTable(table, key, Convert.ToInt32(row[key])); };
+            clear();
+            try { test(); }
+            finally
+            {
+                clear();
+                foreach (DataRow row in saved.Rows)
+                {
+                    CSaveDataInDB save = new CSaveDataInDB(table);
+                    save.AddIntValueInList(key, Convert.ToInt32(row[key]), true);
+                    foreach (DataColumn col in saved.Columns)
+                        if (col.ColumnName != key && row[col] != DBNull.Value) save.AddTextValueInList(col.ColumnName, row[col].ToString());
+                    CCacheServer.UpdateRecordInParaTable(save);
+                }
+            }
+        }
+
+        /// <summary>Picks item index of a grid's picker for cell, as the picker's change does.</summary>
+        static void Pick(Form form, DataGridViewCell cell, string picker, int index)
+        {
+            cell.DataGridView.CurrentCell = cell;
+            ComboBox cbo = Ui.Field<ComboBox>(form, picker);
+            cbo.SelectedIndex = index < 0 ? cbo.Items.Count + index : index;
+            Ui.Call(form, "cbo_SelectedIndexChanged", cbo, EventArgs.Empty);
+        }
+
         static void Select(DataGridView grid, Func<DataGridViewRow, bool> which)
         {
             DataGridViewRow row = grid.Rows.Cast<DataGridViewRow>().First(which);
@@ -44,6 +78,11 @@ namespace Tests
 
         [Fact]
         public void ChannelAddModifyDelete()
+        {
+            WithEmptyTable("Co_Para_Point", "PointID", () => WithEmptyTable("Co_Para_Rtu", "RtuID", ChannelAddModifyDeleteOnEmptyTerminals));
+        }
+
+        void ChannelAddModifyDeleteOnEmptyTerminals()
         {
             AddWithGap("Def_Channel", "ChannelID", "Descript", Unique("gap-"), "Status", "ChannelType", "PortType", "CSBit", "BaudRate", "DataBit", "StopBit", "AppType", "MeterNo");
             int expected = MaxKey("Def_Channel", "ChannelID") + 1;
@@ -59,7 +98,25 @@ namespace Tests
                     Ui.Field<Button>(form, "btnAdd").PerformClick();
                 });
                 Assert.Equal(name, Rows("select Descript from Def_Channel where ChannelID = " + expected).Rows[0][0].ToString());
-                Assert.Single(Rows("select * from Co_Para_Rtu where Channel1 = " + expected + " and RtuAddress = '99999999'").Rows);
+                // the 校表通道 channel's bench terminal: key 1 on the empty table, selected and deleted on 表台终端
+                Assert.Equal("1", Rows("select RtuID from Co_Para_Rtu where Channel1 = " + expected + " and RtuAddress = '99999999'").Rows.Cast<DataRow>().Single()[0].ToString());
+                Form bench = Ui.StartWindow(() => new BFAutoTestRtuParaList());
+                try
+                {
+                    DataGridView benchGrid = Ui.Field<DataGridView>(bench, "dataGridView1");
+                    Ui.On(bench, () =>
+                    {
+                        Ui.Field<TextBox>(bench, "txtBoxName").Text = "other";
+                        Ui.Field<TextBox>(bench, "txtBoxRtuAddress").Text = "12345678";
+                        Ui.Field<Button>(bench, "btnAdd").PerformClick();
+                        Select(benchGrid, r => "other".Equals(r.Cells[1].Value));
+                        Select(benchGrid, r => name.Equals(r.Cells[1].Value));
+                    });
+                    Assert.Equal(name, Ui.On(bench, () => Ui.Field<TextBox>(bench, "txtBoxName").Text));
+                    Ui.AnswerMessageBox(bench, () => Ui.Field<Button>(bench, "btnDel").PerformClick());
+                    Assert.Equal(new[] { "2" }, Rows("select RtuID from Co_Para_Rtu").Rows.Cast<DataRow>().Select(r => r[0].ToString()).ToArray());
+                }
+                finally { Ui.On(bench, () => bench.Hide()); }
 
                 DataGridView grid = Ui.Field<DataGridView>(form, "dataGridView1");
                 Ui.On(form, () =>
@@ -82,27 +139,32 @@ namespace Tests
         {
             AddWithGap("Co_Para_Rtu", "RtuID", "RtuName", Unique("gap-"));
             int expected = MaxKey("Co_Para_Rtu", "RtuID") + 1;
-            string name = Unique("rtu-");
+            string name = Unique("rtu-"), second = Unique("rtu-");
             Form form = Ui.StartWindow(() => new BFRtuParaList());
             try
             {
                 DataGridView grid = Ui.Field<DataGridView>(form, "dataGridView1");
+                // two rows added before one save; a save before any name is typed shows 请输入设备名称！
+                Ui.On(form, () => { Ui.Field<Button>(form, "btnAdd").PerformClick(); Ui.Field<Button>(form, "btnAdd").PerformClick(); });
+                Assert.True(Ui.AnswerMessageBox(form, () => Ui.Field<Button>(form, "btnSave").PerformClick()));
+                Assert.Empty(Rows("select * from Co_Para_Rtu where RtuID >= " + expected).Rows);
                 Ui.On(form, () =>
                 {
-                    Ui.Field<Button>(form, "btnAdd").PerformClick();
-                    DataGridViewRow row = grid.Rows[grid.RowCount - 1];
+                    DataGridViewRow row = grid.Rows[grid.RowCount - 2], other = grid.Rows[grid.RowCount - 1];
                     row.Cells["设备名称"].Value = name;
                     row.Cells["设备地址"].Value = "20240001";
                     row.Cells["密码"].Value = "000000";
-                    grid.CurrentCell = row.Cells["所属通道"];
-                    ComboBox channels = Ui.Field<ComboBox>(form, "cbo_ChanList");
-                    channels.SelectedIndex = channels.Items.Count - 1;
-                    Ui.Call(form, "cbo_SelectedIndexChanged", channels, EventArgs.Empty);
+                    Pick(form, row.Cells["设备状态"], "cbo_StatusList", 1);
+                    Pick(form, row.Cells["所属通道"], "cbo_ChanList", -1);
+                    other.Cells["设备名称"].Value = second;
+                    other.Cells["设备地址"].Value = "20240002";
+                    Pick(form, other.Cells["所属通道"], "cbo_ChanList", -1);
                     Ui.Field<Button>(form, "btnSave").PerformClick();
                 });
-                DataRow saved = Rows("select RtuName, RtuAddress, Channel1 from Co_Para_Rtu where RtuID = " + expected).Rows[0];
-                Assert.Equal(name, saved[0].ToString());
-                Assert.Equal("20240001", saved[1].ToString());
+                DataRow saved = Rows("select RtuName, RtuAddress, RtuStatus, HighPwd from Co_Para_Rtu where RtuID = " + expected).Rows[0];
+                Assert.Equal(new[] { name, "20240001", "1", "000000" }, saved.ItemArray.Select(v => v.ToString()).ToArray());
+                saved = Rows("select RtuName, RtuStatus, HighPwd from Co_Para_Rtu where RtuID = " + (expected + 1)).Rows[0];
+                Assert.Equal(new[] { second, "0", "" }, saved.ItemArray.Select(v => v.ToString()).ToArray());
 
                 Ui.On(form, () =>
                 {

@@ -85,6 +85,8 @@ namespace Tests
         [Fact]
         public void ReadClockShowsControllerDate()
         {
+            // 确认 a second time opens the link again
+            Ui.On(_bench.Main, () => Ui.Field<Button>(Ui.Field<UCSystemChannel>(_bench.Panel<AppAutoSystemConfig>(), "_SystemChannel"), "butOK").PerformClick());
             Ui.On(_bench.Main, () =>
             {
                 AppAutoClock clock = _bench.Panel<AppAutoClock>();
@@ -108,6 +110,22 @@ namespace Tests
             Assert.True(TestPaths.WaitFor(() => _bench.Messages().Contains("写时钟(时分秒)成功!"), 10000), _bench.Messages());
             Ui.On(_bench.Main, () => Ui.Field<Button>(_bench.Panel<AppAutoClock>(), "butRead").PerformClick());
             Assert.True(TestPaths.WaitFor(() => ClockText().StartsWith("10:2"), 10000), ClockText());
+        }
+
+        [Fact]
+        public void PagesShowWhatOtherPagesSaved()
+        {
+            string name = "chan-" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            Ui.On(_bench.Main, () =>
+            {
+                BFChanParaList channels = _bench.Panel<BFChanParaList>();
+                Ui.Field<TextBox>(channels, "txtName").Text = name;
+                Ui.Field<TextBox>(channels, "txtIODesic").Text = LampBench.Port;
+                Ui.Field<Button>(channels, "btnAdd").PerformClick();
+            });
+            Func<Form, string, string[]> offered = (page, picker) => Ui.Field<ComboBox>(page, picker).Items.Cast<ComboBoxItem>().Select(i => i.Text).ToArray();
+            Assert.Contains(name, Ui.On(_bench.Main, () => offered(_bench.Panel<BFRtuParaList>(), "cbo_ChanList")));
+            Assert.Contains(name, Ui.On(_bench.Main, () => offered(_bench.Panel<BFAutoTestRtuParaList>(), "cboChannel")));
         }
 
         [Fact]

@@ -87,7 +87,8 @@ namespace AutoTestMain
         {
             Text = CMutilLanugae.S().GetTranslateNameByChinese("路灯测试上位机");
             FormBorderStyle = FormBorderStyle.Sizable;
-            ClientSize = new Size(900, 620);
+            // 参数页按约900x570设计，随字体放大（此处约1020x655）：窗口放得下整页和下方200高的报文窗口
+            ClientSize = new Size(1030, 890);
             tabCtrlMain.Dock = DockStyle.Fill;
             Controls.Add(tabCtrlMain);
             MSGShowWindow.S().TopLevel = false;
@@ -134,6 +135,13 @@ namespace AutoTestMain
             TabPage page = tabCtrlMain.SelectedTab;
             AppAutoBase panel = (page != null && page.Controls.Count > 0) ? page.Controls[0] as AppAutoBase : null;
             LampSServerManage.S().SelGUIType = (panel != null) ? panel.UIType : ModuleLampType._AppView_Channel;
+            // 参数页（AppBasicForm的窗体）每次选中时重新创建，显示其它页此后保存的参数
+            if (page != null && page.Controls.Count > 0 && page.Controls[0].GetType().Assembly == typeof(RightMainForm).Assembly)
+            {
+                Form old = (Form)page.Controls[0];
+                Show_InTabPage(page, (Form)Activator.CreateInstance(old.GetType()));
+                old.Dispose();
+            }
         }
 
         private void OpenChannel(string strMeterNo, int nLinkType, int PortNo, int BoundNo, int StopNo, int DataNo, int CRCNo)

@@ -119,6 +119,8 @@ namespace AppBasicForm
                     dataGridView1.Rows[rows].Cells[nCols++].Tag = devtype;//存储ID
                     dataGridView1.Rows[rows].Cells[nCols++].Value = dtsRTU.Rows[r]["RtuName"].ToString();
                     strText = dtsRTU.Rows[r]["RtuStatus"].ToString();
+                    // A terminal stored without a status (one a 校表通道 channel adds) shows 停用.
+                    if (strText.Length < 1) strText = "0";
                     if(strText.Length>0)
                     {
                         devtype = System.Convert.ToInt32(strText);

@@ -661,7 +661,7 @@ namespace AppBasicForm
             DataTable table = DataDealCache.CCacheServer.GetObjectParaTable("Co_Para_Rtu");
             // RtuID ChannelID
             bool bFind = false;
-            int nMaxRtu = -1;
+            int nMaxRtu = 1;
             int nRtuFind = -1;
             int nRtuID = 0;
             string strValue;
@@ -669,7 +669,7 @@ namespace AppBasicForm
             {
                 nRtuID = Convert.ToInt32(table.Rows[j]["RtuID"].ToString());
                 // Ends one above the largest RtuID, e.g. IDs 3 and 7 give 8; an empty table leaves
-                // -1.
+                // 1.
                 if (nRtuID >= nMaxRtu) nMaxRtu = nRtuID + 1;
                 // Rows whose Channel1 does not parse are skipped for matching but still counted
                 // for nMaxRtu above.

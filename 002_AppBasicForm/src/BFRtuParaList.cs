@@ -126,6 +126,7 @@ namespace AppBasicForm
                         dataGridView1.Rows[nRowNo].Cells["设备状态"].Value = RtuStatusArray[1].ToString();
                     else
                         dataGridView1.Rows[nRowNo].Cells["设备状态"].Value = RtuStatusArray[0].ToString();
+                    dataGridView1.Rows[nRowNo].Cells["设备状态"].Tag = (dt.Rows[i]["RtuStatus"].ToString() == "1") ? 1 : 0;
 
                     dataGridView1.Rows[nRowNo].Cells["设备地址"].Value = dt.Rows[i]["RtuAddress"].ToString();
                     dataGridView1.Rows[nRowNo].Cells["密码"].Value = dt.Rows[i]["HighPwd"].ToString();
@@ -196,6 +197,9 @@ namespace AppBasicForm
             // The empty catch also absorbs the case where CurrentCell is null.
             try
             {
+                // Only the current cell's picker is shown: a picker left over another cell would write into this one.
+                cbo_ChanList.Visible = false;
+                cbo_StatusList.Visible = false;
                 int colIndex =dataGridView1.CurrentCell.ColumnIndex;
                 Rectangle rect = dataGridView1.GetCellDisplayRectangle(dataGridView1.CurrentCell.ColumnIndex, dataGridView1.CurrentCell.RowIndex, false);
                 string strColName = dataGridView1.Columns[colIndex].Name;
@@ -231,8 +235,8 @@ namespace AppBasicForm
 
         private void btnAdd_Click(object sender, EventArgs e)
         {           
-            // Next ID is the largest RtuID in the cache plus one; with IDs 3 and 7 it is 8, and
-            // with an empty table it is 1.
+            // Next ID is the largest RtuID in the cache or the grid (rows added but not yet saved)
+            // plus one; with IDs 3 and 7 it is 8, and with an empty table it is 1.
             int nRowNo = dataGridView1.Rows.Add();
             //求得最大ID号 ,自动加1
             DataTable dt = CCacheServer.GetObjectParaTable("Co_Para_Rtu");
@@ -244,6 +248,9 @@ namespace AppBasicForm
                 if (id > nMaxID)
                     nMaxID =id;
             }
+            foreach (DataGridViewRow r in dataGridView1.Rows)
+                if (r.Cells["编码"].Value != null && (int)r.Cells["编码"].Value > nMaxID)
+                    nMaxID = (int)r.Cells["编码"].Value;
             nMaxID++;
             dataGridView1.Rows[nRowNo].Cells["编码"].Value = nMaxID;
             // The flag is set after Value, since a value change marks the current row 3.
@@ -272,19 +279,19 @@ namespace AppBasicForm
             //遍历进行检查
             if (dataGridView1.Rows[nRowNo].Cells["编码"].Value == null)
                 return false;
-            strValue = dataGridView1.Rows[nRowNo].Cells["设备名称"].Value.ToString();
+            strValue = Convert.ToString(dataGridView1.Rows[nRowNo].Cells["设备名称"].Value);
             if (strValue.Length < 1)
             {
                 MessageBox.Show("请输入设备名称！");
                 return false;
             }
-            strValue = dataGridView1.Rows[nRowNo].Cells["设备地址"].Value.ToString();
+            strValue = Convert.ToString(dataGridView1.Rows[nRowNo].Cells["设备地址"].Value);
             if (strValue.Length < 1)
             {
                 MessageBox.Show("请输入设备地址！");
                 return false;
             }
-            strValue = dataGridView1.Rows[nRowNo].Cells["所属通道"].Value.ToString();
+            strValue = Convert.ToString(dataGridView1.Rows[nRowNo].Cells["所属通道"].Value);
             if (strValue.Length < 1)
             {
                 MessageBox.Show("请选择通道！");
@@ -334,8 +341,9 @@ namespace AppBasicForm
                     saveD.AddTextValueInList("RtuName", strValue, false);
                     strValue = dataGridView1.Rows[i].Cells["设备地址"].Value.ToString();
                     saveD.AddTextValueInList("RtuAddress", strValue, false);
-                    strValue = dataGridView1.Rows[i].Cells["密码"].Value.ToString();
+                    strValue = Convert.ToString(dataGridView1.Rows[i].Cells["密码"].Value);
                     saveD.AddTextValueInList("HighPwd", strValue, false);
+                    saveD.AddIntValueInList("RtuStatus", Convert.ToInt32(dataGridView1.Rows[i].Cells["设备状态"].Tag), false);
                     nChannelID = (int)dataGridView1.Rows[i].Cells["所属通道"].Tag;
                     saveD.AddIntValueInList("Channel1", nChannelID, false);
                     nChannelID = (int)dataGridView1.Rows[i].Cells["抄读方案"].Tag;                    

@@ -64,16 +64,24 @@ namespace AppBasicForm
             {
                 tbCtrl.TabPages.Add(str);
                 tbCtrl.SelectTab(tbCtrl.TabPages.Count - 1);
-                myForm.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
-                myForm.Dock = System.Windows.Forms.DockStyle.Fill;
-                // A Form must stop being top-level before it can be placed inside another control;
-                // setting Parent on a top-level form throws.
-                myForm.TopLevel = false;
-                myForm.Show();
                 // The new page was just selected above, so SelectedTab is that page.
-                myForm.Parent = tbCtrl.SelectedTab;
+                Show_InTabPage(tbCtrl.SelectedTab, myForm);
             }
             return nSelectIndex;
+        }
+
+        /// <summary>
+        /// 把myForm显示在page中，填满page。
+        /// </summary>
+        public void Show_InTabPage(TabPage page, Form myForm)
+        {
+            myForm.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
+            myForm.Dock = System.Windows.Forms.DockStyle.Fill;
+            // A Form must stop being top-level before it can be placed inside another control;
+            // setting Parent on a top-level form throws.
+            myForm.TopLevel = false;
+            myForm.Show();
+            myForm.Parent = page;
         }
 
         public bool tabControlCheckHave(TabControl tab, String tabName, ref int nSelectIndex)
