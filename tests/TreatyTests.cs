@@ -67,6 +67,9 @@ namespace Tests
             int address = 0x12340056;
             AssertFrame(frame, treaty.MakeFrameCallCurrentData(address, 1, 0, ref pfc, ref frame), 0x0C,
                 new byte[] { 1, 1, 0x01, 0x04, 1, 1, 0x02, 0x04 });
+            // point 17: DA1 bit 0, DA2 group 3
+            AssertFrame(frame, treaty.MakeFrameCallCurrentData(address, 17, 0, ref pfc, ref frame), 0x0C,
+                new byte[] { 1, 3, 0x01, 0x04, 1, 3, 0x02, 0x04 });
             AssertFrame(frame, treaty.MakeFrameCallHourFreezeData(address, 1, 0, ref pfc, ref frame), 0x0C,
                 new byte[] { 1, 1, 0x10, 0x0D, 1, 1, 0x20, 0x0D, 1, 1, 0x40, 0x0D, 1, 1, 0x80, 0x0D });
             DateTime day = new DateTime(2026, 11, 5);
@@ -74,7 +77,7 @@ namespace Tests
                 new byte[] { 1, 1, 0x01, 0x00, 0x05, 0x11, 0x26, 1, 1, 0x02, 0x00, 0x05, 0x11, 0x26 });
             AssertFrame(frame, treaty.MakeFrameCallMonthFreezeData(address, 1, day, 0, ref pfc, ref frame), 0x0D,
                 new byte[] { 1, 1, 0x01, 0x02, 0x11, 0x26, 1, 1, 0x02, 0x02, 0x11, 0x26 });
-            Assert.Equal(4, pfc);
+            Assert.Equal(5, pfc);
 
             byte[] chain = new byte[64];
             int len = new TreatyLowVol().MakeFrame_ChainPack("12345678", new byte[] { 0xA1, 0xA2, 0xA3 }, 3, ref chain, 0x01);
@@ -115,6 +118,28 @@ namespace Tests
             Assert.Equal(1.25, Convert.ToDouble(rows.Rows[0][2]), 2);
             Assert.Equal(10.0, Convert.ToDouble(rows.Rows[1][1]), 1);
             Assert.Equal(DBNull.Value, rows.Rows[1][2]);
+        }
+
+        [Fact]
+        public void RealTimeEnergyReplyForPoints1And17()
+        {
+            TestPaths.Database();
+            JFBottomDLL.CSaveDataInDB meter17 = new JFBottomDLL.CSaveDataInDB("Co_Para_Point");
+            meter17.AddIntValueInList("PointID", 17, true);
+            meter17.AddIntValueInList("RtuID", 1);
+            meter17.AddIntValueInList("MeterIndex", 16);
+            DataDealCache.CCacheServer.UpdateRecordInParaTable(meter17);
+            string table = RawTable(new DateTime(2026, 11, 1));
+            // F33: read at 10:30 on 5 Nov 2026, M = 0, forward active XX34.5000, forward reactive 1.25, quadrant 1 and 4 reactive
+            Func<byte, byte[]> f33 = active => new byte[] { 0x30, 0x10, 0x05, 0x11, 0x26, 0x00, 0x00, 0x50, 0x34, active, 0x00, 0x25, 0x01, 0x00, 0x00 }
+                .Concat(new byte[8]).ToArray();
+            byte[] point17 = Unit(0x01, 0x04, f33(0x45));
+            point17[1] = 0x03;
+            try { Explain(Reply(0x0C, Unit(0x01, 0x04, f33(0x12)), point17)); }
+            finally { DataDealCache.CCacheServer.DeleteRecordFromTable("Co_Para_Point", "PointID", 17); }   // the meter list test counts terminal 1's meters
+            DataTable rows = DBOperate.GetTable("select PointID, CollectTime, Tariff, ImportEnergy, ImportVarEnergy from " + table + " order by PointID");
+            Assert.Equal(new[] { "1 2026-11-05 10:30:00 0 1234.5 1.25", "17 2026-11-05 10:30:00 0 4534.5 1.25" },
+                rows.Rows.Cast<DataRow>().Select(r => string.Join(" ", r.ItemArray.Select(v => v is double ? Math.Round((double)v, 2).ToString(System.Globalization.CultureInfo.InvariantCulture) : v.ToString()))));
         }
 
         [Fact]

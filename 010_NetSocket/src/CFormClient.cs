@@ -221,6 +221,10 @@ namespace NetSocket
             catch (IOException)
             {
             }
+            catch (ObjectDisposedException)
+            {
+                //连接已关闭
+            }
 
             return;
         }

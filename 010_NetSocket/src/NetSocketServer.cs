@@ -107,6 +107,8 @@ namespace NetSocket
                 else
                     m_GPRSMapDictory.Remove(strID);
             }
+            if (eventLinkHandle != null)
+                eventLinkHandle(strID, pClient, bAdd);
         }
         #endregion
          /// <summary>

@@ -249,9 +249,9 @@ namespace TreatyDeal
         {
             for (int pn = 1; pn < 64; pn++)
             {
-                // Only pn 1 to 63 are tried. For example, pn 10 gives bit 0x02 in the low byte and
-                // 0x02 in the high byte.
-                if (data == Common.GlobalBaseFun.MAKEWORD(Convert.ToByte(1 << ((pn - 1) % 8)), Convert.ToByte(1 << ((pn - 1) / 8))))
+                // Only pn 1 to 63 are tried. DA1 (low byte) is the point's bit in its group, DA2 (high
+                // byte) the group number: pn 10 gives 0x02 and 2, pn 17 gives 0x01 and 3.
+                if (data == Common.GlobalBaseFun.MAKEWORD(Convert.ToByte(1 << ((pn - 1) % 8)), Convert.ToByte((pn - 1) / 8 + 1)))
                     return Convert.ToByte(pn);
             }
             return 0;
@@ -275,7 +275,7 @@ namespace TreatyDeal
             if (Pn == 0)
                 return 0;
             return Common.GlobalBaseFun.MAKEWORD(Convert.ToByte(1 << ((Pn - 1) % 8)),
-                Convert.ToByte(1 << ((Pn - 1) / 8)));
+                Convert.ToByte((Pn - 1) / 8 + 1));
         }
     }
 }

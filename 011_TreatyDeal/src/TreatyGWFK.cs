@@ -8,6 +8,10 @@ namespace TreatyDeal
 {
     public class TreatyGWFK : GWFKBase
     {
+        //正向（Phase1）、反向（Phase2）数据项四组示值对应的电量类型
+        static readonly byte[] Phase1 = { 0, 2, 4, 5 };
+        static readonly byte[] Phase2 = { 1, 3, 6, 7 };
+
         #region 解析045数据
 
         public override void ExplainData(int nRtuID, byte[] DataBuf, int nLength,
@@ -175,9 +179,6 @@ namespace TreatyDeal
             List<CDataItem> list2 = new List<CDataItem>();
             List<CDataItem> list3 = new List<CDataItem>();
             List<CDataItem> listDay = new List<CDataItem>();
-
-            byte[] Phase1 = { 0, 2, 4, 5 };
-            byte[] Phase2 = { 1, 3, 6, 7 };
 
             //定时冻结数据 按分或者小时
             byte PhaseTmp;
@@ -905,6 +906,9 @@ namespace TreatyDeal
                     {
                         oneData = valueLst[j];
                         ssdl.Add(oneData);
+                        //示值与二类数据F1/F2相同：第jj/(iNum+1)组、费率jj%(iNum+1)，抄表时间为采集时间
+                        if (oneData.m_Valid) SaveOneDataForClassTwo(nRtuID, 2, TnCode, occurTime, occurTime, oneData, SourceType,
+                            (oneData.m_DI == 0x401 ? Phase1 : Phase2)[jj / (iNum + 1)], (byte)(jj % (iNum + 1)));
                         j++;
                     }
                 }
