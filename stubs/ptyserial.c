@@ -54,9 +54,8 @@ int tcsetattr(int fd, int actions, const struct termios *settings)
     if (!real_tcsetattr)
         real_tcsetattr = (int (*)(int, int, const struct termios *))dlsym(RTLD_NEXT, "tcsetattr");
     result = real_tcsetattr(fd, actions, settings);
-    name = ttyname(fd);
     if (result == -1 && errno == EINVAL && (settings->c_cflag & PARENB) &&
-        name && strncmp(name, "/dev/pts/", 9) == 0) {
+        (name = ttyname(fd)) != 0 && strncmp(name, "/dev/pts/", 9) == 0) {
         no_parity = *settings;
         no_parity.c_cflag &= ~(PARENB | PARODD);
         result = real_tcsetattr(fd, actions, &no_parity);
