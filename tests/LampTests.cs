@@ -67,8 +67,8 @@ namespace Tests
             if (_controller != null) _controller.Kill();
             if (_socat != null) _socat.Kill();
             LampSServerManage.S().CloseChannel();
-            // hidden, not disposed: under Mono a message box shown after the window is disposed never opens
-            if (Main != null && Main.IsHandleCreated) Ui.On(Main, () => Main.Hide());
+            // closed as a user closes it, on 采集方案 with schemes listed: an exception here fails the run
+            if (Main != null && Main.IsHandleCreated) Ui.On(Main, () => { Panel<BFSchemeList>(); Main.Close(); });
         }
     }
 
@@ -126,6 +126,30 @@ namespace Tests
             Func<Form, string, string[]> offered = (page, picker) => Ui.Field<ComboBox>(page, picker).Items.Cast<ComboBoxItem>().Select(i => i.Text).ToArray();
             Assert.Contains(name, Ui.On(_bench.Main, () => offered(_bench.Panel<BFRtuParaList>(), "cbo_ChanList")));
             Assert.Contains(name, Ui.On(_bench.Main, () => offered(_bench.Panel<BFAutoTestRtuParaList>(), "cboChannel")));
+
+            // a saved scheme is listed with its item when 采集方案 is selected again (and the window closes on it, below)
+            string scheme = "sch-" + Guid.NewGuid().ToString("N").Substring(0, 6);
+            Ui.On(_bench.Main, () =>
+            {
+                BFSchemeList page = _bench.Panel<BFSchemeList>();
+                Ui.Field<Button>(page, "btnAdd").PerformClick();
+                Ui.Field<TextBox>(page, "txtName").Text = scheme;
+                DataGridView items = Ui.Field<DataGridView>(page, "dataGridView2");
+                int r = items.Rows.Add();
+                items.Rows[r].Cells[0].Value = "item";
+                items.Rows[r].Cells[0].Tag = 1;
+                items.Rows[r].Cells[1].Value = 15;
+                items.Rows[r].Cells[2].Value = 3;
+                Ui.Field<Button>(page, "btnModifySave").PerformClick();
+            });
+            Ui.On(_bench.Main, () => _bench.Panel<BFChanParaList>());
+            Assert.Equal(1, Ui.On(_bench.Main, () =>
+            {
+                BFSchemeList page = _bench.Panel<BFSchemeList>();
+                DataGridView list = Ui.Field<DataGridView>(page, "dataGridView1");
+                list.CurrentCell = list.Rows.Cast<DataGridViewRow>().First(row => scheme.Equals(row.Cells[1].Value)).Cells[1];
+                return Ui.Field<DataGridView>(page, "dataGridView2").Rows.Cast<DataGridViewRow>().Count(row => !row.IsNewRow);
+            }));
         }
 
         [Fact]

@@ -225,7 +225,8 @@ namespace AppBasicForm
         }
         private void dataGridView1_SelectionChanged(object sender, EventArgs e)
         {
-            RefreshControlBySelectGrid();
+            // Mono clears the selection while the form is disposed, after dataGridView2 lost its columns.
+            if (!Disposing) RefreshControlBySelectGrid();
         }
         private void RefreshControlBySelectGrid()
         {
