@@ -31,7 +31,17 @@ namespace Tests
             Assert.Equal(0x45, GlobalBaseFun.GetBCDFromByte(45));
             Assert.Equal(45, GlobalBaseFun.GetByteFromBCD(0x45));
             Assert.Equal(new byte[] { 0x12, 0xAB }, "12 AB".Str2HexByte());
+            Assert.Equal(new byte[] { 0x12, 0x03 }, "123".Str2HexByte());
             Assert.Equal("12 AB ", GlobalBaseFun.byteToHexStr(new byte[] { 0x12, 0xAB }));
+        }
+
+        [Fact]
+        public void FrameFieldsReadBackWhatWasSet()
+        {
+            MS22 ms = new MS22();
+            ms.MSA = 5;
+            Assert.Equal(5, ms.MSA);
+            Assert.Equal(AppModuleType._App_System_Center + 1, AppModuleType._App_Pier_Home);
         }
 
         [Fact]

@@ -84,12 +84,35 @@ namespace Tests
 
         void ChannelAddModifyDeleteOnEmptyTerminals()
         {
-            AddWithGap("Def_Channel", "ChannelID", "Descript", Unique("gap-"), "Status", "ChannelType", "PortType", "CSBit", "BaudRate", "DataBit", "StopBit", "AppType", "MeterNo");
+            // modify on 表台终端 before any terminal is listed changes nothing
+            Form empty = Ui.StartWindow(() => new BFAutoTestRtuParaList());
+            Ui.On(empty, () =>
+            {
+                Ui.Field<TextBox>(empty, "txtBoxName").Text = "none";
+                Ui.Field<TextBox>(empty, "txtBoxRtuAddress").Text = "12345678";
+                Ui.Field<Button>(empty, "btnModify").PerformClick();
+                empty.Hide();
+            });
+            Assert.Empty(Rows("select * from Co_Para_Rtu").Rows);
+
+            // channel type 0 is no known code; a channel stored with a name alone stops its row there
+            string gap = Unique("gap-"), bare = Unique("bare-");
+            int gapID = AddWithGap("Def_Channel", "ChannelID", "Descript", gap, "Status", "ChannelType", "PortType", "CSBit", "BaudRate", "DataBit", "StopBit", "AppType", "MeterNo");
+            AddWithGap("Def_Channel", "ChannelID", "Descript", bare, "Status");
             int expected = MaxKey("Def_Channel", "ChannelID") + 1;
             string name = Unique("chan-");
             Form form = Ui.StartWindow(() => new BFChanParaList());
             try
             {
+                DataGridView channels = Ui.Field<DataGridView>(form, "dataGridView1");
+                Ui.On(form, () =>
+                {
+                    Select(channels, r => bare.Equals(r.Cells[1].Value));
+                    Select(channels, r => gap.Equals(r.Cells[1].Value));
+                    Ui.Field<TextBox>(form, "txtName").Text = gap + "-2";
+                    Ui.Field<Button>(form, "btnModify").PerformClick();
+                });
+                Assert.Equal(gap + "-2", Rows("select Descript from Def_Channel where ChannelID = " + gapID).Rows[0][0].ToString());
                 Ui.On(form, () =>
                 {
                     Ui.Field<TextBox>(form, "txtName").Text = name;
@@ -137,7 +160,8 @@ namespace Tests
         [Fact]
         public void TerminalAddEditSaveDelete()
         {
-            AddWithGap("Co_Para_Rtu", "RtuID", "RtuName", Unique("gap-"));
+            string gap = Unique("gap-");
+            int gapID = AddWithGap("Co_Para_Rtu", "RtuID", "RtuName", gap);
             int expected = MaxKey("Co_Para_Rtu", "RtuID") + 1;
             string name = Unique("rtu-"), second = Unique("rtu-");
             Form form = Ui.StartWindow(() => new BFRtuParaList());
@@ -169,9 +193,13 @@ namespace Tests
                 Ui.On(form, () =>
                 {
                     grid.Rows.Cast<DataGridViewRow>().First(r => expected.Equals(r.Cells["编码"].Value)).Cells["设备名称"].Value = name + "-2";
+                    DataGridViewRow loaded = grid.Rows.Cast<DataGridViewRow>().First(r => gapID.Equals(r.Cells["编码"].Value));
+                    loaded.Cells["设备名称"].Value = gap + "-2";
+                    loaded.Cells["设备地址"].Value = "20240003";
                     Ui.Field<Button>(form, "btnSave").PerformClick();
                 });
                 Assert.Equal(name + "-2", Rows("select RtuName from Co_Para_Rtu where RtuID = " + expected).Rows[0][0].ToString());
+                Assert.Equal(gap + "-2", Rows("select RtuName from Co_Para_Rtu where RtuID = " + gapID).Rows[0][0].ToString());
 
                 Ui.On(form, () => grid.CurrentCell = grid.Rows.Cast<DataGridViewRow>().First(r => expected.Equals(r.Cells["编码"].Value)).Cells["设备名称"]);
                 Ui.AnswerMessageBox(form, () => Ui.Field<Button>(form, "btnDel").PerformClick());
@@ -211,9 +239,11 @@ namespace Tests
                 Ui.On(form, () =>
                 {
                     Select(grid, r => a.Equals(r.Cells[1].Value));
+                    Ui.Field<TextBox>(form, "txtBoxRtuAddress").Text = "12340000";
                     Ui.Field<Button>(form, "btnModify").PerformClick();
                 });
                 Assert.Equal(secondScheme.ToString(), Rows("select ReadschemeID from Co_Para_Rtu where RtuName = '" + a + "'").Rows[0][0].ToString());
+                Assert.Equal("12340000", Ui.On(form, () => grid.Rows.Cast<DataGridViewRow>().First(r => a.Equals(r.Cells[1].Value)).Cells["设备地址"].Value));
 
                 Ui.On(form, () => Select(grid, r => a.Equals(r.Cells[1].Value)));
                 Ui.AnswerMessageBox(form, () => Ui.Field<Button>(form, "btnDel").PerformClick());
@@ -257,6 +287,24 @@ namespace Tests
                 Button remove = Ui.On(form, () => items.Controls.OfType<Button>().First(btn => 0.Equals(btn.Tag)));
                 Ui.AnswerMessageBox(form, () => remove.PerformClick());
                 Assert.Equal("2", Rows("select DataType from Def_CollectSchemeDetail where CollectSchemeID = " + expected).Rows.Cast<DataRow>().Single()[0].ToString());
+
+                // the data item picker writes no other column; a base time that does not parse saves nothing
+                Ui.On(form, () =>
+                {
+                    items.CurrentCell = items.Rows[0].Cells[1];
+                    ComboBox kinds = Ui.Field<ComboBox>(form, "cmb_DataKind");
+                    kinds.SelectedIndex = (kinds.SelectedIndex + 1) % kinds.Items.Count;
+                    Ui.Field<TextBox>(form, "txtBaseTime").Text = "bad";
+                });
+                Assert.Equal("15", Ui.On(form, () => items.Rows[0].Cells[1].Value.ToString()));
+                Assert.True(Ui.AnswerMessageBox(form, () => Ui.Field<Button>(form, "btnModifySave").PerformClick()));
+
+                // deleting the scheme before it leaves this one's items, in the grid and on a save
+                Ui.On(form, () => Select(Ui.Field<DataGridView>(form, "dataGridView1"), r => old.Equals(r.Cells[1].Value)));
+                Ui.AnswerMessageBox(form, () => Ui.Field<Button>(form, "btnDel").PerformClick());
+                Ui.On(form, () => Ui.Field<Button>(form, "btnModifySave").PerformClick());
+                Assert.Empty(Rows("select * from Def_CollectScheme where CollectSchemeID = " + oldID).Rows);
+                Assert.Single(Rows("select * from Def_CollectSchemeDetail where CollectSchemeID = " + expected).Rows);
             }
             finally { Ui.On(form, () => form.Hide()); }   // not disposed: under Mono a disposed form frees fonts that later windows share
         }

@@ -435,15 +435,15 @@ namespace AppBasicForm
                 MessageBox.Show("该终端名称或设备地址已存在,请重新命名！");
                 return;
             }
+            // No row is being edited until a complete row has been selected.
+            if (nRow < 0) return;
             JFBottomDLL.CSaveDataInDB savedb = new JFBottomDLL.CSaveDataInDB("Co_Para_Rtu");
 
             int nCols = 0;
             string strText;
             int nStatus = 0;
             int rows = nRow;
-            // Only id, name and status cells are refreshed in the grid. The address, password and
-            // channel cells keep their old text until the form is reloaded, although all of them
-            // are saved.
+            // The grid shows every saved field, so a later selection loads and compares the new values.
             dataGridView1.Rows[rows].Cells[nCols].Value = _nRtuID;
             dataGridView1.Rows[rows].Cells[nCols++].Tag = _nRtuID;
 
@@ -468,6 +468,7 @@ namespace AppBasicForm
             savedb.AddIntValueInList("RtuType", 1, false);
 
             savedb.AddTextValueInList("RtuAddress", strAddress, false);
+            dataGridView1.Rows[rows].Cells["设备地址"].Value = strAddress;
 
             //采集方案
             if (cboReadScheme.SelectedItem != null)
@@ -479,8 +480,11 @@ namespace AppBasicForm
             //通道
             Common.ComboBoxItem cmb1 = (Common.ComboBoxItem)cboChannel.SelectedItem;
             savedb.AddIntValueInList("Channel1", (int)cmb1.Value, false);
+            dataGridView1.Rows[rows].Cells["所属通道"].Tag = (int)cmb1.Value;
+            dataGridView1.Rows[rows].Cells["所属通道"].Value = cmb1.Text;
             //密码
             savedb.AddTextValueInList("HighPwd", txtBoxPWD.Text, false);
+            dataGridView1.Rows[rows].Cells["密码"].Value = txtBoxPWD.Text;
             // The record is written with the same RtuID, so the save replaces the fields of the
             // existing terminal.
             DataDealCache.CCacheServer.UpdateRecordInParaTable(savedb);

@@ -739,10 +739,11 @@ namespace AppBasicForm
             if (CurrentRow.Cells[3].Value != null)
             {
                 strValue = CurrentRow.Cells[3].Value.ToString();
-                if (strValue.Length > 0)
+                // An unknown type (Tag -1) keeps the previous selection.
+                if (strValue.Length > 0 && Convert.ToInt32(CurrentRow.Cells[3].Tag) >= 0)
                 {
                     // SelectedText is overwritten by the SelectedIndex set next, which decides the
-                    // selection; the Tag must be a valid combo index.
+                    // selection.
                     cboCommType.SelectedText = strValue;
                     cboCommType.SelectedIndex = Convert.ToInt32(CurrentRow.Cells[3].Tag);
                 }
@@ -759,7 +760,7 @@ namespace AppBasicForm
                 }
             }
             //端口地址
-            txtIODesic.Text = CurrentRow.Cells[5].Value.ToString();
+            txtIODesic.Text = Convert.ToString(CurrentRow.Cells[5].Value);
             //波特率
             if (CurrentRow.Cells[6].Value != null)
             {

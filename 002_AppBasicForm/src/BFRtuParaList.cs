@@ -253,7 +253,7 @@ namespace AppBasicForm
                     nMaxID = (int)r.Cells["编码"].Value;
             nMaxID++;
             dataGridView1.Rows[nRowNo].Cells["编码"].Value = nMaxID;
-            // The flag is set after Value, since a value change marks the current row 3.
+            // The flag is set after Value, since a value change marks its row 3.
             dataGridView1.Rows[nRowNo].Cells["编码"].Tag = 1;
             dataGridView1.Rows[nRowNo].Cells["抄读方案"].Tag = 0;
         }

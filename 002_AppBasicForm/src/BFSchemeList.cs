@@ -177,6 +177,8 @@ namespace AppBasicForm
         {
             System.Windows.Forms.ComboBox cobx = (System.Windows.Forms.ComboBox)sender;
             ComboBoxItem item = (ComboBoxItem)cobx.SelectedItem;
+            // Only the data item cell it lies over takes the choice.
+            if (dataGridView2.CurrentCell == null || dataGridView2.CurrentCell.ColumnIndex != 0) return;
             dataGridView2.CurrentCell.Value = item.Text;
             dataGridView2.CurrentCell.Tag = item.Value;
         }
@@ -188,6 +190,7 @@ namespace AppBasicForm
         private void dataGridView2_ColumnWidthChanged(object sender, DataGridViewColumnEventArgs e)
         {
             cmb_DataKind.Visible = false;
+            PlaceDelButtons();
         }
 
         /// <summary>
@@ -196,6 +199,23 @@ namespace AppBasicForm
         private void dataGridView2_Scroll(object sender, ScrollEventArgs e)
         {
             cmb_DataKind.Visible = false;
+            PlaceDelButtons();
+        }
+
+        /// <summary>
+        /// Lays each delete button over its row's delete cell again; a row out of view hides its button.
+        /// </summary>
+        private void PlaceDelButtons()
+        {
+            foreach (Control btn in dataGridView2.Controls)
+            {
+                if (!(btn.Tag is int)) continue;
+                Rectangle rect = dataGridView2.GetCellDisplayRectangle(3, (int)btn.Tag, true);
+                btn.Visible = !rect.IsEmpty;
+                if (rect.IsEmpty) continue;
+                btn.Size = new Size(rect.Width - 5, rect.Height);
+                btn.Location = new Point(rect.Right - btn.Width, rect.Y);
+            }
         }
         private void btnAdd_Click(object sender, EventArgs e)
         {
@@ -359,8 +379,14 @@ namespace AppBasicForm
             // Keys are the DataType values taken from column 0's Tag. A repeated data item in the
             // grid stops the save before anything is written.
             Dictionary<int, int> dictRem = new Dictionary<int, int>();
-            // Every row is validated before any table is touched, so one bad row leaves both
-            // tables unchanged.
+            // Every row and the base time are validated before any table is touched, so bad input
+            // leaves both tables unchanged.
+            DateTime baseTime;
+            if (!DateTime.TryParse(txtBaseTime.Text, out baseTime))
+            {
+                MessageBox.Show("基准时间输入错误！");
+                return;
+            }
             for (i = 0; i < dataGridView2.RowCount; i++)
             {
                 if (dataGridView2.Rows[i].IsNewRow) continue;
@@ -439,7 +465,7 @@ namespace AppBasicForm
 
             obj1.AddTextValueInList("Descript", dataGridView1.Rows[nRow].Cells[1].Value.ToString(), false);
             // Seconds are dropped and written as 00. For example, 2012-01-01 08:05:37 is stored as
-            // "2012-01-01 08:05:00". DateTime.Parse throws if the base time text cannot be parsed.
+            // "2012-01-01 08:05:00". The base time text was checked above.
             DateTime myTime = DateTime.Parse(dataGridView1.Rows[nRow].Cells[2].Value.ToString());
             str2Value = string.Format("{0}-{1:D2}-{2:D2} {3:D2}:{4:D2}:00",
                                     myTime.Year, myTime.Month, myTime.Day,
@@ -599,8 +625,7 @@ namespace AppBasicForm
             int nDelSchemeID = _nSchemeID;
             if (this.dataGridView1.CurrentRow != null && this.dataGridView1.CurrentRow.Index >= 0)
             {
-                //删除表格内容
-                dataGridView1.Rows.RemoveAt(this.dataGridView1.CurrentRow.Index);
+                // The details are cleared first: removing the row then loads the next scheme's.
                 for (int i = dataGridView2.Rows.Count - 1; i >= 0; i--)
                 {
                     if (dataGridView2.Rows[i].IsNewRow)
@@ -618,6 +643,8 @@ namespace AppBasicForm
                         ChangeButtonLocation(i);
                     }
                 }
+                //删除表格内容
+                dataGridView1.Rows.RemoveAt(this.dataGridView1.CurrentRow.Index);
             }
             //删除方案表中的记录
             CCacheServer.DeleteRecordFromTable("Def_CollectScheme", "CollectSchemeID", nDelSchemeID);

@@ -49,6 +49,10 @@ namespace AppBasicForm
             _DataMsg.Show();
             _DataMsg.Parent = tabCtrlExplain.SelectedTab;
             tabCtrlExplain.SelectTab(0);
+            // The panels' handles are made here on the UI thread, so a worker's message is posted
+            // to it even before the window is first shown.
+            IntPtr handle = _DataMsg.Handle;
+            handle = _EventList.Handle;
         }
 
         /// <summary>

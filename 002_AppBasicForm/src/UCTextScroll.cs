@@ -90,8 +90,8 @@ namespace AppBasicForm
 
         public  void AddNewLine(string strText)
         {
-             // Counts slot 0, so it starts at 1 and stops rising at 50.
-             if (_currentNum >= _lineNum - 1) _currentNum = _lineNum - 1; else _currentNum++;
+             // Counts slot 0, so it starts at 1 and stops rising at 51, every slot.
+             if (_currentNum >= _lineNum) _currentNum = _lineNum; else _currentNum++;
 
             if (_linePos == 0) _linePos = 1;
             _TextContent[_linePos] = strText;

@@ -110,7 +110,7 @@ namespace Common
         public byte MSA
         {
             set { MSValue = Convert.ToByte((value << 1 | MSValue)); }
-            get { return Convert.ToByte((MSValue & 254)); }
+            get { return Convert.ToByte((MSValue & 254) >> 1); }
         }
 
         public byte Addr

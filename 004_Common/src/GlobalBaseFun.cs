@@ -424,8 +424,9 @@ namespace Common
         {
             // Spaces are removed first, so "12 AB" and "12AB" both give {0x12, 0xAB}.
             hexString = hexString.Replace(" ", "");
+            // An odd last digit stands alone: "123" gives {0x12, 0x03}.
             if ((hexString.Length % 2) != 0)
-                hexString += " ";
+                hexString = hexString.Insert(hexString.Length - 1, "0");
 
             byte[] returnBytes = new byte[hexString.Length / 2];
             for (int i = 0; i < returnBytes.Length; i++)

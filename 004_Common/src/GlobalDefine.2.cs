@@ -23,7 +23,7 @@ namespace Common
         _App_SysSub_GPRS,
         _App_System_Center,
         //
-        _App_Pier_Home = 10,
+        _App_Pier_Home,
         _App_Pier_Monitor ,
         _App_Pier_GateRun ,
         _App_Pier_Archives ,
