@@ -81,6 +81,30 @@ namespace Tests
         }
 
         [Fact]
+        public void ObjectCacheCountsAndBounds()
+        {
+            CObjCacheData cache = new CObjCacheData(ObjDevDefine._measurepoint, 1);
+            foreach (long time in new long[] { 300, 100, 200 }) cache.AddItemData(time, time);
+            Assert.Equal(1, cache.GetNum(150, 250));
+            Assert.Equal(new long[] { 100, 300 }, new[] { cache.MinFileTime, cache.MaxFileTime });
+            cache.RemoveAll();
+            cache.AddItemData(400, 400L);
+            Assert.Equal(1, cache.Count);
+        }
+
+        [Fact]
+        public void RecordRowByTextKeyAndByNumber()
+        {
+            DataTable table = new DataTable();
+            table.Columns.Add("LogIndex");
+            table.Columns.Add("PriceID", typeof(int));
+            table.Rows.Add("login-a", 7);
+            CDataRecord record = new CDataRecord("Log") { RecordTable = table };
+            Assert.NotNull(record.GetRecordRow(new[] { "LogIndex" }, new[] { (byte)KeyColumnType.eKeyStringType }, new[] { "login-a" }));
+            Assert.NotNull(record.GetRecordRow(new[] { "PriceID" }, new[] { (byte)KeyColumnType.eKeyIntType }, new[] { "07" }));
+        }
+
+        [Fact]
         public void LatestPierStatistics()
         {
             PIERCALCITEM wind = (PIERCALCITEM)CCacheServer.GetLastItemData(ObjDevDefine._Pier, 1, EDATATYPE.CALC_DATA_PIER_WIND);

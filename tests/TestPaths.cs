@@ -26,7 +26,8 @@ namespace Tests
 
         /// <summary>
         /// The run's dbICM.db, made from the shipped schema with a terminal, its meter, a pier and their
-        /// recent data, and the cache initialised on it (the cache loads once per process).
+        /// recent data, and the cache initialised on it (the cache loads once per process). The cache looks
+        /// back over a year, so its window starts in an earlier month's and year's tables than the newest data.
         /// </summary>
         public static string Database()
         {
@@ -36,19 +37,24 @@ namespace Tests
                 DBOperate.connString = "Data Source=" + _database;
                 string[] schema = File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "dbICM.sql")).Split(';');
                 DBOperate.ExeSQL(schema.Where(sql => sql.Trim().Length > 0).ToArray());
+                CCacheServer.nLastHours = 24 * 400;
                 DateTime from = DateTime.Now.AddHours(-CCacheServer.nLastHours);
-                long hourAgo = DateTime.Now.AddHours(-1).ToFileTime(), twoHoursAgo = DateTime.Now.AddHours(-2).ToFileTime();
+                long hourAgo = DateTime.Now.AddHours(-1).ToFileTime(), twoHoursAgo = from.AddHours(1).ToFileTime();
                 string industry = "Co_Data_Industry" + from.ToString("yyyyMM"), sum = "Sum_Data_MaxMin" + from.Year;
+                string industryNow = "Co_Data_Industry" + DateTime.Now.ToString("yyyyMM"), sumNow = "Sum_Data_MaxMin" + DateTime.Now.Year;
                 DBOperate.ExeSQL(new[]
                 {
                     "insert into Co_Para_Rtu (RtuID, RtuName, RtuAddress) values (1, 'bench', '000000000001')",
                     "insert into Co_Para_Point (PointID, PointName, RtuID, MeterIndex, MeterAddress) values (1, 'meter', 1, 0, '000000000011')",
                     "insert into Co_Para_Pier (PierID, PierName) values (1, 'pier')",
                     "create table " + industry + " (PointID int, FileTime bigint, DataValue text)",
-                    "insert into " + industry + " values (1, " + twoHoursAgo + ", '11.5'), (1, " + hourAgo + ", '12.5')",
+                    "create table " + industryNow + " (PointID int, FileTime bigint, DataValue text)",
+                    "insert into " + industry + " values (1, " + twoHoursAgo + ", '11.5')",
+                    "insert into " + industryNow + " values (1, " + hourAgo + ", '12.5')",
                     "create table " + sum + " (ObjectID int, ObjectType int, DataType int, FileTime bigint, MaxValue int, MaxTime bigint, MinValue int, MinTime bigint, AvgValue int, DiffValue int)",
+                    "create table " + sumNow + " (ObjectID int, ObjectType int, DataType int, FileTime bigint, MaxValue int, MaxTime bigint, MinValue int, MinTime bigint, AvgValue int, DiffValue int)",
                     "insert into " + sum + " values (1, " + (int)ObjDevDefine._Pier + ", " + (int)EDATATYPE.CALC_DATA_PIER_WIND + ", " + twoHoursAgo + ", 30, 0, 1, 0, 10, 29)",
-                    "insert into " + sum + " values (1, " + (int)ObjDevDefine._Pier + ", " + (int)EDATATYPE.CALC_DATA_PIER_WIND + ", " + hourAgo + ", 40, 0, 2, 0, 20, 38)",
+                    "insert into " + sumNow + " values (1, " + (int)ObjDevDefine._Pier + ", " + (int)EDATATYPE.CALC_DATA_PIER_WIND + ", " + hourAgo + ", 40, 0, 2, 0, 20, 38)",
                 });
                 CCacheServer.Init();
             }

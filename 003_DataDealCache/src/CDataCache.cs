@@ -81,36 +81,38 @@ namespace DataDealCache
                         nPointID = Convert.ToInt32(pointDt.Rows[i][0]);
                         CObjCacheData objInfo = new CObjCacheData(ObjDevDefine._measurepoint, nPointID);
                         objDataCache[_nCurrentNum] = objInfo;
-                        // The table name comes from fTime's year and month, e.g. year 2023, month
-                        // 5 gives Co_Data_Industry202305; rows in the following month's table are
-                        // not read.
-                        szQuery = String.Format("select PointID,FileTime,DataValue from Co_Data_Industry{0}{1:D2} where PointID ={2} and  FileTime>={3} ",
-                           fTime.Year, fTime.Month, nPointID, fTime.ToFileTime());
-
-                        dtInd = CCacheServer.GetSQLTable(szQuery);
-                        if (dtInd != null)
+                        // The table name comes from the year and month, e.g. year 2023, month 5
+                        // gives Co_Data_Industry202305; each month's table from fTime's to now's is read.
+                        for (DateTime month = fTime; month.Year * 12 + month.Month <= DateTime.Now.Year * 12 + DateTime.Now.Month; month = month.AddMonths(1))
                         {
-                            for (int iRow = 0; iRow < dtInd.Rows.Count; iRow++)
+                            szQuery = String.Format("select PointID,FileTime,DataValue from Co_Data_Industry{0}{1:D2} where PointID ={2} and  FileTime>={3} ",
+                               month.Year, month.Month, nPointID, fTime.ToFileTime());
+
+                            dtInd = CCacheServer.GetSQLTable(szQuery);
+                            if (dtInd != null)
                             {
-                                bValidInfo = true;
-                                UnitItemData itemData = new UnitItemData();
+                                for (int iRow = 0; iRow < dtInd.Rows.Count; iRow++)
                                 {
-                                    itemData.nPointID = nPointID;
-                                    try
+                                    bValidInfo = true;
+                                    UnitItemData itemData = new UnitItemData();
                                     {
-                                        itemData.fileTime = Convert.ToInt64(dtInd.Rows[iRow][1]);
-                                        szValue = dtInd.Rows[iRow][2].ToString();  //通用数值
-                                        itemData.dataValue = szValue.ToCharArray();
+                                        itemData.nPointID = nPointID;
+                                        try
+                                        {
+                                            itemData.fileTime = Convert.ToInt64(dtInd.Rows[iRow][1]);
+                                            szValue = dtInd.Rows[iRow][2].ToString();  //通用数值
+                                            itemData.dataValue = szValue.ToCharArray();
+                                        }
+                                        catch
+                                        {
+                                            bValidInfo = false;
+                                        }
                                     }
-                                    catch
-                                    {
-                                        bValidInfo = false;
-                                    }
-                                }
-                                if (!bValidInfo) continue;
-                                objDataCache[_nCurrentNum].AddItemData(itemData.fileTime, itemData);
-                            }//end for row
-                        }//end if
+                                    if (!bValidInfo) continue;
+                                    objDataCache[_nCurrentNum].AddItemData(itemData.fileTime, itemData);
+                                }//end for row
+                            }//end if
+                        }
                         _nCurrentNum++;	//实时数据，每个测点一个缓冲
                     } //end for points
                 }//End For rtuID

@@ -302,9 +302,9 @@ namespace DataDealCache
                     for (int iArr = 0; iArr < KeyColNameArray.Length; iArr++)
                     {
 
-                        // Integer keys compare by text, so a stored 7 does not match a requested
-                        // "07".
-                        if (KeyTypeArray[iArr] == (int)KeyColumnType.eKeyIntType)
+                        // String keys compare by text; integer keys by number, so a stored 7
+                        // matches a requested "07".
+                        if (KeyTypeArray[iArr] == (int)KeyColumnType.eKeyStringType)
                         {
                             szKeyValue = _DataRecord.Rows[i][KeyColNameArray[iArr]].ToString();
                             if (szKeyValue != KeyIDArray[iArr])
@@ -313,7 +313,7 @@ namespace DataDealCache
                                 break;
                             }
                         }
-                        else if (KeyTypeArray[iArr] == (int)KeyColumnType.eKeyStringType)
+                        else if (KeyTypeArray[iArr] == (int)KeyColumnType.eKeyIntType)
                         {
                             rKey = int.Parse(_DataRecord.Rows[i][KeyColNameArray[iArr]].ToString());
                             if (rKey != int.Parse(KeyIDArray[iArr]))

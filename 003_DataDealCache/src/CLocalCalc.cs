@@ -44,40 +44,43 @@ namespace DataDealCache
                 {
                     nPierID = Convert.ToInt32(pierTable.Rows[rowIndex][0]);
                     // The summary table name uses only the year, so a window that crosses a new
-                    // year reads only the older year's table.
-                    szQuery = String.Format("select DataType, FileTime,MaxValue,MaxTime,MinValue ,MinTime,AvgValue, DiffValue from Sum_Data_MaxMin{0} where ObjectID={1} and  ObjectType={2} and  FileTime >={3} ",
-                        //桥梁特征数据的统计，每种特征值都有最大值，最小值，平均值，波动范围
-                        fTime.Year, nPierID, (int)ObjDevDefine._Pier, fTime.ToFileTime());  
-                    sumTable = CCacheServer.GetSQLTable(szQuery);
-                    if (sumTable != null)
+                    // year reads each year's table up to this one.
+                    for (int nYear = fTime.Year; nYear <= DateTime.Now.Year; nYear++)
                     {
-                        for (int rowData = 0; rowData < sumTable.Rows.Count; rowData++)
+                        szQuery = String.Format("select DataType, FileTime,MaxValue,MaxTime,MinValue ,MinTime,AvgValue, DiffValue from Sum_Data_MaxMin{0} where ObjectID={1} and  ObjectType={2} and  FileTime >={3} ",
+                            //桥梁特征数据的统计，每种特征值都有最大值，最小值，平均值，波动范围
+                            nYear, nPierID, (int)ObjDevDefine._Pier, fTime.ToFileTime());  
+                        sumTable = CCacheServer.GetSQLTable(szQuery);
+                        if (sumTable != null)
                         {
-                            bValid = true;
-                            try
+                            for (int rowData = 0; rowData < sumTable.Rows.Count; rowData++)
                             {
-                                // The whole row is skipped if any column is null or out of range.
-                                nDataType = Convert.ToInt32(sumTable.Rows[rowData][0]);
-                                lFileTime = Convert.ToInt64(sumTable.Rows[rowData][1]);
+                                bValid = true;
+                                try
+                                {
+                                    // The whole row is skipped if any column is null or out of range.
+                                    nDataType = Convert.ToInt32(sumTable.Rows[rowData][0]);
+                                    lFileTime = Convert.ToInt64(sumTable.Rows[rowData][1]);
 
-                                nMaxValue = Convert.ToInt32(sumTable.Rows[rowData][2]);    //最大值
-                                lMaxTime = Convert.ToInt64(sumTable.Rows[rowData][3]); //最大值发生的时间序列
-                                nMinValue = Convert.ToInt32(sumTable.Rows[rowData][4]); //最小值
-                                lMinTime = Convert.ToInt64(sumTable.Rows[rowData][5]); //最小值发生的时间序列
-                                nAvgValue = Convert.ToInt32(sumTable.Rows[rowData][6]); //平均值
-                                nDiffValue = Convert.ToInt32(sumTable.Rows[rowData][7]);    //波动范围
-                            }
-                            catch
-                            {
-                                bValid = false;
-                            }
-                            if (!bValid) continue;
+                                    nMaxValue = Convert.ToInt32(sumTable.Rows[rowData][2]);    //最大值
+                                    lMaxTime = Convert.ToInt64(sumTable.Rows[rowData][3]); //最大值发生的时间序列
+                                    nMinValue = Convert.ToInt32(sumTable.Rows[rowData][4]); //最小值
+                                    lMinTime = Convert.ToInt64(sumTable.Rows[rowData][5]); //最小值发生的时间序列
+                                    nAvgValue = Convert.ToInt32(sumTable.Rows[rowData][6]); //平均值
+                                    nDiffValue = Convert.ToInt32(sumTable.Rows[rowData][7]);    //波动范围
+                                }
+                                catch
+                                {
+                                    bValid = false;
+                                }
+                                if (!bValid) continue;
 
-                            // DataType is stored as read; types other than wind, flow or level are
-                            // kept with default values.
-                            _pierCalc.AddPierCalcData(nPierID, (EDATATYPE)nDataType, lFileTime, nMaxValue, lMaxTime, nMinValue, lMinTime, nAvgValue, nDiffValue);
-                        }//End For
-                    }//End If
+                                // DataType is stored as read; types other than wind, flow or level are
+                                // kept with default values.
+                                _pierCalc.AddPierCalcData(nPierID, (EDATATYPE)nDataType, lFileTime, nMaxValue, lMaxTime, nMinValue, lMinTime, nAvgValue, nDiffValue);
+                            }//End For
+                        }//End If
+                    }
                 }//End For
             }//End If
         }

@@ -17,8 +17,7 @@ namespace DataDealCache
         private long _maxFileTime = 0;	//对象最大文件时间 
         private long _minFileTime = 0;	
         /// <summary>
-        /// Tracks the number of entries added minus removed; RemoveAll clears the map without
-        /// resetting it.
+        /// Tracks the number of entries added minus removed; RemoveAll resets it to 0.
         /// </summary>
         private int _Count = 0;
         private Dictionary<long, object> _dirMap = new Dictionary<long, object>();   //<文件时间,缓冲数据>
@@ -86,8 +85,7 @@ namespace DataDealCache
         {
             // Counts keys in the inclusive range from..to; an inverted range counts zero.
             int num = 0;
-            // This call also resets the min/max file time bounds without recomputing them from the
-            // map.
+            // This call also recomputes the min/max file time bounds from the map's keys.
             _minFileTime = DateTime.Now.ToFileTime();
             _maxFileTime = 0;
             foreach (long key in _dirMap.Keys)
@@ -96,6 +94,10 @@ namespace DataDealCache
                 {
                     num++;
                 }			
+                if (key < _minFileTime)
+                    _minFileTime = key;
+                if (key > _maxFileTime)
+                    _maxFileTime = key;
             }
             return num;
         }
@@ -172,6 +174,7 @@ namespace DataDealCache
             _maxFileTime = 0;
             _minFileTime = 0;
             _dirMap.Clear();
+            _Count = 0;
         }
 
 
