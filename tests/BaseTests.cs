@@ -1,6 +1,7 @@
 using System;
 using System.Data;
 using System.IO;
+using System.Reflection;
 using Common;
 using DataAccess;
 using DBAccessLogic;
@@ -103,6 +104,11 @@ namespace Tests
             Assert.True(db.UpdateDataTable(dt));
             Assert.Equal("changed", db.GetResult("select name from " + table + " where id = 1"));
             Assert.Equal("new", db.GetResult("select name from " + table + " where id = 5"));
+
+            // a connection closed under the provider: the batch cannot begin and answers false
+            Assert.True(db.ConnectServer());
+            ((IDbConnection)typeof(Database).GetField("conn", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(db)).Close();
+            Assert.False(db.ExeSQL(new[] { "insert into " + table + " values (9, 'x')" }));
             db.ExeSQL("drop table " + table);
         }
     }

@@ -165,8 +165,7 @@ namespace DataAccess
                     return false;
                 }
             }
-            // trans stays null until BeginTransaction succeeds, and the catch block relies on it
-            // having been assigned.
+            // trans stays null until BeginTransaction succeeds; the catch rolls back only a begun one.
             MySqlTransaction trans=null;
             try 
             { 
@@ -193,7 +192,7 @@ namespace DataAccess
             catch (Exception ex)
             {
                 // Any failing statement rolls back all statements run before it in this batch.
-                trans.Rollback();
+                if (trans != null) trans.Rollback();
                 CommonClass.SaveExceptionSqlParameterToFile(ex,"Execute transaction.");
                 if (bImmediatelyClose) 
                     CloseServer();

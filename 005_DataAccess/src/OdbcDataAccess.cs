@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Data;
@@ -153,11 +154,10 @@ namespace DataAccess
                     // side.
                     Byte[] buf = System.Text.Encoding.GetEncoding("gb2312").GetBytes(strSQL);
 
-                    // The length passed is the character count, not buf.Length, so for multi-byte
-                    // text it is smaller than the buffer; a string longer than 65535 characters
-                    // wraps when cast to UInt16. The push happens after the statement has run, so
-                    // a push failure returns false although the change is already applied.
-                    PushToRemote(21, (UInt16)strSQL.Length, buf);
+                    // The length passed is the byte count of buf; a statement longer than 65535
+                    // bytes wraps when cast to UInt16. The push happens after the statement has run,
+                    // so a push failure returns false although the change is already applied.
+                    PushToRemote(21, (UInt16)buf.Length, buf);
                 }
             }
             catch (System.Exception e)
@@ -187,6 +187,7 @@ namespace DataAccess
             }
 
             OdbcTransaction myTrans = null;
+            List<Byte[]> pushList = new List<Byte[]>();
             try
             {
                 OdbcCommand rs = new OdbcCommand();
@@ -207,25 +208,27 @@ namespace DataAccess
                     rs.CommandText = strSQL[i];
                     rs.ExecuteNonQuery();
 
-                    // Each change is pushed right after it executes, before Commit, so a later
-                    // failure rolls back the database while earlier pushes have already gone out.
+                    // Each change is pushed only after Commit, so a later failure, which rolls
+                    // back the database, sends none of the batch out.
                     if (IsUseShareMem && (strSQL[i].Contains("INSERT") || strSQL[i].Contains("insert")
                     || strSQL[i].Contains("UPDATE") || strSQL[i].Contains("update")))
                     {
                         Byte[] buf = System.Text.Encoding.GetEncoding("gb2312").GetBytes(strSQL[i]);
 
-                        PushToRemote(21, (UInt16)strSQL[i].Length, buf);
+                        pushList.Add(buf);
                     }
                 }
 
                 myTrans.Commit();
+                foreach (Byte[] buf in pushList)
+                    PushToRemote(21, (UInt16)buf.Length, buf);
                 rs.Dispose();
             }
             catch (System.Exception e)
             {
-                // myTrans is still null if BeginTransaction itself threw, in which case this
-                // Rollback call throws out of the method.
-                myTrans.Rollback();
+                // myTrans is still null if BeginTransaction itself threw, and has no connection once
+                // committed (a failed push); there is nothing to roll back then.
+                if (myTrans != null && myTrans.Connection != null) myTrans.Rollback();
                 CommonClass.SaveExceptionSqlParameterToFile(e, "Execute transaction.");
                 if (bImmediatelyClose) CloseServer();
                 return false;

@@ -191,7 +191,7 @@ namespace DataAccess
             catch (Exception ex)
             {
                 // A failure in any statement undoes all earlier statements of this batch.
-                trans.Rollback();
+                if (trans != null) trans.Rollback();
                 CommonClass.SaveExceptionSqlParameterToFile(ex, "Execute transaction.");
                 if (bImmediatelyClose) 
                     CloseServer();
@@ -217,11 +217,12 @@ namespace DataAccess
                 } 
             }
             string strValue=""; 
+            OleDbDataReader reader = null;
 
             try 
             { 
                 OleDbCommand cmd = new OleDbCommand(strSQL,conn as OleDbConnection); 
-                OleDbDataReader reader = cmd.ExecuteReader(); 
+                reader = cmd.ExecuteReader(); 
                 if (reader.Read()) 
                 { 
                     // Only column 0 of the first row is returned; DBNull becomes "".
@@ -231,6 +232,7 @@ namespace DataAccess
             } 
             catch(Exception ex)
             { 
+                if (reader != null) reader.Close();
                 if (bImmediatelyClose) 
                     CloseServer(); 
                 CommonClass.SaveExceptionSqlParameterToFile(ex, strSQL); 

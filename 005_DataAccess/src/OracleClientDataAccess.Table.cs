@@ -171,9 +171,8 @@ namespace DataAccess {
 			    myTrans.Commit(); //提交事务命令(如果有)把不同的命令分组
 			}
 			catch (Exception ex) {
-				// If BeginTransaction threw, myTrans is null and this Rollback throws out of the
-				// catch.
-				myTrans.Rollback(); //命令发生异常的话就回滚(如果有)
+				// If BeginTransaction threw, myTrans is null and there is nothing to roll back.
+				if (myTrans != null) myTrans.Rollback(); //命令发生异常的话就回滚(如果有)
                 CommonClass.SaveExceptionSqlParameterToFile(ex, "Execute transaction.");
 				if (bImmediatelyClose) CloseServer();
 				return false;
@@ -207,8 +206,8 @@ namespace DataAccess {
 				dr.Close();
 			}
 			catch (Exception ex) {
-				// The reader is not closed on failure here; only closing the connection releases
-				// it.
+				// The reader is closed on failure too, so the kept connection takes later commands.
+				if (dr != null) dr.Close();
 				if (bImmediatelyClose) CloseServer();
                 CommonClass.SaveExceptionSqlParameterToFile(ex, strSQL);
 				return "";

@@ -165,9 +165,8 @@ namespace DataAccess {
 				myTrans.Commit(); //提交事务命令(如果有)把不同的命令分组
 			}
 			catch (Exception ex) {
-				// myTrans is null if BeginTransaction itself failed, in which case this Rollback
-				// throws out of the catch.
-				myTrans.Rollback(); //命令发生异常的话就回滚(如果有)
+				// myTrans is null if BeginTransaction itself failed; there is nothing to roll back then.
+				if (myTrans != null) myTrans.Rollback(); //命令发生异常的话就回滚(如果有)
                 CommonClass.SaveExceptionSqlParameterToFile(ex, "Execute transaction.");
 				if (bImmediatelyClose) CloseServer();
 				return false;

@@ -200,9 +200,8 @@ namespace DataAccess
             }
             catch (System.Exception e)
             {
-                // If BeginTransaction failed, myTrans is null and this Rollback call throws
-                // instead of returning false.
-                myTrans.Rollback();
+                // If BeginTransaction failed, myTrans is null and there is nothing to roll back.
+                if (myTrans != null) myTrans.Rollback();
                 CommonClass.SaveExceptionSqlParameterToFile(e, "Execute transaction.");
                 if (bImmediatelyClose) CloseServer();
                 return false;
