@@ -196,10 +196,12 @@ namespace DBAccessLogic
         {
             using (OleDbConnection connection = new OleDbConnection(DBOperate.connString))
             {
-                using (OleDbCommand cmd = new OleDbCommand())
+                using (OleDbCommand cmd = new OleDbCommand(SQLString, connection))
                 {
                     try
                     {
+                        connection.Open();
+                        cmd.Parameters.AddRange(cmdParms);
                         int rows = cmd.ExecuteNonQuery();
                         cmd.Parameters.Clear();
                         return rows;
