@@ -23,6 +23,11 @@ namespace GlobalServer
             {
                 bool bExcuteFlag = false;
                 _strSQL = strSQL;
+                // Each query starts from an empty result.
+                _ExcuteFlag = false;
+                _colInfoList.Clear();
+                _sqlDataBuf = null;
+                _nDataLength = 0;
                 CCommServer.S().eventMasterReceived += new CCommServer.OnRecMasterFrameRec(OnReceive);
                 bool bSendFlag = CCommServer.S().ExcuteSQL(strSQL);
                 if (bSendFlag == false)
@@ -114,8 +119,8 @@ namespace GlobalServer
 
             if (bData == 0)
             {
-                eventOver.Set();
                 this._ExcuteFlag = true;
+                eventOver.Set();
                 return;
             }
             if (buf[startIndex] == 0x01)
@@ -155,7 +160,8 @@ namespace GlobalServer
                 startIndex += 2;
                 int key = buf[startIndex];
                 startIndex += 1;
-                AddColInfo(nColIndex, strNameTmp, width, C_Type, key);
+                // Columns lie one after another in a record, each starting where the one before ends.
+                AddColInfo(nColIndex, strNameTmp, width, _colInfoList.Count > 0 ? GetRecordLen() : 0, C_Type);
             }
             if (nLongRecordLen > 0 && _sqlDataBuf == null)
             {
@@ -190,8 +196,8 @@ namespace GlobalServer
             CCommServer.S().SendData(sendBuf, nSendLen);
             if (bLast == 1)
             {
-                eventOver.Set();
                 _ExcuteFlag = true;
+                eventOver.Set();
             }
         }
     }

@@ -100,7 +100,7 @@ namespace GlobalServer
                 masterItem.HeadTag.CID[i] = pData[ind + i];
             }
             ind = ind + 8;
-            masterItem.HeadTag.CTN = Convert.ToInt16(pData[ind] + pData[ind + 1] * 256);
+            masterItem.HeadTag.CTN = (short)(pData[ind] + pData[ind + 1] * 256);
             ind = ind + 2;
             for (i = 0; i < Len; i++)
             {
@@ -130,9 +130,9 @@ namespace GlobalServer
             nPos++;
             for (int i = 0; i < 8; i++)
                 pOutBuf[nPos++] = HeadTag.CID[i];
-            pOutBuf[nPos] = Convert.ToByte(HeadTag.CTN % 256);
+            pOutBuf[nPos] = (Byte)(HeadTag.CTN & 0xFF);
             nPos++;
-            pOutBuf[nPos] = Convert.ToByte(HeadTag.CTN / 256);
+            pOutBuf[nPos] = (Byte)((HeadTag.CTN >> 8) & 0xFF);
             nPos++;
             for (int i = 0; i < nDataLen; i++)
             {
