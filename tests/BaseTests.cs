@@ -6,6 +6,7 @@ using Common;
 using DataAccess;
 using DBAccessLogic;
 using ExceptionHandle;
+using JFBottomDLL;
 using Xunit;
 
 namespace Tests
@@ -51,6 +52,26 @@ namespace Tests
             string secret = DEncrypt.Encrypt("路灯123", "key");
             Assert.NotEqual("路灯123", secret);
             Assert.Equal("路灯123", DEncrypt.Decrypt(secret, "key"));
+        }
+    }
+
+    public class BottomTests
+    {
+        [Fact]
+        public void UntranslatedLanguageKeepsText()
+        {
+            CMutilLanugae words = CMutilLanugae.S();
+            LANUAGESUPPORT was = words.CurrentLanuage;
+            words.Init();
+            words.CurrentLanuage = LANUAGESUPPORT._Lanuage_German;
+            try
+            {
+                Assert.Equal("通道配置", words.GetTranslateNameByChinese("通道配置"));
+                string text = null;
+                Assert.True(words.GetTranslateNameByEnglish("Exit", ref text));
+                Assert.Equal("Exit", text);
+            }
+            finally { words.CurrentLanuage = was; }
         }
     }
 

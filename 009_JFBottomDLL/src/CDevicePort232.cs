@@ -49,11 +49,12 @@ namespace JFBottomDLL
             port.RtsEnable = true;
         }
         /// <summary>
-        /// The finalizer closes the port if it is still open when the object is collected.
+        /// The finalizer closes the port if it is still open when the object is collected; a
+        /// constructor that threw left no port.
         /// </summary>
         ~CDevicePort232()
         {
-            Close();
+            if (port != null) Close();
         }
         public override bool IfOpen()
         {
@@ -76,6 +77,7 @@ namespace JFBottomDLL
         /// </summary>
         public void ResetPortNo(string sPortName)
         {
+            Close();
             port.PortName=sPortName; 
         }
         public void Close()
@@ -345,7 +347,16 @@ namespace JFBottomDLL
             ReceiveEventFlag = true;
             // Drops stale input so the reply is not mixed with earlier bytes.
             port.DiscardInBuffer();
-            port.Write(SendData, 0, SendData.Length);
+            try
+            {
+                port.Write(SendData, 0, SendData.Length);
+            }
+            catch
+            {
+                // A failed write hands incoming data back to DataReceived.
+                ReceiveEventFlag = false;
+                throw;
+            }
 
             int i = 0;
             int ReadLen = 0;

@@ -394,8 +394,8 @@ namespace JFBottomDLL
             {
                 if (m_ItemLanuageList[ccc].Name[0] == strChineseName)
                 {
-                    // This is null for a language whose column Init never filled.
-                    strOutStr = m_ItemLanuageList[ccc].Name[(int)_CurLanuage];                    
+                    // A language whose column Init never filled keeps the Chinese text.
+                    strOutStr = m_ItemLanuageList[ccc].Name[(int)_CurLanuage] ?? strChineseName;
                     return true;
                 }
             }
@@ -426,7 +426,7 @@ namespace JFBottomDLL
             {
                 if (m_ItemLanuageList[ccc].Name[(int)LANUAGESUPPORT._Lanuage_English] == strEnglishName)
                 {
-                    strOutStr = m_ItemLanuageList[ccc].Name[(int)_CurLanuage];
+                    strOutStr = m_ItemLanuageList[ccc].Name[(int)_CurLanuage] ?? strEnglishName;
                     
                     return true;
                 }
