@@ -76,6 +76,11 @@ namespace NetSocket
 
 		public void OnReceived(byte[] DataBuf,int nDataLen )
 		{
+            lock (m_RecData)
+			{
+            // A read that does not fit the free ring space is dropped, so no unparsed byte is overwritten.
+            if (nDataLen > (m_DealPointer + _max_recive_lentgh_ex - m_ReceivePtr - 1) % _max_recive_lentgh_ex)
+                return;
             int nPtr = m_ReceivePtr;
 			{
 				for(int i=0;i<nDataLen;i++)
@@ -85,6 +90,7 @@ namespace NetSocket
 				}
 			}
             m_ReceivePtr = (m_ReceivePtr + nDataLen) % _max_recive_lentgh_ex;
+			}
 		}
         #region 解析采集器透明??之?，数据帧传递接口
         /// <summary>
@@ -92,6 +98,8 @@ namespace NetSocket
         /// </summary>
         public void DataProc()
         {
+            lock (m_RecData)
+            {
             int nDealCnt = 0;
             int nDealAdd = m_ReceivePtr;
             while ((nDealAdd + _max_recive_lentgh_ex - m_DealPointer) % _max_recive_lentgh_ex != 0)
@@ -146,14 +154,16 @@ namespace NetSocket
                 m_FromID = nID;
                 m_FromType = btMessageType;
                 byte[] MsgBuf = new byte[nLength ];
+                // The message follows the 9 bytes from the type byte at 6 to the RTU ID.
                 for (int i = 0; i <nLength; i++)
                 {
-                    MsgBuf[i] = DataByteBuffer[5 + i];
+                    MsgBuf[i] = DataByteBuffer[15 + i];
                 }
                 DataReceived(MsgBuf, nLength);
                 m_FromID = -1;
                 m_FromType = -1;
                 m_DealPointer = (m_DealPointer + 17 + nLength) % _max_recive_lentgh_ex;
+            }
             }
         }
        #endregion

@@ -129,7 +129,6 @@ namespace NetSocket
         }
         private void RequestCallBack(IAsyncResult iar)
         {
-            allDone.Set();
             DataRead new_state;
             try
             {
@@ -145,6 +144,11 @@ namespace NetSocket
             catch (SocketException)
             {
 
+            }
+            finally
+            {
+                // Connect returns only once the stream is set, so a send right after it goes out.
+                allDone.Set();
             }
         }
 

@@ -68,9 +68,9 @@ namespace NetSocket
         {
             m_Socket = tcpClient;
 
-            if ((tcpClient != null) && (tcpClient.LocalEndPoint != null))
+            if ((tcpClient != null) && (tcpClient.RemoteEndPoint != null))
             {
-                IPEndPoint iep = (IPEndPoint)tcpClient.LocalEndPoint;
+                IPEndPoint iep = (IPEndPoint)tcpClient.RemoteEndPoint;
                 m_csPeerAddr = iep.Address.ToString();
                 m_nPeerPort = iep.Port;
             }

@@ -162,7 +162,8 @@ namespace NetSocket
 
                 client.dataHeartHandle += new CSocketClient.HeartDataDelegate(TranHeartData);
 
-                m_connectionList.Add(client);
+                lock (thisLock)
+                    m_connectionList.Add(client);
 
 
                 if (this.eventExplainHandle != null)
@@ -198,6 +199,12 @@ namespace NetSocket
                     }
                     if (!client.m_bClientServer)
                         client.CheckLoginFrame(client.buffer, bytesReceived);
+                }
+                else
+                {
+                    // The peer closed its side: no read is armed again, and MaintainLink drops the link.
+                    client.m_nSocetid = -1;
+                    return;
                 }
 
                 sokclient.BeginReceive(client.buffer, 0, client.BufferSize, 0, new AsyncCallback(this.ReadCallBack), client);

@@ -119,7 +119,9 @@ namespace NetSocket
                             {
                                 cnt = (nEnd + GlobalCommon._max_recive_lentgh-nPtr) % GlobalCommon._max_recive_lentgh;
                                 //如?数据?度?峋??式中最大包需要?度小，直接跳出不解析
-                                if (cnt > 1024)
+                                // Frames run up to 4096 bytes and several may wait; only more than the ring
+                                // holds beside one more receive (2048 bytes) may be overwritten, and is skipped.
+                                if (cnt > GlobalCommon._max_recive_lentgh - 2048)
                                 {
                                     nPtr += cnt;
                                     break;
@@ -154,6 +156,8 @@ namespace NetSocket
                                     }
 
                                     //检?????字符共12?字符?未到?尾部,再等?
+                                    if (nLength + 13 > cnt)
+                                        break;
                                     if (23 != client.m_pRecBuffer[(nPtr + nLength + 12) % GlobalCommon._max_recive_lentgh])
                                     {
                                         nPtr = (nPtr + 1) % GlobalCommon._max_recive_lentgh;

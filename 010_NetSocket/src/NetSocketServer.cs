@@ -107,6 +107,8 @@ namespace NetSocket
                 else
                     m_GPRSMapDictory.Remove(strID);
             }
+            else if (bAdd)
+                m_GPRSMapDictory.Add(strID, pClient);
             if (eventLinkHandle != null)
                 eventLinkHandle(strID, pClient, bAdd);
         }
