@@ -72,6 +72,7 @@ namespace Tests
                 new byte[] { 1, 3, 0x01, 0x04, 1, 3, 0x02, 0x04 });
             AssertFrame(frame, treaty.MakeFrameCallHourFreezeData(address, 1, 0, ref pfc, ref frame), 0x0C,
                 new byte[] { 1, 1, 0x10, 0x0D, 1, 1, 0x20, 0x0D, 1, 1, 0x40, 0x0D, 1, 1, 0x80, 0x0D });
+            Assert.Equal(64, GWFKBase.GetPnFromData(GWFKBase.GetDataFromPn(64)));
             DateTime day = new DateTime(2026, 11, 5);
             AssertFrame(frame, treaty.MakeFrameCallDayFreezeData(address, 1, day, 0, ref pfc, ref frame), 0x0D,
                 new byte[] { 1, 1, 0x01, 0x00, 0x05, 0x11, 0x26, 1, 1, 0x02, 0x00, 0x05, 0x11, 0x26 });

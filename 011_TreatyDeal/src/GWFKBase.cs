@@ -247,9 +247,9 @@ namespace TreatyDeal
 
         public static byte GetPnFromData(ushort data)
         {
-            for (int pn = 1; pn < 64; pn++)
+            for (int pn = 1; pn <= 64; pn++)
             {
-                // Only pn 1 to 63 are tried. DA1 (low byte) is the point's bit in its group, DA2 (high
+                // Only pn 1 to 64 are tried. DA1 (low byte) is the point's bit in its group, DA2 (high
                 // byte) the group number: pn 10 gives 0x02 and 2, pn 17 gives 0x01 and 3.
                 if (data == Common.GlobalBaseFun.MAKEWORD(Convert.ToByte(1 << ((pn - 1) % 8)), Convert.ToByte((pn - 1) / 8 + 1)))
                     return Convert.ToByte(pn);

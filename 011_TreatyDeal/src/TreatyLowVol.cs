@@ -81,9 +81,9 @@ namespace TreatyDeal
             dataLen = nOutLen-11;
 
 
-            pOutBuf[9] = GlobalBaseFun.LowInt16((int) System.Convert.ToInt16(dataLen));
+            pOutBuf[9] = GlobalBaseFun.LowInt16(dataLen);
 
-            pOutBuf[10] = GlobalBaseFun.HighInt16((int) System.Convert.ToInt16(dataLen));
+            pOutBuf[10] = GlobalBaseFun.HighInt16(dataLen);
 
 
             // The checksum covers every byte from the first 0x68 through the end of the payload.
