@@ -78,6 +78,15 @@ namespace Tests
     public class ExceptionHandleTests
     {
         [Fact]
+        public void TextGoesToBareFileName()
+        {
+            string name = "text-" + Guid.NewGuid().ToString("N") + ".txt";
+            new WriteToFile().WriteToTxt("line", name);
+            Assert.Equal("line", File.ReadAllText(name).Trim());
+            File.Delete(name);
+        }
+
+        [Fact]
         public void LoggedErrorReachesLogFile()
         {
             string mark = "db-error-" + Guid.NewGuid();

@@ -116,14 +116,14 @@ namespace ExceptionHandle
         }
         /// <summary>
         /// Errors are swallowed, so a failed write is silent. A bare file name gives an empty
-        /// directory name and Directory.Exists is then false.
+        /// directory name: the file is written in the working directory.
         /// </summary>
         public void WriteToTxt(string txt, string fileName)
         {
             try
             {
                 string pathName = Path.GetDirectoryName(fileName);
-                if (!Directory.Exists(pathName))
+                if (pathName.Length > 0 && !Directory.Exists(pathName))
                 {
                     Directory.CreateDirectory(pathName);
                 }
