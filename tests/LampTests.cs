@@ -155,7 +155,11 @@ namespace Tests
         [Fact]
         public void FactoryReset()
         {
-            Ui.On(_bench.Main, () => Ui.Call(_bench.Panel<AppLampRestart>(), "pictureBox1_Click", null, EventArgs.Empty));
+            // 0xCD + 0x33 wraps to 0x00 on the line
+            string password = GlobalDefine.S().strPassWord;
+            GlobalDefine.S().strPassWord = "CD0000";
+            try { Ui.On(_bench.Main, () => Ui.Call(_bench.Panel<AppLampRestart>(), "pictureBox1_Click", null, EventArgs.Empty)); }
+            finally { GlobalDefine.S().strPassWord = password; }
             Assert.True(TestPaths.WaitFor(() => _bench.Messages().Contains("恢复出厂设置成功!"), 10000), _bench.Messages());
         }
 

@@ -168,6 +168,9 @@ namespace AppAutoTest
 
         protected override void Dispose(bool disposing)
         {
+            // A disposed panel takes no more replies.
+            if (disposing)
+                LampSServerManage.S()._onRecEvent -= new AutoTestMain.OnReceiveDelegate(DealAppData);
             if (disposing && (components != null))
             {
                 components.Dispose();

@@ -327,7 +327,7 @@ namespace AppAutoTest
                 {
                     int nData = Convert.ToInt32(strByte1[i]);
                     int nValue = nData + 0x33;
-                    senddata[nSdlen] = Convert.ToByte(nValue); nSdlen++;
+                    senddata[nSdlen] = (byte)nValue; nSdlen++;
                 }
                 senddata[nSdlen] = 0X34; nSdlen++;
                 senddata[nSdlen] = 0X33; nSdlen++;
@@ -385,7 +385,7 @@ namespace AppAutoTest
                 {
                     int nData = Convert.ToInt32(strByte2[i]);
                     int nValue = nData + 0x33;
-                    senddata[nSdlen] = Convert.ToByte(nValue); nSdlen++;
+                    senddata[nSdlen] = (byte)nValue; nSdlen++;
                 }
                 senddata[nSdlen] = 0X34; nSdlen++;
                 senddata[nSdlen] = 0X33; nSdlen++;

@@ -67,10 +67,10 @@ namespace AppAutoTest
            Byte[] BufferPass =  Common.GlobalBaseFun.Str2HexByte(Common.GlobalDefine.S().strPassWord);
            for (int j = 0; j < BufferPass.Length; j++)
             {
-                // Each password byte is sent with 0x33 added; for example 0x12 goes out as 0x45.
-                // Convert.ToByte throws if the sum passes 255.
+                // Each password byte is sent with 0x33 added; for example 0x12 goes out as 0x45,
+                // and a sum past 255 wraps (0xCD goes out as 0x00).
                 Int32 plusValue = Convert.ToInt32(BufferPass[j]) + 0x33;
-                DataBuffer[nSendBufferLen++] = Convert.ToByte(plusValue);
+                DataBuffer[nSendBufferLen++] = (byte)plusValue;
             }
     
            DataBuffer[nSendBufferLen++] = 0x88;

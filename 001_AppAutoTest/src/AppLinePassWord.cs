@@ -97,9 +97,9 @@ namespace AppAutoTest
             for (int j = 0; j < Buffer.Length; j++)
             {
                // Each byte is offset by 0x33 before sending, as in the reset command; a value
-               // above 0xCC makes Convert.ToByte throw.
+               // above 0xCC wraps.
                Int32  plusValue = Convert.ToInt32(Buffer[j]) + 0x33;
-                DataBuffer[nSendBufferLen++] = Convert.ToByte(plusValue);
+                DataBuffer[nSendBufferLen++] = (byte)plusValue;
             }
             DataBuffer[nSendBufferLen++] = 0x34;
             DataBuffer[nSendBufferLen++] = 0x33;
@@ -110,7 +110,7 @@ namespace AppAutoTest
             for (int j = 0; j < Buffer1.Length; j++)
             {
                 Int32 plusValue = Convert.ToInt32(Buffer1[j]) + 0x33;
-                DataBuffer[nSendBufferLen++] = Convert.ToByte(plusValue);
+                DataBuffer[nSendBufferLen++] = (byte)plusValue;
             }
             
             Byte nParaType = 0;
