@@ -180,6 +180,7 @@ namespace Tests
                     row.Cells["密码"].Value = "000000";
                     Pick(form, row.Cells["设备状态"], "cbo_StatusList", 1);
                     Pick(form, row.Cells["所属通道"], "cbo_ChanList", -1);
+                    Assert.False(Ui.Field<ComboBox>(form, "cbo_StatusList").Visible);
                     other.Cells["设备名称"].Value = second;
                     other.Cells["设备地址"].Value = "20240002";
                     Pick(form, other.Cells["所属通道"], "cbo_ChanList", -1);
