@@ -2,12 +2,14 @@ using System;
 using System.Diagnostics;
 using System.Drawing;
 using System.IO;
+using System.IO.Ports;
 using System.Linq;
 using System.Windows.Forms;
 using AppAutoTest;
 using AppBasicForm;
 using AutoTestMain;
 using Common;
+using JFBottomDLL;
 using Xunit;
 
 namespace Tests
@@ -80,6 +82,15 @@ namespace Tests
         string ClockText()
         {
             return Ui.On(_bench.Main, () => Ui.Field<TextBox>(_bench.Panel<AppAutoClock>(), "txtDataTime").Text);
+        }
+
+        [Fact]
+        public void PortClosesBeforeItIsRenamed()
+        {
+            CDevicePort232 port = new CDevicePort232(LampBench.Port, 9600, Parity.None, 8, StopBits.One);
+            port.Open();
+            port.ResetPortNo(LampBench.Port);
+            Assert.False(port.IfOpen());
         }
 
         [Fact]
