@@ -465,8 +465,8 @@ namespace AppBasicForm
 
             obj1.AddTextValueInList("Descript", dataGridView1.Rows[nRow].Cells[1].Value.ToString(), false);
             // Seconds are dropped and written as 00. For example, 2012-01-01 08:05:37 is stored as
-            // "2012-01-01 08:05:00". The base time text was checked above.
-            DateTime myTime = DateTime.Parse(dataGridView1.Rows[nRow].Cells[2].Value.ToString());
+            // "2012-01-01 08:05:00". The base time is the one parsed in the check above.
+            DateTime myTime = baseTime;
             str2Value = string.Format("{0}-{1:D2}-{2:D2} {3:D2}:{4:D2}:00",
                                     myTime.Year, myTime.Month, myTime.Day,
                                     myTime.Hour, myTime.Minute);
