@@ -12,4 +12,4 @@ socat pty,raw,echo=0,link=/dev/ttyS90 pty,raw,echo=0,link="$CONTROLLER" & SOCAT=
 trap 'kill $SOCAT $LAMP 2>/dev/null' EXIT
 while [ ! -e "$CONTROLLER" ]; do sleep 0.2; done
 python3 stubs/LampController.py "$CONTROLLER" 000000000001 & LAMP=$!
-LD_PRELOAD="$PWD/stubs/ptyserial.so" mono 001_AppAutoTest/bin/Debug/AppAutoTest.exe
+LD_PRELOAD="$PWD/stubs/ptyserial.so" mono AppAutoTest/bin/Debug/AppAutoTest.exe
