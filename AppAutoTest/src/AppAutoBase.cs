@@ -76,7 +76,7 @@ namespace AppAutoTest
                 return 0;
 
             int result = 0;
-            RecData[result] = (byte)0x68; result++;
+            RecData[result] = 0x68; result++;
             if (strMeterNo == "") //表示抄表，仪表筒形地址为0xaaaaaaaaaaaa
             {
                 for (int i = 0; i < 6; i++) { RecData[result] = 0xaa; result++; }
@@ -95,8 +95,7 @@ namespace AppAutoTest
                     return 0;
                 }
 
-                byte[] Addr = new byte[6];
-                Addr = strMeterNo.Str2HexByte();
+                byte[] Addr = strMeterNo.Str2HexByte();
 
                 for (int i = 0; i < 6; i++)
                 {
@@ -105,7 +104,7 @@ namespace AppAutoTest
                     result++;
                 }
             }
-            RecData[result] = (byte)0x68; result++;
+            RecData[result] = 0x68; result++;
 
             if (Len > 0)
             {
@@ -140,12 +139,12 @@ namespace AppAutoTest
                 return 0;
 
             // The text must be a decimal integer, or Convert.ToInt32 throws here.
-            int RtuCount = Convert.ToInt32(strAddress);
+            Convert.ToInt32(strAddress);
             byte[] nAddr = new byte[4];
 
             GlobalBaseFun.CpyCStringToByte(strAddress, ref nAddr, 0, 4, 0xAA);
             // Packs the four bytes little-endian. Example: {0x01, 0x02, 0, 0} gives 0x0201 = 513.
-            nAddress = Convert.ToInt32(nAddr[0] + nAddr[1] * 256 + nAddr[2] * 65536 + nAddr[3] * 16777216);
+            nAddress = nAddr[0] + nAddr[1] * 256 + nAddr[2] * 65536 + nAddr[3] * 16777216;
             return nAddress;
         }
         public delegate void ShowTextInvoke(Control ctl, string strText);

@@ -224,17 +224,14 @@ namespace AppAutoTest
             byte ControlCode = 0;	//控制码
             byte[] dataFlag = new byte[512];
             byte[] sendbuf = new byte[512];
-            byte[] SendTemp = new byte[512];
 
-            dataFlag[Len] = Convert.ToByte(0x11); Len++;        //接受为主帧(上)
+            dataFlag[Len] = 0x11; Len++;                        //接受为主帧(上)
             dataFlag[Len] = 0X04; Len++;                        //数据长度
             if (nType == 0)
             {
                 dataFlag[Len] = 0X34; Len++;
                 dataFlag[Len] = 0X34; Len++;
-
-                char charFlag = Convert.ToChar(0x33);
-                dataFlag[Len] = GlobalBaseFun.LOBYTE(charFlag); Len++;
+                dataFlag[Len] = 0x33; Len++;
                 dataFlag[Len] = 0X37; Len++;
                 // ExplainData uses this text to label the reply. A later read or write replaces
                 // it, so a late reply carries the newer label.
@@ -244,19 +241,15 @@ namespace AppAutoTest
             {
                 dataFlag[Len] = 0X35; Len++;
                 dataFlag[Len] = 0X34; Len++;
-
-                char charFlag = Convert.ToChar(0x33);
-                dataFlag[Len] = GlobalBaseFun.LOBYTE(charFlag); Len++;
+                dataFlag[Len] = 0x33; Len++;
                 dataFlag[Len] = 0X37; Len++;
                 _strCommandInfo = "时钟(时分秒)";
             }
 
 
             // 发送给系统
-            byte FCB = (byte)0;//帧计数位
-            int nSN = 0;
-
-            nSN = MakeSendDataFrame(ControlCode,
+            byte FCB = 0;//帧计数位
+            int nSN = MakeSendDataFrame(ControlCode,
                                 0,
                                 GlobalDefine.S().strMeterNo,
                                 13,
@@ -307,27 +300,22 @@ namespace AppAutoTest
             ushort nSdlen = 0;
             int len = 0;
 
-            senddata[nSdlen] = (byte)0x014; nSdlen++;                           //长度固定
+            senddata[nSdlen] = 0x14; nSdlen++;                                  //长度固定
             if (nType == 0)
             {
-                int n = 16;
                 // The fixed length (16 here, 15 for time) counts exactly three password bytes.
                 // strPassWord must decode to three bytes for the length to match the payload.
-                senddata[nSdlen] = Convert.ToByte(n); nSdlen++;                 //长度标识
+                senddata[nSdlen] = 16; nSdlen++;                                //长度标识
                 senddata[nSdlen] = 0x34; nSdlen++;
                 senddata[nSdlen] = 0x34; nSdlen++;
-                
-                int nIndex = Convert.ToInt32(0x33);                             //数据类型
-                senddata[nSdlen] = Convert.ToByte(nIndex); nSdlen++;
-                senddata[nSdlen] = 0x037; nSdlen++;
-                senddata[nSdlen] = 0x035; nSdlen++;
+                senddata[nSdlen] = 0x33; nSdlen++;                              //数据类型
+                senddata[nSdlen] = 0x37; nSdlen++;
+                senddata[nSdlen] = 0x35; nSdlen++;
 
                 byte[] strByte1 = GlobalDefine.S().strPassWord.Str2HexByte();
                 for (int i = 0; i < strByte1.Length; i++)                       // 数据(四字节)
                 {
-                    int nData = Convert.ToInt32(strByte1[i]);
-                    int nValue = nData + 0x33;
-                    senddata[nSdlen] = (byte)nValue; nSdlen++;
+                    senddata[nSdlen] = (byte)(strByte1[i] + 0x33); nSdlen++;
                 }
                 senddata[nSdlen] = 0X34; nSdlen++;
                 senddata[nSdlen] = 0X33; nSdlen++;
@@ -337,7 +325,7 @@ namespace AppAutoTest
                 // Convert.ToDateTime accepts in the current culture.
                 DateTime dt = Convert.ToDateTime(dateTimePicker1.Text);
 
-                byte nWd = Convert.ToByte((byte)dt.DayOfWeek);
+                byte nWd = (byte)dt.DayOfWeek;
                // DayOfWeek gives Sunday as 0. The device value uses 7 instead.
                if (nWd == 0) nWd = 7;
                 byte nTmp = GlobalBaseFun.GetBCDFromByte(nWd);
@@ -353,15 +341,12 @@ namespace AppAutoTest
                     string strYear = dt.Year.ToString();
                     // Keeps the third and fourth digits of the four-digit year. The read path puts
                     // "20" back in front.
-                    string strTmp = (strYear.ElementAt(2) - 48).ToString() + (strYear.ElementAt(3) - 48).ToString();
-                    nTmp = GlobalBaseFun.GetBCDFromByte(Convert.ToByte(strTmp));
+                    nTmp = GlobalBaseFun.GetBCDFromByte(Convert.ToByte(strYear.Substring(2, 2)));
                     senddata[nSdlen++] = Convert.ToByte(nTmp + 0X33);
                 }
 
-                // Each write increments PFC, and the byte cast wraps it from 255 to 0.
-                byte fc = (byte)(this.PFC + 1);
-                this.PFC = fc;
-                byte FCB = fc;                                                  //帧计数位
+                // Each write increments PFC, which wraps from 255 to 0.
+                byte FCB = ++PFC;                                               //帧计数位
                 byte ControlCode = 0x0A;
 
                 len = MakeSendDataFrame(ControlCode, 0, GlobalDefine.S().strMeterNo, 13, FCB, false, false, false, senddata, nSdlen, ref data);
@@ -370,22 +355,17 @@ namespace AppAutoTest
             }
             if (nType == 1)
             {
-                int n = 15;
-                senddata[nSdlen] = Convert.ToByte(n); nSdlen++;                 //长度标识
+                senddata[nSdlen] = 15; nSdlen++;                                //长度标识
                 senddata[nSdlen] = 0x35; nSdlen++;
                 senddata[nSdlen] = 0x34; nSdlen++;
-
-                int nIndex = Convert.ToInt32(0x33);                             //数据类型
-                senddata[nSdlen] = Convert.ToByte(nIndex); nSdlen++;
-                senddata[nSdlen] = 0x037; nSdlen++;
-                senddata[nSdlen] = 0x035; nSdlen++;
+                senddata[nSdlen] = 0x33; nSdlen++;                              //数据类型
+                senddata[nSdlen] = 0x37; nSdlen++;
+                senddata[nSdlen] = 0x35; nSdlen++;
 
                 byte[] strByte2 = GlobalDefine.S().strPassWord.Str2HexByte();
                 for (int i = 0; i < strByte2.Length; i++)                       // 数据(四字节)
                 {
-                    int nData = Convert.ToInt32(strByte2[i]);
-                    int nValue = nData + 0x33;
-                    senddata[nSdlen] = (byte)nValue; nSdlen++;
+                    senddata[nSdlen] = (byte)(strByte2[i] + 0x33); nSdlen++;
                 }
                 senddata[nSdlen] = 0X34; nSdlen++;
                 senddata[nSdlen] = 0X33; nSdlen++;
@@ -408,9 +388,7 @@ namespace AppAutoTest
                 nTmp = GlobalBaseFun.GetBCDFromByte(Convert.ToByte(strArray[0]));
                 senddata[nSdlen++] = Convert.ToByte(nTmp + 0X33);
 
-                byte fc = (byte)(this.PFC + 1);
-                this.PFC = fc;
-                byte FCB = fc;                                                  //帧计数位
+                byte FCB = ++PFC;                                               //帧计数位
                 byte ControlCode = 0x0A;
 
                 len = MakeSendDataFrame(ControlCode, 0, GlobalDefine.S().strMeterNo, 13, FCB, false, false, false, senddata, nSdlen, ref data);

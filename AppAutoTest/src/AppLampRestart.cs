@@ -69,8 +69,7 @@ namespace AppAutoTest
             {
                 // Each password byte is sent with 0x33 added; for example 0x12 goes out as 0x45,
                 // and a sum past 255 wraps (0xCD goes out as 0x00).
-                Int32 plusValue = Convert.ToInt32(BufferPass[j]) + 0x33;
-                DataBuffer[nSendBufferLen++] = (byte)plusValue;
+                DataBuffer[nSendBufferLen++] = (byte)(BufferPass[j] + 0x33);
             }
     
            DataBuffer[nSendBufferLen++] = 0x88;
@@ -81,7 +80,7 @@ namespace AppAutoTest
             Int32 Framelen = MakeSendDataFrame(0x0A, nParaType, addr, 0x0D,
                 nParaType, false, bRCCMK, bSubFrame, DataBuffer, datalen, ref SendBuffer);
             if (Framelen > 0)
-                 LampSServerManage.S().SendDataToServer((Common._Cmd_Kind)1, 0, SendBuffer, Framelen);
+                 LampSServerManage.S().SendDataToServer(Common._Cmd_Kind._cmd_General, 0, SendBuffer, Framelen);
 
             // Set after sending, so the reply handler prefixes its result message with this text.
             _strCommandInfo = "恢复出厂设置";

@@ -17,7 +17,7 @@ namespace AppAutoTest
         private System.Windows.Forms.TabPage tabPage1;
         private System.Windows.Forms.TabPage tabPage2;
         private UCBatteryConfig _BatteryConfig = new UCBatteryConfig();
-        private UCMeterConfig _MeterConfigConfig = new UCMeterConfig();
+        private UCMeterConfig _MeterConfig = new UCMeterConfig();
         private int _nSelectIndex = 0;
         private System.ComponentModel.IContainer components = null;
 
@@ -39,9 +39,9 @@ namespace AppAutoTest
 
             strIndex = JFBottomDLL.CMutilLanugae.S().GetTranslateNameByChinese("电表参数配置");
             tabCtrlConfig.TabPages.Add(strIndex);
-            _MeterConfigConfig.Dock = DockStyle.Fill;
-            _MeterConfigConfig.Show();
-            _MeterConfigConfig.Parent = tabCtrlConfig.TabPages[nIndex++];
+            _MeterConfig.Dock = DockStyle.Fill;
+            _MeterConfig.Show();
+            _MeterConfig.Parent = tabCtrlConfig.TabPages[nIndex++];
             tabCtrlConfig.SelectTab(0);
             strIndex = JFBottomDLL.CMutilLanugae.S().GetTranslateNameByChinese("电池参数配置");
             tabCtrlConfig.TabPages.Add(strIndex);
@@ -59,7 +59,7 @@ namespace AppAutoTest
             // goes to the newly selected panel.
             if (_nSelectIndex == 0)
             {
-                _MeterConfigConfig.ExplainData(DataBuffer, nLen);
+                _MeterConfig.ExplainData(DataBuffer, nLen);
             }
             else if (_nSelectIndex == 1)
             {

@@ -85,9 +85,8 @@ namespace AppAutoTest
 
             // Payload layout: fixed header, access level bytes, a fixed 34 33 33 33 35 separator,
             // then password bytes.
-            DataBuffer[nSendBufferLen++] = (Byte)(0x14);
-            Int32 nValue = 0x10;
-            DataBuffer[nSendBufferLen++] =Convert.ToByte(nValue);
+            DataBuffer[nSendBufferLen++] = 0x14;
+            DataBuffer[nSendBufferLen++] = 0x10;
             DataBuffer[nSendBufferLen++] = 0x36;
             DataBuffer[nSendBufferLen++] = 0x3F;
             DataBuffer[nSendBufferLen++] = 0x33;
@@ -98,8 +97,7 @@ namespace AppAutoTest
             {
                // Each byte is offset by 0x33 before sending, as in the reset command; a value
                // above 0xCC wraps.
-               Int32  plusValue = Convert.ToInt32(Buffer[j]) + 0x33;
-                DataBuffer[nSendBufferLen++] = (byte)plusValue;
+                DataBuffer[nSendBufferLen++] = (byte)(Buffer[j] + 0x33);
             }
             DataBuffer[nSendBufferLen++] = 0x34;
             DataBuffer[nSendBufferLen++] = 0x33;
@@ -109,8 +107,7 @@ namespace AppAutoTest
             Byte[] Buffer1 =  Common.GlobalBaseFun.Str2HexByte(txtNewPassWord.Text);
             for (int j = 0; j < Buffer1.Length; j++)
             {
-                Int32 plusValue = Convert.ToInt32(Buffer1[j]) + 0x33;
-                DataBuffer[nSendBufferLen++] = (byte)plusValue;
+                DataBuffer[nSendBufferLen++] = (byte)(Buffer1[j] + 0x33);
             }
             
             Byte nParaType = 0;
@@ -119,7 +116,7 @@ namespace AppAutoTest
             Int32 Framelen = MakeSendDataFrame(0x0A, nParaType, addr, 0x0D,
                 nParaType, false, bRCCMK, bSubFrame, DataBuffer, datalen, ref SendBuffer);
             if (Framelen > 0)
-                 LampSServerManage.S().SendDataToServer((Common._Cmd_Kind)1, _nRtuID, SendBuffer, Framelen);
+                 LampSServerManage.S().SendDataToServer(Common._Cmd_Kind._cmd_General, _nRtuID, SendBuffer, Framelen);
 
             // Stored after sending so the reply handler prefixes its success message with this
             // text.
@@ -142,11 +139,11 @@ namespace AppAutoTest
                 {
                     if (node.Name == "Auth")
                     {
-                        node.InnerText = strAuth.ToString();
+                        node.InnerText = strAuth;
                     }
                     else if (node.Name == "PassWord")
                     {
-                        node.InnerText = strPassWord.ToString();
+                        node.InnerText = strPassWord;
                     }
                 }
                 doc.Save(configXmlPath);
