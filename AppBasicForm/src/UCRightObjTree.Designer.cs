@@ -59,7 +59,7 @@ namespace AppBasicForm
             this.Controls.Add(this.treeView1);
             this.Name = "UCRightObjTree";
             this.Size = new System.Drawing.Size(207, 501);
-            this.Load += new System.EventHandler(this.UCLeftObjTree_Load);
+            this.Load += new System.EventHandler(this.UCRightObjTree_Load);
             this.ResumeLayout(false);
         }
 

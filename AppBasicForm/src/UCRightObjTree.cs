@@ -10,7 +10,7 @@ namespace AppBasicForm
             InitializeComponent();
         }
 
-        private void UCLeftObjTree_Load(object sender, EventArgs e)
+        private void UCRightObjTree_Load(object sender, EventArgs e)
         {
             // InitWindows adds nothing, so the tree shows only designer nodes.
             InitWindows();
