@@ -36,14 +36,13 @@ namespace AppBasicForm
             //初始化表格控件
             string[] strCol = new string[] { "编码","设备名称","设备状态", "设备地址", "密码","所属通道", "创建时间"};
 
-            int i = 0;
+            int i;
             foreach(string s in strCol)
             {
                 // Each column's name equals its header text. Later code reaches cells both by
                 // these names ("设备地址", "所属通道", "密码", "创建时间") and by position 0–6, so the array
                 // order must match those indices.
-                dataGridView1.Columns.Add(strCol[i], strCol[i]);
-                i++;
+                dataGridView1.Columns.Add(s, s);
             }
             // Column 0 holds the RtuID only for lookup. Both its Value and Tag carry the id, and
             // the Tag is cast back to int when a row is selected.
@@ -223,7 +222,7 @@ namespace AppBasicForm
             else
                 checkBox1.Checked = true;
             txtBoxRtuAddress.Text = dr.Cells[3].Value.ToString();
-            txtBoxPWD.Text = (dr.Cells[4].Value.ToString());                      
+            txtBoxPWD.Text = dr.Cells[4].Value.ToString();                      
             int nChannelID = (int)dr.Cells[5].Tag;
             // Finds the combo index whose item Value equals the row's channel id.
             for (nRows = 0; nRows < cboChannel.Items.Count;nRows++ )

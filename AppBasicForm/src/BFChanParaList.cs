@@ -86,13 +86,9 @@ namespace AppBasicForm
         {
             string[] array = new string[] { "编码", "通道名称", "是否使用", "通信方式", "设备类型",
             "端口地址","波特率","校验方式","数据位","停止位","应用类别","表位" };
-            int i = 0;
             foreach (string Field in array)
             {
-                // Field is not read; the separate counter i indexes the same array in step with
-                // it.
-                this.dataGridView1.Columns.Add(array[i], array[i]);
-                i++;
+                this.dataGridView1.Columns.Add(Field, Field);
             }
             this.dataGridView1.ReadOnly = true;
             this.dataGridView1.AllowUserToAddRows = false;
@@ -466,8 +462,7 @@ namespace AppBasicForm
             SaveDB.AddIntValueInList("Status", nCurSel);
 
             //通信类型  直接连接   GPRS-TCP  GSM
-            ComboBoxItem item = new ComboBoxItem();
-            item = (ComboBoxItem)this.cboCommType.Items[cboCommType.SelectedIndex];
+            ComboBoxItem item = (ComboBoxItem)this.cboCommType.Items[cboCommType.SelectedIndex];
             dataGridView1.Rows[nInd].Cells[n].Value = item.Text;
             // Tag is the combo index while the store gets item.Value, the channel code.
             dataGridView1.Rows[nInd].Cells[n++].Tag = cboCommType.SelectedIndex;
@@ -567,7 +562,7 @@ namespace AppBasicForm
         private void btnModify_Click(object sender, EventArgs e)
         {
             if (_nCurSelKeyID < 0) return;
-            ComboBoxItem item = new ComboBoxItem();
+            ComboBoxItem item;
             // Starts at column 1 because column 0 holds the key, which is not edited.
             int n = 1;
             int i = 0;
@@ -582,7 +577,7 @@ namespace AppBasicForm
                 SaveDB.AddIntValueInList("ChannelID", _nCurSelKeyID, true);//本通道记录编号
                 //通道名称
                 dataGridView1.Rows[i].Cells[n++].Value = txtName.Text;
-                SaveDB.AddTextValueInList("Descript", txtName.Text.ToString());
+                SaveDB.AddTextValueInList("Descript", txtName.Text);
                 //是否应用
                 if (checkBox1.Checked == true)
                 {
@@ -664,7 +659,6 @@ namespace AppBasicForm
             int nMaxRtu = 1;
             int nRtuFind = -1;
             int nRtuID = 0;
-            string strValue;
             for (int j = 0; j < table.Rows.Count; j++)
             {
                 nRtuID = Convert.ToInt32(table.Rows[j]["RtuID"].ToString());
@@ -677,11 +671,10 @@ namespace AppBasicForm
                 {
                     nRtuID = Convert.ToInt32(table.Rows[j]["Channel1"].ToString());
                 }
-                catch (Exception ex)
+                catch
                 {
-                    strValue = ex.ToString();
                     continue;
-                }                
+                }
                 if (nRtuID == nChanID)
                 {
                     nRtuFind = Convert.ToInt32(table.Rows[j]["RtuID"].ToString());
@@ -772,7 +765,7 @@ namespace AppBasicForm
                     // unknown rate keeps the previous selection.
                     for (int i = 0; i < BaudRateArray.Length; i++)
                     {
-                        if (BaudRateArray[i].ToString() == CurrentRow.Cells[6].Value.ToString())
+                        if (BaudRateArray[i] == CurrentRow.Cells[6].Value.ToString())
                         {
                             cboBaudRate.SelectedIndex = i;
                             break;

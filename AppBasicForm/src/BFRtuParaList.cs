@@ -44,11 +44,9 @@ namespace AppBasicForm
         {
             dataGridView1.Rows.Clear();
             dataGridView1.Columns.Clear();
-            int index = 0;
             foreach (string m in _colTitleName)
             {
-                dataGridView1.Columns.Add(_colTitleName[index], _colTitleName[index]);
-                ++index;
+                dataGridView1.Columns.Add(m, m);
             }
             // The hidden first column holds the RtuID, and its cell Tag carries the row's edit
             // flag: 0 loaded, 1 added, 2 deleted, 3 edited.
@@ -57,7 +55,7 @@ namespace AppBasicForm
 
             //设备状态下拉框
             cbo_StatusList.DropDownStyle = ComboBoxStyle.DropDownList;
-            index = 0;
+            int index = 0;
             foreach( string s  in RtuStatusArray)
             {
                 ComboBoxItem itemS = new ComboBoxItem();
@@ -112,20 +110,18 @@ namespace AppBasicForm
             DataTable dt = CCacheServer.GetObjectParaTable("Co_Para_Rtu");
             if (dt != null)
             {
-                int rowNo = -1;
                 for (int i = 0; i < dt.Rows.Count; ++i)
                 {
                     int nRowNo = dataGridView1.Rows.Add();
 
                     dataGridView1.Rows[nRowNo].Cells["编码"].Value = Convert.ToInt32(dt.Rows[i]["RtuID"].ToString());
-                    rowNo = Convert.ToInt32(dt.Rows[i]["RtuID"].ToString());
                     dataGridView1.Rows[nRowNo].Cells["设备名称"].Value = dt.Rows[i]["RtuName"].ToString();
 
                     // Only "1" shows the second mark; any other stored value shows the first.
                     if (dt.Rows[i]["RtuStatus"].ToString() == "1")
-                        dataGridView1.Rows[nRowNo].Cells["设备状态"].Value = RtuStatusArray[1].ToString();
+                        dataGridView1.Rows[nRowNo].Cells["设备状态"].Value = RtuStatusArray[1];
                     else
-                        dataGridView1.Rows[nRowNo].Cells["设备状态"].Value = RtuStatusArray[0].ToString();
+                        dataGridView1.Rows[nRowNo].Cells["设备状态"].Value = RtuStatusArray[0];
                     dataGridView1.Rows[nRowNo].Cells["设备状态"].Tag = (dt.Rows[i]["RtuStatus"].ToString() == "1") ? 1 : 0;
 
                     dataGridView1.Rows[nRowNo].Cells["设备地址"].Value = dt.Rows[i]["RtuAddress"].ToString();
@@ -346,8 +342,7 @@ namespace AppBasicForm
                     saveD.AddIntValueInList("RtuStatus", Convert.ToInt32(dataGridView1.Rows[i].Cells["设备状态"].Tag), false);
                     nChannelID = (int)dataGridView1.Rows[i].Cells["所属通道"].Tag;
                     saveD.AddIntValueInList("Channel1", nChannelID, false);
-                    nChannelID = (int)dataGridView1.Rows[i].Cells["抄读方案"].Tag;                    
-                    saveD.AddIntValueInList("ReadschemeID", nChannelID, false);
+                    saveD.AddIntValueInList("ReadschemeID", (int)dataGridView1.Rows[i].Cells["抄读方案"].Tag, false);
                     CCacheServer.UpdateRecordInParaTable(saveD);
                 }
                 //删除本行

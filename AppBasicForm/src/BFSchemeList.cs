@@ -44,7 +44,7 @@ namespace AppBasicForm
         }
         private void InitWindows()
         {
-            int nColIndex=0;
+            int nColIndex;
             int i=0;
             cmb_DataKind.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
             for (i = 0; i < GlobalDataType.S().CycleList.Count; i++)
@@ -67,8 +67,7 @@ namespace AppBasicForm
             string[] strHeadTitle1 = { "编码", "方案名称", "基准时间", "创建时间"};
             foreach (string strColName in strHeadTitle1)
             {
-                dataGridView1.Columns.Add(strHeadTitle1[nColIndex], strHeadTitle1[nColIndex]);
-                nColIndex++;
+                dataGridView1.Columns.Add(strColName, strColName);
             }
             // Column 0 holds the scheme ID, which is hidden but used to find the row being saved.
             dataGridView1.Columns[0].Visible = false;
@@ -78,11 +77,9 @@ namespace AppBasicForm
 
             //创建Grid2表格
             string[] strHeadTitle2 = { "数据项", "周期间隔(分钟)", "最大采集周期(分钟)", "   " };
-            nColIndex = 0;
             foreach (string strColName in strHeadTitle2)
             {
-                dataGridView2.Columns.Add(strHeadTitle2[nColIndex], strHeadTitle2[nColIndex]);
-                nColIndex++;
+                dataGridView2.Columns.Add(strColName, strColName);
             }
             // The scheme grid sizes columns to their contents, while the item grid fills its
             // smaller width.
@@ -103,7 +100,6 @@ namespace AppBasicForm
             System.Data.DataTable dt = CCacheServer.GetObjectParaTable("Def_CollectScheme");
             if (dt != null)
             {
-                int kk = -1;
                 for (int i = 0; i < dt.Rows.Count; i++)
                 {
                     int nRowIndex = dataGridView1.Rows.Add();
@@ -112,8 +108,7 @@ namespace AppBasicForm
                     // The ID is stored as an int because RefreshControlBySelectGrid and the save
                     // both cast column 0 back with (int).
                     dataGridView1.Rows[nRowIndex].Cells[nColIndex].Value = System.Convert.ToInt32(dt.Rows[i]["CollectSchemeID"].ToString());
-                    kk = System.Convert.ToInt32(dt.Rows[i]["CollectSchemeID"].ToString());
-                    dataGridView1.Rows[nRowIndex].Cells[nColIndex++].Tag = kk;
+                    dataGridView1.Rows[nRowIndex].Cells[nColIndex++].Tag = System.Convert.ToInt32(dt.Rows[i]["CollectSchemeID"].ToString());
                     dataGridView1.Rows[nRowIndex].Cells[nColIndex++].Value = dt.Rows[i]["Descript"].ToString();
                     dataGridView1.Rows[nRowIndex].Cells[nColIndex++].Value = dt.Rows[i]["BaseTime"].ToString();
                     dataGridView1.Rows[nRowIndex].Cells[nColIndex++].Value = dt.Rows[i]["CreateTime"].ToString();
@@ -131,7 +126,7 @@ namespace AppBasicForm
             for (int i = 0; i < cmb_DataKind.Items.Count; i++)
             {
                 ComboBoxItem item = (ComboBoxItem)cmb_DataKind.Items[i];
-                if (item.Text.ToString() == strItemName)
+                if (item.Text == strItemName)
                 {
                     cmb_DataKind.SelectedIndex = i;
                     return;
@@ -221,9 +216,7 @@ namespace AppBasicForm
         {
             int k = dataGridView1.Rows.Add();
             int m = 0;
-            int nSchemeID = -1;
-
-            nSchemeID = CCacheServer.GetMaxKeyID("Def_CollectScheme", "CollectSchemeID") + 1;
+            int nSchemeID = CCacheServer.GetMaxKeyID("Def_CollectScheme", "CollectSchemeID") + 1;
             dataGridView1.Rows[k].Cells[m].Value = nSchemeID;
             // The cell tag 1 marks a row created locally. Loaded rows carry their scheme ID in
             // this tag instead.
@@ -270,8 +263,7 @@ namespace AppBasicForm
             _nSchemeID = (int)dataGrid.Cells[0].Value;
             txtName.Text = dataGrid.Cells[1].Value.ToString();
             txtBaseTime.Text = dataGrid.Cells[2].Value.ToString();
-            string strCurTime="";
-            strCurTime = dataGrid.Cells[3].Value.ToString();
+            string strCurTime = dataGrid.Cells[3].Value.ToString();
             DateTime dt = System.DateTime.Now;
             try
             {
@@ -279,9 +271,8 @@ namespace AppBasicForm
                 // time.
                 dt = DateTime.Parse(strCurTime);
             }
-            catch (Exception err)
+            catch (Exception)
             {
-                string str = err.ToString();
             }
             dateTimePicker1.Value = dt;
             // Rows are removed from the bottom up so the indices of rows not yet visited stay
@@ -327,10 +318,8 @@ namespace AppBasicForm
                     // The data type ID goes in the Tag while the display name goes in Value. The
                     // save reads only the Tag.
                     dataGridView2.Rows[nRowIndex].Cells[0].Tag = TypeID;
-                    TypeID = int.Parse(dtDetail.Rows[i]["CycleSpan"].ToString());//当前抄读周期
-                    dataGridView2.Rows[nRowIndex].Cells[1].Value = TypeID;
-                    TypeID = int.Parse(dtDetail.Rows[i]["MaxCycleNum"].ToString());//最大采集周期
-                    dataGridView2.Rows[nRowIndex].Cells[2].Value = TypeID;
+                    dataGridView2.Rows[nRowIndex].Cells[1].Value = int.Parse(dtDetail.Rows[i]["CycleSpan"].ToString());//当前抄读周期
+                    dataGridView2.Rows[nRowIndex].Cells[2].Value = int.Parse(dtDetail.Rows[i]["MaxCycleNum"].ToString());//最大采集周期
 
                     CrateDelButtonInGrid(nRowIndex);
                 }
@@ -416,9 +405,8 @@ namespace AppBasicForm
                 {
                     itemp = int.Parse(str2Value);
                 }
-                catch (Exception Errorwhy)
+                catch (Exception)
                 {
-                    string strError = Errorwhy.ToString();
                     MessageBox.Show("抄读周期间隔输入错误！");
                     return;
                 }
@@ -432,9 +420,8 @@ namespace AppBasicForm
                 {
                     itemp = int.Parse(str2Value);
                 }
-                catch (Exception Errorwhy)
+                catch (Exception)
                 {
-                    string strError = Errorwhy.ToString();
                     MessageBox.Show("最大采集周期输入错误！");
                     return;
                 }

@@ -52,12 +52,10 @@ namespace AppBasicForm
 			}
 			else
 			{
-				string strTmp="";
 				ListViewItem eventInfo = new ListViewItem();
 
 				eventInfo.SubItems.Clear();
-                strTmp = "";
-				eventInfo.SubItems[0].Text = strTmp;
+				eventInfo.SubItems[0].Text = "";
 				eventInfo.SubItems.Add(strTime);
 				eventInfo.SubItems.Add(strEvent);
 				eventInfo.SubItems.Add(strContent);

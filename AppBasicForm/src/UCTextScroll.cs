@@ -39,7 +39,7 @@ namespace AppBasicForm
             _font = lblCtrlText.Font;
             _PaintPoint = lblCtrlText.Location;
             // Text starts at half the label height, e.g. 145 for the design height of 290.
-            _PaintPoint.Y = lblCtrlText.Location.Y + Convert.ToInt32(lblCtrlText.Height / 2);
+            _PaintPoint.Y = lblCtrlText.Location.Y + lblCtrlText.Height / 2;
             _TextContent[0] = "   ";
             InitWindows();
         }
@@ -48,8 +48,8 @@ namespace AppBasicForm
         {
             Size size = TextRenderer.MeasureText("我", _font);
             // Integer division: the design width of 323 gives 26 characters per row.
-            _lineTextNum = Math.Max(1, Convert.ToInt32(lblCtrlText.Width / 12));//一行最大字符数
-            _lineShowNum = Math.Max(1, Convert.ToInt32(lblCtrlText.Height / _font.Height - 2));//能显示的行数  
+            _lineTextNum = Math.Max(1, lblCtrlText.Width / 12);//一行最大字符数
+            _lineShowNum = Math.Max(1, lblCtrlText.Height / _font.Height - 2);//能显示的行数  
             AddNewLine("你好！2013年里我们一起努力！实现中华民族的伟大复兴！智能控制管理系统!");
             AddNewLine("加油加油再加油！");
             AddNewLine("人生太短，朝夕相争！");
@@ -100,7 +100,7 @@ namespace AppBasicForm
             _TextLinePos[_linePos] = _PaintPoint.Y + _factRowNum * (_font.Height + 2);
 
             // Rows round up: 30 characters at 26 per row take 2 rows.
-            _factRowNum += Convert.ToInt32(_TextContent[_linePos].Length / _lineTextNum);
+            _factRowNum += _TextContent[_linePos].Length / _lineTextNum;
             if (_TextContent[_linePos].Length % _lineTextNum != 0) _factRowNum++;
             _linePos++;
             _linePos %= _lineNum;
