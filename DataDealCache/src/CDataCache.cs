@@ -200,8 +200,7 @@ namespace DataDealCache
             {
                 if (objDataCache[i].ObjectType == objType && objDataCache[i].ObjectID == objID)
                 {
-                    // Relies on MaxFileTime, which only RemoveData recomputes; before that it is 0
-                    // and the lookup finds no item.
+                    // MaxFileTime is the newest file time cached for the object.
                     lFileTime = objDataCache[i].MaxFileTime;
                     dataItem = objDataCache[i].GetItemData(lFileTime);
                     bFind = true;

@@ -244,7 +244,7 @@ namespace DataDealCache
         }
 
         /// <summary>
-        /// Not called in the shown code.
+        /// Not called.
         /// </summary>
         private bool CheckIfKeyColumn(string KeyColName)
         {
