@@ -70,10 +70,8 @@ namespace DataDealCache
             // Only LogIndex is passed with true, marking it as the key column of the row.
             saveItem.AddTextValueInList("LogIndex", strLogIndex, true);
 
-            // The same variable is reused for the readable time "yyyy-MM-dd HH:mm:ss" written to
-            // DealTime.
-            strLogIndex = string.Format("{0:D4}-{1:D2}-{2:D2} {3:D2}:{4:D2}:{5:D2}", now.Year, now.Month, now.Day, now.Hour, now.Minute, now.Second);
-            saveItem.AddTextValueInList("DealTime", strLogIndex, false);
+            // DealTime takes the readable time "yyyy-MM-dd HH:mm:ss".
+            saveItem.AddTextValueInList("DealTime", string.Format("{0:D4}-{1:D2}-{2:D2} {3:D2}:{4:D2}:{5:D2}", now.Year, now.Month, now.Day, now.Hour, now.Minute, now.Second), false);
             saveItem.AddTextValueInList("Account", _CurrentAccount, false);
             saveItem.AddTextValueInList("Notes", strNotes, false);
             saveItem.SaveValueDataInDB();
@@ -111,8 +109,7 @@ namespace DataDealCache
             CSaveDataInDB saveItem = new CSaveDataInDB("Log_HostLog");
             saveItem.AddTextValueInList("LogIndex", strLogIndex, true);
 
-            strLogIndex = string.Format("{0:D4}-{1:D2}-{2:D2} {3:D2}:{4:D2}:{5:D2}", now.Year, now.Month, now.Day, now.Hour, now.Minute, now.Second);
-            saveItem.AddTextValueInList("DealTime", strLogIndex, false);
+            saveItem.AddTextValueInList("DealTime", string.Format("{0:D4}-{1:D2}-{2:D2} {3:D2}:{4:D2}:{5:D2}", now.Year, now.Month, now.Day, now.Hour, now.Minute, now.Second), false);
             saveItem.AddTextValueInList("Account", _CurrentAccount, false);
             saveItem.AddTextValueInList("Notes", strNotes, false);
 
@@ -188,13 +185,12 @@ namespace DataDealCache
             object obj = new object();
             long lFileTime = 0;
 
-            bool bSuccess2 = false;
             switch ( DataType )
             {
                 case EDATATYPE.REALVALUE:       //实时数据直接从这里取
                     // The success flag and returned file time are not used; the value comes back
                     // through obj.
-                    bSuccess2 = _DataCache.FetchLastItemData(devType, nObjID, DataType, ref lFileTime, ref obj);
+                    _DataCache.FetchLastItemData(devType, nObjID, DataType, ref lFileTime, ref obj);
                     break;
                 case EDATATYPE.HISVALUE:
                 case EDATATYPE.SUMVALUE:

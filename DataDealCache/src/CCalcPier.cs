@@ -255,7 +255,7 @@ namespace DataDealCache
             //修改最大最小时间
             for (int index = 0; index < _MaxNum; index++)
             {
-                if ((int)_MaxTimeDataInfo[index].DataType == (int)dataType)
+                if (_MaxTimeDataInfo[index].DataType == dataType)
                 {
                     // Strictly greater, so equal times keep the existing slot; slots start at 0,
                     // so only positive file times are ever recorded.
