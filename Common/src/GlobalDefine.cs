@@ -23,7 +23,7 @@ namespace Common
         /// <summary>
         /// This only wraps bExitFlag; true is the communication thread's exit signal.
         /// </summary>
-        public bool bExitThor                                                                  //通信线程退出标志
+        public bool bExitThread                                                                 //通信线程退出标志
         {
             get
             {
