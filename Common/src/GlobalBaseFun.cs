@@ -94,19 +94,15 @@ namespace Common
         /// <returns></returns>
         public static UInt16 MAKEWORD(byte a, byte b)
         {
-            UInt16 w = 0;
             // a is the low byte and b the high byte: MAKEWORD(0x34, 0x12) = 0x1234.
-            w = (UInt16)((byte)(a & 0xff) | (byte)(b & 0xff) << 8);
-            return w;
+            return (UInt16)((byte)(a & 0xff) | (byte)(b & 0xff) << 8);
         }
 
         public static int MAKELONG(UInt16 a, UInt16 b)
         {
-            int w = 0;
             // a is the low word and b the high word. When b is 0x8000 or more, the int result is
             // negative.
-            w = (UInt16)(a & 0xffff) | (UInt16)(b & 0xffff) << 16;
-            return w;
+            return (UInt16)(a & 0xffff) | (UInt16)(b & 0xffff) << 16;
         }
 
         public static ushort LOWORD(int uiValue)
@@ -145,36 +141,31 @@ namespace Common
         public static Common.ObjDevDefine GetNodeType(int NodeValue)
         {
             // The shift is arithmetic, so a type byte of 0x80 or more comes back negative.
-            int iObjType = Convert.ToInt32(NodeValue >> 24);
-            return (Common.ObjDevDefine)iObjType;
+            return (Common.ObjDevDefine)(NodeValue >> 24);
         }
         //获取term的ID
         public static int GetNodeID(int NodeValue)
         {
-            int iObjID = Convert.ToInt32(NodeValue & 0x00FFFFFF);
-            return iObjID;
+            return NodeValue & 0x00FFFFFF;
         }
 
         //组合生成导航树节点
         public static int MakeTreeNode(int objType, int nObjID)
         {
             // Same packing as MakeNode, but it takes a plain int type.
-            int iObjType = (int)objType;
-            int iValue = ((iObjType & 0xFF) << 24) | (nObjID & 0x00FFFFFF);
+            int iValue = ((objType & 0xFF) << 24) | (nObjID & 0x00FFFFFF);
             return iValue;
         }
 
         //获取term的类型
         public static int GetTreeNodeType(int NodeValue)
         {
-            int iObjType = Convert.ToInt32(NodeValue >> 24);
-            return iObjType;
+            return NodeValue >> 24;
         }
         //获取term的ID
         public static int GetTreeNodeID(int NodeValue)
         {
-            int iObjID = Convert.ToInt32(NodeValue & 0x00FFFFFF);
-            return iObjID;
+            return NodeValue & 0x00FFFFFF;
         }
 
         public static byte[] Hexbin2Hex(byte[] bHexbin, int nLen)
@@ -284,7 +275,7 @@ namespace Common
             }
             else
             {
-                throw new Exception("ASCII Code is not valid."); ;
+                throw new Exception("ASCII Code is not valid.");
             }
         }
 
@@ -307,7 +298,7 @@ namespace Common
             // gives 0.
             byte Cs = 0;
             for (int i = 0; i < nLen; i++)
-                Cs += (byte)dataBuf[i];
+                Cs += dataBuf[i];
             return Cs;
         }
 
@@ -315,7 +306,7 @@ namespace Common
         {
             byte Cs = 0;
             for (int i = 0; i < nLen; i++)
-                Cs += (byte)dataBuf[nStartIndex + i];
+                Cs += dataBuf[nStartIndex + i];
             return Cs;
         }
 
@@ -684,7 +675,7 @@ namespace Common
             Position++;
             for (i = 0; i < iDataLen; i++)
             {
-                pData[Position + i] = (byte)pSendData[i];
+                pData[Position + i] = pSendData[i];
             }
             Position += iDataLen;
             // Byte sum of everything from the start byte through the last data byte.
@@ -763,7 +754,7 @@ namespace Common
             Position++;
             for (i = 0; i < iDataLen; i++)
             {
-                pData[Position] = (byte)pSendData[i];
+                pData[Position] = pSendData[i];
                 Position++;
             }
             pData[Position] = CheckSum(pData, Position);       //和校验
@@ -814,7 +805,7 @@ namespace Common
             if (RecBuf[9 + datalen] != 0x0d)            //终止符 判断接收是否通讯完整
                 return false;
             // The outputs are written only after every check has passed.
-            nObjType = System.Convert.ToInt32(RecBuf[3]);       //对象类型
+            nObjType = RecBuf[3];                               //对象类型
             nObjID = RecBuf[4] * 256 + RecBuf[5];               //对象ID
             nOptType = RecBuf[6];                               //操作类型
             for (int i = 0; i < datalen; i++)           //拷贝数据
@@ -855,16 +846,12 @@ namespace Common
             if (0x17 != pRecData[Position + nDataLength + 12]) //终止字符
                 return 0;
 
-            byte[] RecData = new byte[nRecDataLen];
-            for (i = 0; i < nRecDataLen; i++)
-                RecData[i] = pRecData[i];
-
             // The RTU ID is the target address field at offsets 5-6, low byte first.
             nRtuID = pRecData[Position + 6] * 256 + pRecData[Position + 5];     //返回RTUID
 
             for (i = 0; i < nDataLength; i++)           //返回数据
             {
-                pOutData[i] = RecData[11 + i];
+                pOutData[i] = pRecData[11 + i];
             }
             return nDataLength;                         //返回数据长度
         }
@@ -896,7 +883,7 @@ namespace Common
             OutBuf[Position] = 0xfc;
             Position++;
 
-            OutBuf[Position] = (byte)(FUN);           //查询命令0x11、设置命令0x12和良好的控制和0x13
+            OutBuf[Position] = FUN;                   //查询命令0x11、设置命令0x12和良好的控制和0x13
             Position++;
             OutBuf[Position] = (byte)(nObjType);      //操作对象类型           
             Position++;
