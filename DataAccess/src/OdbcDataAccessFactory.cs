@@ -15,8 +15,7 @@ namespace DataAccess
         public IDataAccess GetDataAccess(string _strConnectString)
         {
             // Each call returns a new OdbcDataAccess for the given connection string.
-            OdbcDataAccess par = new OdbcDataAccess(_strConnectString);
-            return par;
+            return new OdbcDataAccess(_strConnectString);
         }
 
         #endregion

@@ -16,8 +16,7 @@ namespace DataAccess
         {
             // A new access object is returned on every call; nothing is cached or shared between
             // calls.
-            OracleClientDataAccess oledbpds = new OracleClientDataAccess(_strConnectString);
-            return oledbpds;
+            return new OracleClientDataAccess(_strConnectString);
         }
 
         #endregion

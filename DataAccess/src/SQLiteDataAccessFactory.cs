@@ -13,8 +13,7 @@ namespace DataAccess
         public IDataAccess GetDataAccess(string _strConnectString)
         {
             // Each call returns a new instance bound to the given connection string.
-            SQLiteDataAccess parDataAccess = new SQLiteDataAccess(_strConnectString);           
-            return parDataAccess;
+            return new SQLiteDataAccess(_strConnectString);
         }
     }
 }
