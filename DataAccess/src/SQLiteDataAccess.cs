@@ -121,7 +121,7 @@ namespace DataAccess {
 			try {
 				SQLiteCommand Mycmd = new SQLiteCommand((SQLiteConnection) conn);
 				Mycmd.CommandText = strSQL;
-				int n = Mycmd.ExecuteNonQuery();
+				Mycmd.ExecuteNonQuery();
 				Mycmd.Dispose();
 			}
 			catch (Exception ex) {
@@ -328,10 +328,10 @@ namespace DataAccess {
 				da.SelectCommand = comm;
 				// The command builder generates INSERT, UPDATE and DELETE from the SELECT *
 				// schema, so the table needs a primary key for updates and deletes to be built.
-				SQLiteCommandBuilder ddd = new SQLiteCommandBuilder(da);
+				SQLiteCommandBuilder comBuild = new SQLiteCommandBuilder(da);
 				// With OverwriteChanges, the generated UPDATE and DELETE match rows by key only,
 				// so the last writer wins without a concurrency check.
-				ddd.ConflictOption = ConflictOption.OverwriteChanges;
+				comBuild.ConflictOption = ConflictOption.OverwriteChanges;
 				SQLiteTransaction myTrans = ((SQLiteConnection) conn).BeginTransaction();
 				// Only the select command is enlisted explicitly; the generated commands run on
 				// the same connection inside the open transaction.
@@ -347,11 +347,11 @@ namespace DataAccess {
 					try {
 						myTrans.Rollback();
 					}
-					catch (SQLiteException exx) {
+					catch (SQLiteException exRollback) {
 						if (bImmediatelyClose) CloseServer();
                         // If the rollback itself fails, only that error is logged and the original
                         // exception is lost.
-                        CommonClass.SaveExceptionSqlParameterToFile(exx, dt.TableName);
+                        CommonClass.SaveExceptionSqlParameterToFile(exRollback, dt.TableName);
 						return false;
 					}
 					if (bImmediatelyClose) CloseServer();
@@ -361,9 +361,9 @@ namespace DataAccess {
 				finally {
 				}
 			}
-			catch (Exception exxx) {
+			catch (Exception ex) {
 				if (bImmediatelyClose) CloseServer();
-                CommonClass.SaveExceptionSqlParameterToFile(exxx, dt.TableName);
+                CommonClass.SaveExceptionSqlParameterToFile(ex, dt.TableName);
 				return false;
 			}
 			if (bImmediatelyClose) CloseServer();
