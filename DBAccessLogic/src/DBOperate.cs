@@ -206,9 +206,8 @@ namespace DBAccessLogic
                         cmd.Parameters.Clear();
                         return rows;
                     }
-                    catch (OleDbException E)
+                    catch (OleDbException)
                     {
-                        string s = E.ToString();
                         throw;
 
                     }
@@ -260,9 +259,7 @@ namespace DBAccessLogic
         /// <returns></returns>
         private static string GetConnString()
         {
-            string config = string.Empty;
-            config = "Data Source=" + AppDomain.CurrentDomain.BaseDirectory + "dbICM.db";
-            return config;
+            return "Data Source=" + AppDomain.CurrentDomain.BaseDirectory + "dbICM.db";
         }
 
 
