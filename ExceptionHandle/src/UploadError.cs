@@ -14,8 +14,8 @@ namespace ExceptionHandle
     /// </summary>
     internal class UploadError
     {
-      private static Queue Q =Queue.Synchronized(new Queue());
-      private static Thread T = null;
+      private static Queue errorQueue =Queue.Synchronized(new Queue());
+      private static Thread uploadThread = null;
 
       /// <summary>
       /// When the queue is full the oldest entry is dropped before a new one is added, so at most
@@ -32,19 +32,19 @@ namespace ExceptionHandle
        {
            ErrorEntity entity=new ErrorEntity(false,type,txt);
 
-           if (Q.Count >= queueDefaultLength)
+           if (errorQueue.Count >= queueDefaultLength)
            {
-               Q.Dequeue();//删除一条
+               errorQueue.Dequeue();//删除一条
            }
-           Q.Enqueue(entity);
+           errorQueue.Enqueue(entity);
 
            // This check is not locked, so two first callers at the same moment can each start a
            // thread.
-           if(T==null)
+           if(uploadThread==null)
            {
-              T=new Thread( UploadExeption);
-              T.IsBackground = true;
-              T.Start();
+              uploadThread=new Thread( UploadExeption);
+              uploadThread.IsBackground = true;
+              uploadThread.Start();
            }
 
        }
@@ -58,7 +58,7 @@ namespace ExceptionHandle
            int retryCount=10;
            while (true)
            {
-               if(Q.Count==0)
+               if(errorQueue.Count==0)
                {
                    Thread.Sleep(60000);
                }
@@ -84,7 +84,7 @@ namespace ExceptionHandle
                    {
 
                        bool result = false;
-                       ErrorEntity e = (ErrorEntity)Q.Dequeue();
+                       ErrorEntity e = (ErrorEntity)errorQueue.Dequeue();
 
                        try
                        {
@@ -94,13 +94,13 @@ namespace ExceptionHandle
                            if (!result)
                            {
                                e.Handled = false;
-                               Q.Enqueue(e);
+                               errorQueue.Enqueue(e);
                            }
                        }
                        catch(Exception ex)
                        {
                            WriteToFile.WriteExceptionToFileOnly(EnumErrorType.NetError, "----->> Update error ! " + Environment.NewLine + ex.ToString());
-                           Q.Enqueue(e);
+                           errorQueue.Enqueue(e);
                        }
                    }
                }//queue count
