@@ -126,7 +126,7 @@ namespace GlobalServer
             nPos++;
             pOutBuf[nPos] = 0 + 0x80;	//控制域
             nPos++;
-            pOutBuf[nPos] = Convert.ToByte(HeadTag.FC);
+            pOutBuf[nPos] = HeadTag.FC;
             nPos++;
             for (int i = 0; i < 8; i++)
                 pOutBuf[nPos++] = HeadTag.CID[i];
