@@ -16,12 +16,11 @@ namespace GlobalServer
         List<SSQLColInfo> _colInfoList = new List<SSQLColInfo>();
         int _nDataLength = 0;
         private ManualResetEvent eventOver = new ManualResetEvent(false);
-        private static object obj = new object();
+        private static object thisLock = new object();
         public bool ExcuteSQL(string strSQL)
         {
-            lock (obj)
+            lock (thisLock)
             {
-                bool bExcuteFlag = false;
                 _strSQL = strSQL;
                 // Each query starts from an empty result.
                 _ExcuteFlag = false;
@@ -36,13 +35,10 @@ namespace GlobalServer
                     return false;
                 }
 
-                DateTime dtBegin = DateTime.Now;
                 if (eventOver.WaitOne(1000*10, false))
                 {
                     eventOver.Reset();
                 }
-                DateTime dtEnd = DateTime.Now;
-                TimeSpan spanAll = dtEnd - dtBegin; 
                 CCommServer.S().eventMasterReceived -= new CCommServer.OnRecMasterFrameRec(OnReceive);
                 return _ExcuteFlag;
             }
@@ -55,16 +51,12 @@ namespace GlobalServer
             long nStartPos = (long)GetRecordLen() * nRowNo + _colInfoList[nColNo].nOffset;
             if (_sqlDataBuf == null || nStartPos < 0 || width < 0 || nStartPos + width > _sqlDataBuf.Length)
                 return false;
-            string strTmp = "";
             Byte[] TmpBuf = new Byte[width];
-            Byte RecordChar;
             for (int i = 0; i < width; i++)
             {
-                RecordChar = _sqlDataBuf[GetRecordLen() * nRowNo + _colInfoList[nColNo].nOffset + i];
-                TmpBuf[i] = RecordChar;
+                TmpBuf[i] = _sqlDataBuf[GetRecordLen() * nRowNo + _colInfoList[nColNo].nOffset + i];
             }
-            strTmp = GlobalBaseFun.AscArr2Str(TmpBuf);
-            strValue = strTmp.Replace("\0", "");
+            strValue = GlobalBaseFun.AscArr2Str(TmpBuf).Replace("\0", "");
             return true;
         }
         public int RowCount
@@ -80,12 +72,10 @@ namespace GlobalServer
         }
         int GetRecordLen()
         {
-            int nRecordLen = _colInfoList[_colInfoList.Count - 1].nOffset + _colInfoList[_colInfoList.Count - 1].nWidth;
-            return nRecordLen;
+            return _colInfoList[_colInfoList.Count - 1].nOffset + _colInfoList[_colInfoList.Count - 1].nWidth;
         }
         void EventOperate(Object state, bool timeout)
         {
-            int nTmp = 0;
         }
         private void AddColInfo(int nColIndex, string strColName, int Width, int nOffset, int C_Type)
         {
@@ -99,12 +89,10 @@ namespace GlobalServer
         
         private void OnReceive(SMASTERFRAME masterFrame)
         {
-            int nDelLen = masterFrame.HeadTag.LN;
             byte bLast = 0;
             byte bData = 0;
             Byte[] sendBuf = new Byte[1024];
             int nSendLen;
-            int colIndex = 0;
             int sendLen = 0;
             byte[] errBuf = new byte[10];
             int startIndex = 0;
