@@ -202,9 +202,8 @@ namespace JFBottomDLL
                 port.Parity = Parity;
                 port.DataBits = DataBits;
             }
-            catch(Exception ex)
+            catch(Exception)
             {
-                string err=ex.ToString();
                 MessageBox.Show(CMutilLanugae.S().GetTranslateNameByChinese("参数设置错误"));
 
             }
@@ -223,9 +222,7 @@ namespace JFBottomDLL
             if ((DateTime.Now - _lastCheckTime).TotalMinutes < 1)
                 return _bHave;
              bool hasfound=false;
-             SerialPort sp = new SerialPort();
-             string[] pPortNames;
-             pPortNames = SerialPort.GetPortNames();
+             string[] pPortNames = SerialPort.GetPortNames();
              foreach (string p in pPortNames)
              {
                  if (p == port.PortName)
@@ -234,7 +231,6 @@ namespace JFBottomDLL
                      break;
                  }
              }
-             sp.Dispose();
              _lastCheckTime=DateTime.Now;
              _bHave=hasfound;
              return hasfound;
@@ -281,11 +277,9 @@ namespace JFBottomDLL
         {
             try
             {
-                int nUsecount = 0;
                 int rcoun=Math.Min(maxlen,port.BytesToRead);
                 port.Read(buf, 0, rcoun);
-                nUsecount = rcoun;
-                return nUsecount;
+                return rcoun;
             }
             catch 
             {
