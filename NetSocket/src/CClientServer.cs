@@ -13,7 +13,7 @@ namespace NetSocket
 		/// 初始化服务端长户端
 		/// </summary>
         private const int _max_recive_lentgh_ex = 5120;
-        private byte[] m_RecData = new byte[5120];
+        private byte[] m_RecData = new byte[_max_recive_lentgh_ex];
         CFormClient m_ClientSocket;
 		private Thread m_OnTimerthread;
 		private int m_ReceivePtr=0;
@@ -134,8 +134,8 @@ namespace NetSocket
                     m_DealPointer = (m_DealPointer + 1) % _max_recive_lentgh_ex;
                     continue;
                 }
-                byte[] DataByteBuffer = new byte[10240];
-                for (int i = 0; i < Math.Min(10240, nDealCnt); i++)
+                byte[] DataByteBuffer = new byte[GlobalCommon._max_recive_lentgh];
+                for (int i = 0; i < Math.Min(GlobalCommon._max_recive_lentgh, nDealCnt); i++)
                 {
                     DataByteBuffer[i] = m_RecData[(m_DealPointer + i)%_max_recive_lentgh_ex];
                 }

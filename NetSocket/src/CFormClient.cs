@@ -51,9 +51,8 @@ namespace NetSocket
                 m_socketClient.BeginConnect(strIP, nPort, myCallBack, m_socketClient);    //???一?步??用,要求?用
                 allDone.WaitOne();
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                string strErr=e.Message; 
             }
         }
 

@@ -76,7 +76,7 @@ namespace NetSocket
             }
             m_bClientServer = false;
             m_bLinked = false;
-            m_pRecBuffer = new byte[10240];
+            m_pRecBuffer = new byte[GlobalCommon._max_recive_lentgh];
             m_nSocetid = 1;
         }
         public CSocketClient(CSocketServer pServer, Socket tcpClient)
@@ -90,7 +90,7 @@ namespace NetSocket
 
             m_bClientServer = false;
             m_bLinked = false;
-            m_pRecBuffer = new byte[10240];
+            m_pRecBuffer = new byte[GlobalCommon._max_recive_lentgh];
             m_nSocetid = 1;
         }
 
@@ -107,13 +107,13 @@ namespace NetSocket
 
             if (m_nRecPtr != m_nDealPtr)
             {
-                sum = (m_nRecPtr - m_nDealPtr + 10240) % 10240;
+                sum = (m_nRecPtr - m_nDealPtr + GlobalCommon._max_recive_lentgh) % GlobalCommon._max_recive_lentgh;
 
                 int len = Math.Min(maxlen, sum);
 
                 for (int i = 0; i < len; i++)
                 {
-                    pBuf[i] = m_pRecBuffer[(m_nDealPtr + i) % 10240];
+                    pBuf[i] = m_pRecBuffer[(m_nDealPtr + i) % GlobalCommon._max_recive_lentgh];
                 }
                 sum = len;
             }
@@ -144,11 +144,9 @@ namespace NetSocket
 
             if (m_Socket == null) return 0;
 
-            IAsyncResult result;
-
             try
             {
-                result = m_Socket.BeginSend(pSendBuf, 0, nLen, 0, new AsyncCallback(this.SendCallBack), m_Socket);
+                m_Socket.BeginSend(pSendBuf, 0, nLen, 0, new AsyncCallback(this.SendCallBack), m_Socket);
 
             }
             catch
@@ -186,7 +184,7 @@ namespace NetSocket
             int len, i;
             if (m_nRecPtr <= 0) return 0;
 
-            len = Math.Min(10240 - 1, Math.Min(m_nRecPtr, maxlen));
+            len = Math.Min(GlobalCommon._max_recive_lentgh - 1, Math.Min(m_nRecPtr, maxlen));
 
             for (i = 0; i < len; i++)
             {
@@ -222,14 +220,14 @@ namespace NetSocket
 
             for (int i = 0; i < nLen && nLen - i >= 12 + 8; )
             {
-                if ((pRecBuf[i] == (byte)0x68)
-                    && (pRecBuf[i + 5] == (byte)0x68)
-                    && (pRecBuf[i + 12] == (byte)0x02) && (pRecBuf[i + 16] == (byte)1
-                    || pRecBuf[i + 16] == (byte)2 || pRecBuf[i + 16] == (byte)4))
+                if ((pRecBuf[i] == 0x68)
+                    && (pRecBuf[i + 5] == 0x68)
+                    && (pRecBuf[i + 12] == 0x02) && (pRecBuf[i + 16] == 1
+                    || pRecBuf[i + 16] == 2 || pRecBuf[i + 16] == 4))
                 {
                     int len = (pRecBuf[i + 1] + pRecBuf[i + 2] * 256) >> 2;
                     if (len + 8 > nLen - i) break;
-                    if (len + 8 >= 10240)
+                    if (len + 8 >= GlobalCommon._max_recive_lentgh)
                     {
                         i++;
                         continue;
@@ -250,11 +248,9 @@ namespace NetSocket
                     string strRemoteAddr = String.Format("{0:X2}{1:X2}{2:X2}{3:X2}"
                         , pRecBuf[i + 8], pRecBuf[i + 7], pRecBuf[i + 10], pRecBuf[i + 9]);
 
-                    int nRemoteAddr = Convert.ToInt32(pRecBuf[i + 8]) * 0x1000000 + Convert.ToInt32(pRecBuf[i + 7]) * 0x10000 + Convert.ToInt32(pRecBuf[i + 10]) * 0x100 + Convert.ToInt32(pRecBuf[i + 9]);
-
                     if (strRemoteAddr != "" && m_pServer != null)
                     {
-                        if (pRecBuf[i + 16] == (byte)1)
+                        if (pRecBuf[i + 16] == 1)
                         {
                             m_pServer.RemoveClient(strRemoteAddr, this);
                             this.m_sRemoteTerminalAddr = strRemoteAddr;
@@ -266,19 +262,18 @@ namespace NetSocket
                     usLength.DLStruct = new USERDATALEN();
                     usLength.DLStruct.LData = Convert.ToUInt16(pRecBuf[i + 1] + pRecBuf[i + 2] * 256);
                     len = usLength.DLStruct.LEN;
-                    int nTotalReport = usLength.DLStruct.DI;
 
                     //system respond
                     byte[] send = new byte[100];
 
                     ushort res = Convert.ToUInt16(48 + usLength.DLStruct.DI);
-                    send[0] = (byte)104;
+                    send[0] = 104;
                     send[1] = GlobalBaseFun.LOBYTE(res);
                     send[2] = GlobalBaseFun.HIBYTE(res);
                     send[3] = GlobalBaseFun.LOBYTE(res);
                     send[4] = GlobalBaseFun.HIBYTE(res);
 
-                    send[5] = (byte)104;
+                    send[5] = 104;
                     send[6] = 0;
                     for (int j = 0; j < 4; j++)
                     {
@@ -356,7 +351,7 @@ namespace NetSocket
                         }
                         break;
                     }
-                    if (len + 13 >= 10240)
+                    if (len + 13 >= GlobalCommon._max_recive_lentgh)
                     {
                         continue;
                     }

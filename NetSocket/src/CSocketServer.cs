@@ -184,7 +184,6 @@ namespace NetSocket
         {
             try
             {
-                string strInfo = string.Empty;
                 CSocketClient client = (CSocketClient)iar.AsyncState;
                 Socket sokclient = client.m_Socket;
                 int bytesReceived = sokclient.EndReceive(iar);
@@ -195,7 +194,7 @@ namespace NetSocket
                     for (int i = 0; i < bytesReceived && client.m_pRecBuffer != null; i++)
                     {
                         client.m_pRecBuffer[client.m_nRecPtr] = client.buffer[i];
-                        client.m_nRecPtr = (client.m_nRecPtr + 1) % 10240;
+                        client.m_nRecPtr = (client.m_nRecPtr + 1) % GlobalCommon._max_recive_lentgh;
                     }
                     if (!client.m_bClientServer)
                         client.CheckLoginFrame(client.buffer, bytesReceived);
@@ -255,7 +254,7 @@ namespace NetSocket
             {
                 for (int i = m_connectionList.Count - 1; i >= 0; i--)
                 {
-                    CSocketClient pSocketClient = (CSocketClient)m_connectionList[i];
+                    CSocketClient pSocketClient = m_connectionList[i];
 
                     if (pSocketClient.m_sRemoteTerminalAddr == sRemoteTerminalAddr)
                     {

@@ -113,8 +113,8 @@ namespace NetSocket
                         if (nRead > 0)//消息????零?
                         {
                             int nPtr = client.m_nDealPtr;
-                            int nEnd = client.m_nRecPtr % GlobalCommon._max_recive_lentgh; ;
-                            int cnt = 0; ;
+                            int nEnd = client.m_nRecPtr % GlobalCommon._max_recive_lentgh;
+                            int cnt = 0;
                             while ((nEnd + GlobalCommon._max_recive_lentgh - nPtr) % GlobalCommon._max_recive_lentgh != 0)
                             {
                                 cnt = (nEnd + GlobalCommon._max_recive_lentgh-nPtr) % GlobalCommon._max_recive_lentgh;
@@ -203,7 +203,6 @@ namespace NetSocket
                 //数据信息
                 case (byte)ePlatFormFrameType.MES_PLATFORM_ANSWER_POPUP_DATA:
                     {
-                        bool bCollector=false;
                         int nRtuID = pData[9] + pData[10] * 256;
                         if (nRtuID == 0x05)
                         {
