@@ -142,9 +142,6 @@ namespace TreatyDeal
         }
 
         /// <summary>
-        /// Writes four bytes from nSartIndex, so the caller's array must have room for them.
-        /// </summary>
-        /// <summary>
         /// 数据单元的格式（键为AFN&lt;&lt;16|DI）：正数为一个该字节数的字段，-1为费率数M（1字节），
         /// 其他负数为M+1个该字节数的字段
         /// </summary>
@@ -225,6 +222,9 @@ namespace TreatyDeal
             return true;
         }
 
+        /// <summary>
+        /// Writes four bytes from nSartIndex, so the caller's array must have room for them.
+        /// </summary>
         public static bool SetDIItem(ushort pn, ushort Fn, ref byte[] pData, int nSartIndex, ref ushort len)
         {
             len = 4;
