@@ -17,13 +17,12 @@ namespace TreatyDeal
         public override void ExplainData(int nRtuID, byte[] DataBuf, int nLength,
                     ref int ReadContinue, ref DateTime nextTime, ref int nNextMeterIndex)
         {
-            byte DI = DataBuf[12]; //应用层功能码AFN
+            byte AFN = DataBuf[12]; //应用层功能码AFN
 
             //解析相关数据
 
             ushort Len;
 
-            byte SourceAddr;
             UserDataLenGB APDULenGB = new UserDataLenGB();
             APDULenGB.DLStruct = new Common.USERDATALEN();
 
@@ -31,13 +30,10 @@ namespace TreatyDeal
             ConGB.CStruct = new Common.ControlS();
             SEQGB SeqGB = new SEQGB();
             SeqGB.SEQStruct = new SeqS1();
-            List<CDataItem> listDI = new List<CDataItem>();
 
-            int PIO = ((DataBuf[1] * 256 + DataBuf[2])) * 65536 + DataBuf[4] * 256 + DataBuf[3];
             APDULenGB.DLStruct.LData = Convert.ToUInt16(DataBuf[1] + DataBuf[2] * 256);
             Len = Convert.ToUInt16(APDULenGB.DLStruct.LEN);
             ConGB.CStruct.CByte = DataBuf[6];
-            SourceAddr = DataBuf[12];
             SeqGB.SEQStruct.SByte = DataBuf[13];
             ReadContinue = 0;
             if (SeqGB.SEQStruct.FIN == 1)
@@ -45,7 +41,7 @@ namespace TreatyDeal
                 ReadContinue = 0;
             }
 
-            switch (DI)
+            switch (AFN)
             {
                 case 12://请求一类数据
                     ExplainReadClassOneData(nRtuID, ref ReadContinue, DataBuf, nLength, ref nextTime, ref nNextMeterIndex);
@@ -89,7 +85,6 @@ namespace TreatyDeal
 
                 //数据项的信息
                 List<CDataItem> valueLst = new List<CDataItem>();
-                valueLst.Clear();
                 int nLen = 0;
                 if (!GetDIValue(dataID, pData, pos, ref valueLst, ref nLen, pnNum))
                     return;
@@ -141,7 +136,6 @@ namespace TreatyDeal
 
                 //数据项的信息
                 List<CDataItem> valueLst = new List<CDataItem>();
-                valueLst.Clear();
                 nLen = 0;
                 if (GetDIValue(DI, pData, pos, ref valueLst, ref nLen, pnNum)) pos += nLen;
                 else return;
@@ -202,9 +196,8 @@ namespace TreatyDeal
                     {
                         lDdT = new DateTime(m_year, m_month, m_day, m_hour, m_min, 0);
                     }
-                    catch (Exception ex)
+                    catch (Exception)
                     {
-                        string err = ex.ToString();
                         break;
                     }
 
@@ -247,9 +240,8 @@ namespace TreatyDeal
                     {
                         lDdT = new DateTime(m_year, m_month, m_day, m_hour, m_min, 0);
                     }
-                    catch (Exception ex)
+                    catch (Exception)
                     {
-                        string err = ex.ToString();
                         break;
                     }
 
@@ -287,9 +279,8 @@ namespace TreatyDeal
                             {
                                 tSysTimeHour = new DateTime(m_year, m_month, m_day, m_hour, m_min, 0);
                             }
-                            catch (Exception ex)
+                            catch (Exception)
                             {
-                                string err = ex.ToString();
                                 k++;
                                 continue;
                             }
@@ -337,9 +328,8 @@ namespace TreatyDeal
                     {
                         lDdT = new DateTime(m_year, m_month, m_day, m_hour, m_min, 0);
                     }
-                    catch (Exception ex)
+                    catch (Exception)
                     {
-                        string err = ex.ToString();
                         break;
                     }
 
@@ -376,9 +366,8 @@ namespace TreatyDeal
                     {
                         lDdT = new DateTime(m_year, m_month, m_day, m_hour, m_min, 0);
                     }
-                    catch (Exception ex)
+                    catch (Exception)
                     {
-                        string err = ex.ToString();
                         break;
                     }
 
@@ -405,9 +394,8 @@ namespace TreatyDeal
                         {
                             tSysTimeDay = new DateTime(m_year, m_month, m_day, m_hour, m_min, 0);
                         }
-                        catch (Exception ex)
+                        catch (Exception)
                         {
-                            string err = ex.ToString();
                             continue;
                         }
                         if (oneData.m_DI == 770)
@@ -439,9 +427,8 @@ namespace TreatyDeal
                     {
                         lDdT = new DateTime(m_year, m_month, m_day, m_hour, m_min, 0);
                     }
-                    catch (Exception ex)
+                    catch (Exception)
                     {
-                        string err = ex.ToString();
                         break;
                     }
                     if (pVLst.Count < 6) return;
@@ -470,9 +457,8 @@ namespace TreatyDeal
                         {
                             lDdT = new DateTime(m_year, m_month, m_day, m_hour, m_min, 0);
                         }
-                        catch (Exception ex)
+                        catch (Exception)
                         {
-                            string err = ex.ToString();
                             break;
                         }
                         CurrentTime = lDdT + new TimeSpan(-1, 0, 0, 0);
@@ -495,12 +481,10 @@ namespace TreatyDeal
                         {
                             lDdT = new DateTime(m_year, m_month, m_day, m_hour, m_min, 0);
                         }
-                        catch (Exception ex)
+                        catch (Exception)
                         {
-                            string err = ex.ToString();
                             break;
                         }
-                        tNum = 0;
                         tNum = Convert.ToByte(GetLastMonthDaysFromCTime(lDdT));
                         CurrentTime = lDdT + new TimeSpan(-tNum, 0, 0, 0);
 
@@ -515,7 +499,6 @@ namespace TreatyDeal
                         PhaseTmp = 0;
 
                     j = 2;
-                    k = 0;
                     for (k = 0; k < tNum; k++)
                     {
                         oneData = pVLst[j];
@@ -537,9 +520,8 @@ namespace TreatyDeal
                     {
                         lDdT = new DateTime(m_year, m_month, m_day, m_hour, m_min, 0);
                     }
-                    catch (Exception ex)
+                    catch (Exception)
                     {
-                        string err = ex.ToString();
                         break;
                     }
 
@@ -575,9 +557,8 @@ namespace TreatyDeal
                     {
                         lDdT = new DateTime(m_year, m_month, m_day, m_hour, m_min, 0);
                     }
-                    catch (Exception ex)
+                    catch (Exception)
                     {
-                        string err = ex.ToString();
                         break;
                     }
 
@@ -607,9 +588,8 @@ namespace TreatyDeal
                     {
                         lDdT = new DateTime(m_year, m_month, m_day, m_hour, m_min, 0);
                     }
-                    catch (Exception ex)
+                    catch (Exception)
                     {
-                        string err = ex.ToString();
                         break;
                     }
 
@@ -647,9 +627,8 @@ namespace TreatyDeal
                     {
                         lDdT = new DateTime(m_year, m_month, m_day, m_hour, m_min, 0);
                     }
-                    catch (Exception ex)
+                    catch (Exception)
                     {
-                        string err = ex.ToString();
                         break;
                     }
 
@@ -683,9 +662,8 @@ namespace TreatyDeal
                             {
                                 tSysTimeDay = new DateTime(m_year, m_month, m_day, m_hour, m_min, 0);
                             }
-                            catch (Exception ex)
+                            catch (Exception)
                             {
-                                string err = ex.ToString();
                                 return;
                             }
 
@@ -732,9 +710,8 @@ namespace TreatyDeal
                     {
                         lDdT = new DateTime(m_year, m_month, m_day, m_hour, m_min, 0);
                     }
-                    catch (Exception ex)
+                    catch (Exception)
                     {
-                        string err = ex.ToString();
                         break;
                     }
                     tNum = pData[5];
@@ -765,9 +742,8 @@ namespace TreatyDeal
                     {
                         lDdT = new DateTime(m_year, m_month, m_day, m_hour, m_min, 0);
                     }
-                    catch (Exception ex)
+                    catch (Exception)
                     {
-                        string err = ex.ToString();
                         break;
                     }
                     tNum = pData[5];
@@ -821,23 +797,20 @@ namespace TreatyDeal
 
         void MoveNextTime(ref DateTime ST, byte Density)
         {
-            DateTime Temp = ST;
             switch (Density)
             {
                 case 1:
-                    Temp += new TimeSpan(0, 0, 15, 0);
+                    ST += new TimeSpan(0, 0, 15, 0);
                     break;
 
                 case 2:
-                    Temp += new TimeSpan(0, 0, 30, 0);
+                    ST += new TimeSpan(0, 0, 30, 0);
                     break;
 
                 case 3:
-                    Temp += new TimeSpan(0, 1, 0, 0);
+                    ST += new TimeSpan(0, 1, 0, 0);
                     break;
             }
-
-            ST = Temp;
         }
 
         //保存一类数据
@@ -869,7 +842,6 @@ namespace TreatyDeal
                     else if (oneData.m_DI == 0xD40) iDay = 2;
                     else if (oneData.m_DI == 0xD80) iDay = 3;
                     List<CDataItem> tempValueList = new List<CDataItem>();
-                    int valueNum = valueLst.Count;
                     for (int jj = 0; jj < valueLst.Count; jj++)
                     {
                         oneData = valueLst[jj];
@@ -889,9 +861,8 @@ namespace TreatyDeal
                 {
                     occurTime = new DateTime(m_year, m_month, m_day, m_hour, m_min, 0);
                 }
-                catch (Exception ex)
+                catch (Exception)
                 {
-                    string err = ex.ToString();
                     return;
                 }
 
@@ -957,7 +928,7 @@ namespace TreatyDeal
                 int nTemp = GetHourFrozen2009(oneData.m_ByteValue[0]);
                 int nMinutes = 1;
                 int tmDensity = 0;
-                bool bRetCode = GetDensityNum2009(oneData.m_ByteValue[1], ref tmDensity, ref nMinutes);
+                GetDensityNum2009(oneData.m_ByteValue[1], ref tmDensity, ref nMinutes);
                 if (nTemp >= 0 && nTemp < 24)
                 {
                     DateTime TmS = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, nTemp, 0, 0);
@@ -999,7 +970,7 @@ namespace TreatyDeal
                             {
                                 strF = string.Format("{0:X}{1:X2}{2:X2}.{3:X2}", oneData.m_ByteValue[3],
                                     oneData.m_ByteValue[2], oneData.m_ByteValue[1], oneData.m_ByteValue[0]);
-                                float f = float.Parse(strF) * 1.0f;
+                                float f = float.Parse(strF);
                                 if (nType == 0)
                                     sqldbPower.AddFloatValueInList("ImportEnergy", f);
                                 else if (nType == 1)
@@ -1039,25 +1010,25 @@ namespace TreatyDeal
             UserDataLenGB UserDataLen = new UserDataLenGB();
             UserDataLen.DLStruct = new Common.USERDATALEN();
             UserDataLen.DLStruct.LEN = (ushort)(Len + 6);
-            UserDataLen.DLStruct.DI = (byte)2;//传输方向位D，该位用于客户机=0 和服务器=1 之间的通信方向标识
+            UserDataLen.DLStruct.DI = 2;//传输方向位D，该位用于客户机=0 和服务器=1 之间的通信方向标识
 
             ConGB.CStruct.FUN = Func;
-            ConGB.CStruct.DIR = (byte)0;//传输方向位D。该位用于客户机=0 和服务器=1 两者之间的通信方向标识
-            ConGB.CStruct.PRM = (byte)1;//启动标志位P。该位用于帧的发起站=1和接收站=0的标识
-            ConGB.CStruct.FCB = (byte)0;//帧计数位FCB
-            ConGB.CStruct.FCV = (byte)0;//帧计数字有效位FCV
+            ConGB.CStruct.DIR = 0;//传输方向位D。该位用于客户机=0 和服务器=1 两者之间的通信方向标识
+            ConGB.CStruct.PRM = 1;//启动标志位P。该位用于帧的发起站=1和接收站=0的标识
+            ConGB.CStruct.FCB = 0;//帧计数位FCB
+            ConGB.CStruct.FCV = 0;//帧计数字有效位FCV
             MSAddrGB.MStruct.MSA = MSAddr;
             if (IsGroup)
-                MSAddrGB.MStruct.GROUP = (byte)1;
+                MSAddrGB.MStruct.GROUP = 1;
             else
-                MSAddrGB.MStruct.GROUP = (byte)0;
+                MSAddrGB.MStruct.GROUP = 0;
             SEQGB.SEQStruct.PSEQ = Convert.ToByte(SEQ & 0x0F);
-            SEQGB.SEQStruct.TpV = (byte)0;
-            if (HaveTpv) SEQGB.SEQStruct.TpV = (byte)1;
-            SEQGB.SEQStruct.CON = (byte)0;
-            if (con) SEQGB.SEQStruct.CON = (byte)1;
+            SEQGB.SEQStruct.TpV = 0;
+            if (HaveTpv) SEQGB.SEQStruct.TpV = 1;
+            SEQGB.SEQStruct.CON = 0;
+            if (con) SEQGB.SEQStruct.CON = 1;
 
-            SEQGB.SEQStruct.FIN = SEQGB.SEQStruct.PIR = (byte)1;
+            SEQGB.SEQStruct.FIN = SEQGB.SEQStruct.PIR = 1;
 
             //align for 68
             RecData[nLength++] = 0x68;
@@ -1084,7 +1055,6 @@ namespace TreatyDeal
                     RecData[nLength + i] = pData[i];
                 }
 
-                byte tt = RecData[nLength];
                 RecData[nLength + 1] = SEQGB.SEQStruct.SByte;
 
                 nLength += Len;
