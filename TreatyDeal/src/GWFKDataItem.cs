@@ -63,7 +63,7 @@ namespace TreatyDeal
         /// nItemType selects the list: 0 class-1 task types, 1 class-2 task types, 2 controls, 3
         /// events, 4 class-1 data. Any other value is silently dropped.
         /// </summary>
-        private void InitDataTypeDIName(int nItemType, ushort id, string name, byte type = (byte)0)
+        private void InitDataTypeDIName(int nItemType, ushort id, string name, byte type = 0)
         {
             sHDataType tmp;
             tmp.DI = id;

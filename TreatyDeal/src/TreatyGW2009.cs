@@ -169,7 +169,7 @@ namespace TreatyDeal
             nPos++;
             // Each date is written as day, month, then two-digit year, each converted to BCD; for
             // example 15 March 2012 becomes day 15, month 3 and year 12 before conversion.
-            pBuf[nPos] = GlobalBaseFun.GetBCDFromByte((System.Convert.ToByte(dataTime.Day)));
+            pBuf[nPos] = GlobalBaseFun.GetBCDFromByte(System.Convert.ToByte(dataTime.Day));
             nPos++;
             pBuf[nPos] = GlobalBaseFun.GetBCDFromByte(System.Convert.ToByte(dataTime.Month));
             nPos++;
@@ -189,9 +189,9 @@ namespace TreatyDeal
             // item carries its own date.
             pBuf[nPos] = GlobalBaseFun.GetBCDFromByte(System.Convert.ToByte(dataTime.Day));
             nPos++;
-            pBuf[nPos] = GlobalBaseFun.GetBCDFromByte(System.Convert.ToByte(Convert.ToByte(dataTime.Month)));
+            pBuf[nPos] = GlobalBaseFun.GetBCDFromByte(System.Convert.ToByte(dataTime.Month));
             nPos++;
-            pBuf[nPos] = GlobalBaseFun.GetBCDFromByte(System.Convert.ToByte(Convert.ToByte(dataTime.Year % 100)));
+            pBuf[nPos] = GlobalBaseFun.GetBCDFromByte(System.Convert.ToByte(dataTime.Year % 100));
             nPos++;
             
             //组报文

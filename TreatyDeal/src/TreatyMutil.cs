@@ -15,9 +15,7 @@ namespace TreatyDeal
         public int MakeFrameSendData(int nDevType, int nCmdType, int nDataType)
         {
             // nCmdType and nDataType are ignored, and the result is always 0.
-            int j = 0;
-            int i = nDevType;
-            return j;
+            return 0;
         }
     }
 }
