@@ -321,7 +321,7 @@ namespace AppBasicForm
                     dataGridView2.Rows[nRowIndex].Cells[1].Value = int.Parse(dtDetail.Rows[i]["CycleSpan"].ToString());//当前抄读周期
                     dataGridView2.Rows[nRowIndex].Cells[2].Value = int.Parse(dtDetail.Rows[i]["MaxCycleNum"].ToString());//最大采集周期
 
-                    CrateDelButtonInGrid(nRowIndex);
+                    CreateDelButtonInGrid(nRowIndex);
                 }
             }
 
@@ -582,9 +582,9 @@ namespace AppBasicForm
         /// </summary>
         private void dataGridView2_DefaultValuesNeeded(object sender, DataGridViewRowEventArgs e)
         {
-            CrateDelButtonInGrid(e.Row.Index);
+            CreateDelButtonInGrid(e.Row.Index);
         }
-        private void CrateDelButtonInGrid(int nRowIndex)//给抄读数据项表格增加删除按钮
+        private void CreateDelButtonInGrid(int nRowIndex)//给抄读数据项表格增加删除按钮
         {
             int col = 3;//删除按钮列号
             Button btn1 = new Button();
