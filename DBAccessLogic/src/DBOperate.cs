@@ -105,7 +105,7 @@ namespace DBAccessLogic
         /// </summary>
         /// <param name="dt"></param>
         /// <returns></returns>
-        public static bool UpateDataTable(DataTable dt)
+        public static bool UpdateDataTable(DataTable dt)
         {
 
             IDataAccess ida = CreateInstance();
@@ -178,7 +178,7 @@ namespace DBAccessLogic
         /// <summary>
         /// 已过时 关闭数据库连接   可以不调用此方法，本类对数据库的每次操作后已经释放了数据库的链接
         /// </summary>
-        public static bool CloseSever()
+        public static bool CloseServer()
         {
             return true;
         }

@@ -107,7 +107,7 @@ namespace GlobalServer
         {
             CEncrypLock.Close();
             DataDealCache.CCacheServer.Close();
-            DBOperate.CloseSever();
+            DBOperate.CloseServer();
         }
     }
 }
