@@ -101,9 +101,9 @@ namespace AppBasicForm
                 item.Text = ChannelTypeArray[j];
                 // Value holds the ChannelType code written to the store, while the combo index (0
                 // to 2) is what grid Tags keep.
-                if (j == 0)item.Value = 1;
-                else if (j == 1)item.Value = 9;
-                else if (j == 2)item.Value = 15;
+                if (j == 0)item.Value = (int)COMMUNICATIONMODE._direct;
+                else if (j == 1)item.Value = (int)COMMUNICATIONMODE._GPRSTCPServer;
+                else if (j == 2)item.Value = (int)COMMUNICATIONMODE._SmsOnly;
                 this.cboCommType.Items.Add(item);
             }
             this.cboCommType.SelectedIndex = 0;
@@ -231,9 +231,9 @@ namespace AppBasicForm
 
                     // Maps stored codes back to combo indices: 1 to 0, 9 to 1, 15 to 2; any other
                     // code shows "未知" with Tag -1.
-                    if (nID == 1) nCurSel = 0;
-                    else if (nID == 9) nCurSel = 1;
-                    else if (nID == 15) nCurSel = 2;
+                    if (nID == (int)COMMUNICATIONMODE._direct) nCurSel = 0;
+                    else if (nID == (int)COMMUNICATIONMODE._GPRSTCPServer) nCurSel = 1;
+                    else if (nID == (int)COMMUNICATIONMODE._SmsOnly) nCurSel = 2;
                     else nCurSel = -1;
 
                     if (nCurSel < 0)
