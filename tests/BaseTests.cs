@@ -25,6 +25,9 @@ namespace Tests
             Assert.Equal(new byte[] { 1, 2, 3, 4 }, new[] { data[0], data[1], data[2], data[3] });
             Assert.Equal(0x0102, rtuID);
             Assert.Equal(0, GlobalBaseFun.ExplainFrameFromServer(ref data, ref rtuID, frame, len - 1));
+            len = GlobalBaseFun.MakeFrameTranServerCmdToRtu(ref frame, new byte[] { 9 }, 1, 0, 0, 2, 0x0102);
+            Assert.Equal(1, GlobalBaseFun.ExplainFrameFromServer(ref data, ref rtuID, frame, len));
+            Assert.Equal(9, data[0]);
         }
 
         [Fact]

@@ -820,7 +820,7 @@ namespace Common
         public static int ExplainFrameFromServer(ref byte[] pOutData, ref int nRtuID, byte[] pRecData, int nRecDataLen)
         {
             // Returns 0 for any rejected frame, and also for a valid frame with no data.
-            if (nRecDataLen < 16)
+            if (nRecDataLen < 13)
                 return 0;
             if (nRecDataLen > pRecData.Length)
                 return 0;
