@@ -306,6 +306,16 @@ namespace Tests
                 Ui.On(form, () => Ui.Field<Button>(form, "btnModifySave").PerformClick());
                 Assert.Empty(Rows("select * from Def_CollectScheme where CollectSchemeID = " + oldID).Rows);
                 Assert.Single(Rows("select * from Def_CollectSchemeDetail where CollectSchemeID = " + expected).Rows);
+
+                // two schemes added before a save get ids of their own
+                object[] ids = Ui.On(form, () =>
+                {
+                    DataGridView schemes = Ui.Field<DataGridView>(form, "dataGridView1");
+                    Ui.Field<Button>(form, "btnAdd").PerformClick();
+                    Ui.Field<Button>(form, "btnAdd").PerformClick();
+                    return new[] { schemes.Rows[schemes.RowCount - 2].Cells[0].Value, schemes.Rows[schemes.RowCount - 1].Cells[0].Value };
+                });
+                Assert.NotEqual(ids[0], ids[1]);
             }
             finally { Ui.On(form, () => form.Hide()); }   // not disposed: under Mono a disposed form frees fonts that later windows share
         }

@@ -217,6 +217,10 @@ namespace AppBasicForm
             int k = dataGridView1.Rows.Add();
             int m = 0;
             int nSchemeID = CCacheServer.GetMaxKeyID("Def_CollectScheme", "CollectSchemeID") + 1;
+            // Schemes added but not yet saved are in the grid only; the new one follows them too.
+            foreach (DataGridViewRow r in dataGridView1.Rows)
+                if (r.Cells[0].Value != null && (int)r.Cells[0].Value >= nSchemeID)
+                    nSchemeID = (int)r.Cells[0].Value + 1;
             dataGridView1.Rows[k].Cells[m].Value = nSchemeID;
             // The cell tag 1 marks a row created locally. Loaded rows carry their scheme ID in
             // this tag instead.
