@@ -27,6 +27,7 @@ namespace GlobalServer
                 _colInfoList.Clear();
                 _sqlDataBuf = null;
                 _nDataLength = 0;
+                _nRowNum = 0;
                 CCommServer.S().eventMasterReceived += new CCommServer.OnRecMasterFrameRec(OnReceive);
                 bool bSendFlag = CCommServer.S().ExcuteSQL(strSQL);
                 if (bSendFlag == false)
