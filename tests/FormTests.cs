@@ -123,6 +123,13 @@ namespace Tests
                 Assert.Equal(name, Rows("select Descript from Def_Channel where ChannelID = " + expected).Rows[0][0].ToString());
                 // the 校表通道 channel's bench terminal: key 1 on the empty table, selected and deleted on 表台终端
                 Assert.Equal("1", Rows("select RtuID from Co_Para_Rtu where Channel1 = " + expected + " and RtuAddress = '99999999'").Rows.Cast<DataRow>().Single()[0].ToString());
+                // a bench terminal whose channel is gone: its row is not loaded into the editor
+                CSaveDataInDB orphan = new CSaveDataInDB("Co_Para_Rtu");
+                orphan.AddIntValueInList("RtuID", 2, true);
+                orphan.AddTextValueInList("RtuName", "orphan");
+                orphan.AddIntValueInList("DevType", 1);
+                orphan.AddIntValueInList("Channel1", 0);
+                CCacheServer.UpdateRecordInParaTable(orphan);
                 Form bench = Ui.StartWindow(() => new BFAutoTestRtuParaList());
                 try
                 {
@@ -137,7 +144,15 @@ namespace Tests
                     });
                     Assert.Equal(name, Ui.On(bench, () => Ui.Field<TextBox>(bench, "txtBoxName").Text));
                     Ui.AnswerMessageBox(bench, () => Ui.Field<Button>(bench, "btnDel").PerformClick());
-                    Assert.Equal(new[] { "2" }, Rows("select RtuID from Co_Para_Rtu").Rows.Cast<DataRow>().Select(r => r[0].ToString()).ToArray());
+                    Assert.Equal(new[] { "2", "3" }, Rows("select RtuID from Co_Para_Rtu order by RtuID").Rows.Cast<DataRow>().Select(r => r[0].ToString()).ToArray());
+                    // deleting the orphan's row deletes the orphan, not the terminal loaded before it
+                    Ui.On(bench, () =>
+                    {
+                        Select(benchGrid, r => "other".Equals(r.Cells[1].Value));
+                        Select(benchGrid, r => "orphan".Equals(r.Cells[1].Value));
+                    });
+                    Ui.AnswerMessageBox(bench, () => Ui.Field<Button>(bench, "btnDel").PerformClick());
+                    Assert.Equal(new[] { "3" }, Rows("select RtuID from Co_Para_Rtu").Rows.Cast<DataRow>().Select(r => r[0].ToString()).ToArray());
                 }
                 finally { Ui.On(bench, () => bench.Hide()); }
 

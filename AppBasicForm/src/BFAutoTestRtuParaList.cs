@@ -367,12 +367,13 @@ namespace AppBasicForm
             if (DialogResult.OK !=
                 MessageBox.Show("确定删除该终端记录吗?", "删除提示", MessageBoxButtons.OKCancel))
                 return;
+            // The terminal deleted is the one whose row goes: a row that could not be loaded into the
+            // editor, such as one whose channel was deleted, leaves _nRtuID at another terminal.
+            int nDelRtuID = (int)dataGridView1.CurrentRow.Cells[0].Tag;
             //从数据库中删除
-            DataDealCache.CCacheServer.DeleteRecordFromTable("Co_Para_Rtu", "RtuID", _nRtuID);
+            DataDealCache.CCacheServer.DeleteRecordFromTable("Co_Para_Rtu", "RtuID", nDelRtuID);
             // Deleting a terminal also removes every Co_Para_Point record carrying its RtuID.
-            DataDealCache.CCacheServer.DeleteRecordFromTable("Co_Para_Point", "RtuID", _nRtuID);
-            // The grid row is removed after the records, since removing it moves _nRtuID to the
-            // next row.
+            DataDealCache.CCacheServer.DeleteRecordFromTable("Co_Para_Point", "RtuID", nDelRtuID);
             if (dataGridView1.CurrentRow.Index >= 0)
             {
                 dataGridView1.Rows.RemoveAt(dataGridView1.CurrentRow.Index);
