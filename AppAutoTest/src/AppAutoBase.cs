@@ -118,7 +118,7 @@ namespace AppAutoTest
 
             RecData[result] = GlobalBaseFun.CheckOut_Sum(RecData, 0, result);
             result++;
-            RecData[result] = (byte)0x16;
+            RecData[result] = 0x16;
             result++;
 
             return result;

@@ -91,7 +91,7 @@ namespace AppAutoTest
 
             int n = 8;
             string strDataInfo = "";
-            if (pBytes[n] == (byte)0x91)
+            if (pBytes[n] == 0x91)
             {
                 FillDataInfo(pBytes, nDataLen);
                 strDataInfo = CMutilLanugae.S().GetTranslateNameByChinese("读") + _strCommandInfo
@@ -99,12 +99,12 @@ namespace AppAutoTest
                 if (LampSServerManage.S()._onShowEvent != null)
                     LampSServerManage.S()._onShowEvent(strDataInfo, Color.Blue, false);
             }
-            if (pBytes[n] == (byte)0xD1)
+            if (pBytes[n] == 0xD1)
             {
                 // After a matching code n points at the following status byte, and the later tests
                 // read that byte instead of byte 8.
                 n++;
-                if ( pBytes[n] == (byte)0x01)
+                if ( pBytes[n] == 0x01)
                 {
                     strDataInfo = CMutilLanugae.S().GetTranslateNameByChinese("读") + _strCommandInfo
                         + CMutilLanugae.S().GetTranslateNameByChinese("失败!");
@@ -113,10 +113,10 @@ namespace AppAutoTest
                     return;
                 }
             }
-            if (pBytes[n] == (byte)0x94)
+            if (pBytes[n] == 0x94)
             {
                 n++;
-                if ( pBytes[n] == (byte)0x00)
+                if ( pBytes[n] == 0x00)
                 {
                     strDataInfo = CMutilLanugae.S().GetTranslateNameByChinese("写") + _strCommandInfo
                         + CMutilLanugae.S().GetTranslateNameByChinese("成功!");
@@ -125,10 +125,10 @@ namespace AppAutoTest
                 }
 
             }
-            if ( pBytes[n] == (byte)0xD4)
+            if ( pBytes[n] == 0xD4)
             {
                 n++;
-                if (pBytes[n] == (byte)0x01)
+                if (pBytes[n] == 0x01)
                 {
                     strDataInfo = CMutilLanugae.S().GetTranslateNameByChinese("写") + _strCommandInfo
                         + CMutilLanugae.S().GetTranslateNameByChinese("数据异常");
@@ -145,10 +145,8 @@ namespace AppAutoTest
         /// </summary>
         private void FillDataInfo(byte[] pData, int nDataLen)
         {
-            int n = 0;
-            string[] strArray = new string[3];
+            int n = 10;
             string strInfo = "";
-            n = n + 10;
             try
             {
                 if (pData[n] == 0X34 && pData[n + 1] == 0X34 && pData[n + 2] == 0X33 && pData[n + 3] == 0X37)
@@ -223,7 +221,6 @@ namespace AppAutoTest
             ushort Len = 0;
             byte ControlCode = 0;	//控制码
             byte[] dataFlag = new byte[512];
-            byte[] sendbuf = new byte[512];
 
             dataFlag[Len] = 0x11; Len++;                        //接受为主帧(上)
             dataFlag[Len] = 0X04; Len++;                        //数据长度
@@ -259,13 +256,7 @@ namespace AppAutoTest
                                 false,
                                 dataFlag,
                                 Len,
-                                ref sendbuf);
-
-
-            for (int i = 0; i < nSN; i++)
-            {
-                SendBuf[i] = sendbuf[i];
-            }
+                                ref SendBuf);
 
             return nSN;
         }
@@ -394,15 +385,10 @@ namespace AppAutoTest
                 len = MakeSendDataFrame(ControlCode, 0, GlobalDefine.S().strMeterNo, 13, FCB, false, false, false, senddata, nSdlen, ref data);
                 if (len == 0)
                     return 0;
-                for (int i = 0; i < len; i++)
-                {
-                    SendBuf[i] = data[i];
-                }
                
                 _strCommandInfo = "时钟(时分秒)";
             }
-            // For the date branch this is the only copy into SendBuf. When len is 0 nothing is
-            // copied and the caller sends nothing.
+            // When len is 0 nothing is copied and the caller sends nothing.
             for (int i = 0; i < len; i++)
             {
                 SendBuf[i] = data[i];

@@ -18,7 +18,7 @@ namespace AppAutoTest
     /// Hosts three schedule editors in tabs: schedule set (0), daily plan (1) and weekly plan (2).
     /// A reply goes only to the editor of the selected tab.
     /// </summary>
-    public class AppautoLineScheme : AppAutoBase
+    public class AppAutoLineScheme : AppAutoBase
     {
         private System.Windows.Forms.TabControl tabCtrlConfig;
         private System.Windows.Forms.TabPage tabPage1;
@@ -31,7 +31,7 @@ namespace AppAutoTest
 
         private System.ComponentModel.IContainer components = null;
 
-        public AppautoLineScheme()
+        public AppAutoLineScheme()
         {
             InitializeComponent();
 
@@ -43,7 +43,7 @@ namespace AppAutoTest
         }
 
         
-        private void AppautoLineScheme_Load(object sender, EventArgs e)
+        private void AppAutoLineScheme_Load(object sender, EventArgs e)
         {
             int i = 0;
             string strInfo = "";
@@ -141,16 +141,16 @@ namespace AppAutoTest
             this.tabPage2.Text = "tabPage2";
             this.tabPage2.UseVisualStyleBackColor = true;
             // 
-            // AppautoLineScheme
+            // AppAutoLineScheme
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 12F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.AutoScroll = true;
             this.ClientSize = new System.Drawing.Size(614, 340);
             this.Controls.Add(this.tabCtrlConfig);
-            this.Name = "AppautoLineScheme";
-            this.Text = "AppautoLineScheme";
-            this.Load += new System.EventHandler(this.AppautoLineScheme_Load);
+            this.Name = "AppAutoLineScheme";
+            this.Text = "AppAutoLineScheme";
+            this.Load += new System.EventHandler(this.AppAutoLineScheme_Load);
             this.tabCtrlConfig.ResumeLayout(false);
             this.ResumeLayout(false);
         }

@@ -21,7 +21,7 @@ namespace AppAutoTest
         private UCSystemPassWord  _SystemPassWord = new UCSystemPassWord();
         private System.ComponentModel.IContainer components = null;
 
-        public AutoTestMain.ParaChanagedDelegate onParaChangedEvent;
+        public AutoTestMain.ParaChangedDelegate onParaChangedEvent;
    
         public AppAutoSystemConfig()
         {
@@ -47,7 +47,7 @@ namespace AppAutoTest
             _SystemChannel.Parent = tabCtrlConfig.TabPages[nIndex++];
             // Re-raises the panel's channel settings through this form's own event, so subscribers
             // never attach to the inner panel directly.
-            _SystemChannel.onParaChangedEvent += new AutoTestMain.ParaChanagedDelegate(this.OpenChannelControl);
+            _SystemChannel.onParaChangedEvent += new AutoTestMain.ParaChangedDelegate(this.OpenChannelControl);
             tabCtrlConfig.SelectTab(0);
         }
 
@@ -58,7 +58,7 @@ namespace AppAutoTest
                 onParaChangedEvent(strMeterNo, nLinkType, PortNo, BoundNo, StopNo, DataNo, CRCNo);
         }
 
-        private void tabControl1_SelectedIndexChanged(object sender, EventArgs e)
+        private void tabCtrlConfig_SelectedIndexChanged(object sender, EventArgs e)
         {
             _nSelectIndex = tabCtrlConfig.SelectedIndex;
         }
@@ -91,7 +91,7 @@ namespace AppAutoTest
             this.tabCtrlConfig.SelectedIndex = 0;
             this.tabCtrlConfig.Size = new System.Drawing.Size(200, 100);
             this.tabCtrlConfig.TabIndex = 0;
-            this.tabCtrlConfig.SelectedIndexChanged += new System.EventHandler(this.tabControl1_SelectedIndexChanged);
+            this.tabCtrlConfig.SelectedIndexChanged += new System.EventHandler(this.tabCtrlConfig_SelectedIndexChanged);
             // 
             // tabPage1
             // 

@@ -54,7 +54,6 @@ namespace AppAutoTest
 
         private void pictureBox1_Click(object sender, EventArgs e)
         {
-            Boolean bRCCMK = false, bSubFrame = false;
             Byte[] DataBuffer = new Byte[5120];
             Byte[] SendBuffer = new Byte[5120];
             Int32 nSendBufferLen = 0;
@@ -74,11 +73,8 @@ namespace AppAutoTest
     
            DataBuffer[nSendBufferLen++] = 0x88;
 
-            Byte nParaType = 0;
-            String addr = Common.GlobalDefine.S().strMeterNo;
-            UInt16 datalen = Convert.ToUInt16(nSendBufferLen);
-            Int32 Framelen = MakeSendDataFrame(0x0A, nParaType, addr, 0x0D,
-                nParaType, false, bRCCMK, bSubFrame, DataBuffer, datalen, ref SendBuffer);
+            Int32 Framelen = MakeSendDataFrame(0x0A, 0, Common.GlobalDefine.S().strMeterNo, 0x0D,
+                0, false, false, false, DataBuffer, (UInt16)nSendBufferLen, ref SendBuffer);
             if (Framelen > 0)
                  LampSServerManage.S().SendDataToServer(Common._Cmd_Kind._cmd_General, 0, SendBuffer, Framelen);
 

@@ -104,10 +104,10 @@ namespace AutoTestMain
         {
             base.OnLoad(e);
             AppAutoSystemConfig config = new AppAutoSystemConfig();
-            config.onParaChangedEvent += new ParaChanagedDelegate(OpenChannel);
+            config.onParaChangedEvent += new ParaChangedDelegate(OpenChannel);
             Add_TabPage(tabCtrlMain, CMutilLanugae.S().GetTranslateNameByChinese("通道配置"), config);
             Add_TabPage(tabCtrlMain, CMutilLanugae.S().GetTranslateNameByChinese("时钟"), new AppAutoClock());
-            Add_TabPage(tabCtrlMain, CMutilLanugae.S().GetTranslateNameByChinese("策略方案"), new AppautoLineScheme());
+            Add_TabPage(tabCtrlMain, CMutilLanugae.S().GetTranslateNameByChinese("策略方案"), new AppAutoLineScheme());
             Add_TabPage(tabCtrlMain, CMutilLanugae.S().GetTranslateNameByChinese("参数配置"), new AppLineConfigPara());
             Add_TabPage(tabCtrlMain, CMutilLanugae.S().GetTranslateNameByChinese("控制"), new AppLineControl());
             Add_TabPage(tabCtrlMain, CMutilLanugae.S().GetTranslateNameByChinese("修改密码"), new AppLinePassWord());

@@ -9,7 +9,7 @@ using JFBottomDLL;
 namespace AutoTestMain
 {
     public delegate void OnReceiveDelegate(byte[] pData, int nDataLen);
-    public delegate void ParaChanagedDelegate(string strMeterNo, int nLinkType, int PortNo, int BoundNo, int StopNo, int DataNo, int CRCNo);
+    public delegate void ParaChangedDelegate(string strMeterNo, int nLinkType, int PortNo, int BoundNo, int StopNo, int DataNo, int CRCNo);
     public delegate void SendDataDelegate(_Cmd_Kind kind, int nRtuID, byte[] buf, int len);
     public delegate void ChannelCtrlDelegate(bool bOpen);
 }

@@ -10,7 +10,7 @@ namespace AppAutoTest
     /// </summary>
     public class UCSystemChannel : UserControl
     {
-        public AutoTestMain.ParaChanagedDelegate onParaChangedEvent;
+        public AutoTestMain.ParaChangedDelegate onParaChangedEvent;
 
         private TextBox txtMeterNo = new TextBox();
         private ComboBox cboLinkType = new ComboBox();
