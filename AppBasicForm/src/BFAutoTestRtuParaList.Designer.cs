@@ -237,7 +237,7 @@ namespace AppBasicForm
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
             this.Name = "BFAutoTestRtuParaList";
             this.Text = "AutoTestRtuList";
-            this.Load += new System.EventHandler(this.AutoTestRtuList_Load);
+            this.Load += new System.EventHandler(this.BFAutoTestRtuParaList_Load);
             ((System.ComponentModel.ISupportInitialize)(this.dataGridView1)).EndInit();
             this.groupBox1.ResumeLayout(false);
             this.groupBox1.PerformLayout();

@@ -22,7 +22,7 @@ namespace AppBasicForm
             InitWindows();
         }
         //加载参数
-        private void AutoTestRtuList_Load(object sender, EventArgs e)
+        private void BFAutoTestRtuParaList_Load(object sender, EventArgs e)
         {
             //加载参数
             LoadPara();
@@ -111,24 +111,22 @@ namespace AppBasicForm
                     if (devtype != 1) continue;
                     rows = dataGridView1.Rows.Add();
                     nCols = 0;
-                    dataGridView1.Rows[rows].Cells[nCols].Value = System.Convert.ToInt32(dtsRTU.Rows[r]["RtuID"].ToString());
-                    // devtype is reused as a scratch integer for the id, then the status, then the
-                    // channel.
-                    devtype = System.Convert.ToInt32(dtsRTU.Rows[r]["RtuID"].ToString());
-                    dataGridView1.Rows[rows].Cells[nCols++].Tag = devtype;//存储ID
+                    int nRtuID = System.Convert.ToInt32(dtsRTU.Rows[r]["RtuID"].ToString());
+                    dataGridView1.Rows[rows].Cells[nCols].Value = nRtuID;
+                    dataGridView1.Rows[rows].Cells[nCols++].Tag = nRtuID;//存储ID
                     dataGridView1.Rows[rows].Cells[nCols++].Value = dtsRTU.Rows[r]["RtuName"].ToString();
                     strText = dtsRTU.Rows[r]["RtuStatus"].ToString();
                     // A terminal stored without a status (one a 校表通道 channel adds) shows 停用.
                     if (strText.Length < 1) strText = "0";
                     if(strText.Length>0)
                     {
-                        devtype = System.Convert.ToInt32(strText);
-                        dataGridView1.Rows[rows].Cells[nCols].Tag = devtype;//存储状态
+                        int nStatus = System.Convert.ToInt32(strText);
+                        dataGridView1.Rows[rows].Cells[nCols].Tag = nStatus;//存储状态
                         // A status outside 0..1 still keeps its number in the Tag but leaves the
                         // cell Value null.
-                        if (devtype >= 0 && devtype < 2)
+                        if (nStatus >= 0 && nStatus < RtuStatusArray.Length)
                         {
-                            dataGridView1.Rows[rows].Cells[nCols].Value = RtuStatusArray[devtype];
+                            dataGridView1.Rows[rows].Cells[nCols].Value = RtuStatusArray[nStatus];
                         }
                     }
                     nCols++;
@@ -141,7 +139,7 @@ namespace AppBasicForm
                     strText = dtsRTU.Rows[r]["Channel1"].ToString();
                     if(strText.Length>0)
                     {
-                        devtype = System.Convert.ToInt32(strText);
+                        int nChannelID = System.Convert.ToInt32(strText);
                         int chid;
                         chid = -1;
                         int i1 = 0;
@@ -150,9 +148,9 @@ namespace AppBasicForm
                         for (i1 = 0; i1 < dtsChannel.Rows.Count; i1++)
                         {
                             chid = System.Convert.ToInt32(dtsChannel.Rows[i1]["ChannelID"].ToString());
-                            if (chid == devtype)
+                            if (chid == nChannelID)
                             {
-                                dataGridView1.Rows[rows].Cells[nCols].Tag = devtype;
+                                dataGridView1.Rows[rows].Cells[nCols].Tag = nChannelID;
                                 dataGridView1.Rows[rows].Cells[nCols].Value = dtsChannel.Rows[i1]["Descript"].ToString();
                                 break;
                             }
@@ -442,13 +440,12 @@ namespace AppBasicForm
             int nCols = 0;
             string strText;
             int nStatus = 0;
-            int rows = nRow;
             // The grid shows every saved field, so a later selection loads and compares the new values.
-            dataGridView1.Rows[rows].Cells[nCols].Value = _nRtuID;
-            dataGridView1.Rows[rows].Cells[nCols++].Tag = _nRtuID;
+            dataGridView1.Rows[nRow].Cells[nCols].Value = _nRtuID;
+            dataGridView1.Rows[nRow].Cells[nCols++].Tag = _nRtuID;
 
             savedb.AddIntValueInList("RtuID", _nRtuID, true);
-            dataGridView1.Rows[rows].Cells[nCols++].Value = strName;
+            dataGridView1.Rows[nRow].Cells[nCols++].Value = strName;
             savedb.AddTextValueInList("RtuName", strName, false);
             if (checkBox1.Checked)
             {
@@ -460,15 +457,15 @@ namespace AppBasicForm
                 nStatus = 0;
                 strText = "停用";
             }
-            dataGridView1.Rows[rows].Cells[nCols].Tag = nStatus;
-            dataGridView1.Rows[rows].Cells[nCols++].Value = strText;
+            dataGridView1.Rows[nRow].Cells[nCols].Tag = nStatus;
+            dataGridView1.Rows[nRow].Cells[nCols++].Value = strText;
             savedb.AddIntValueInList("RtuStatus", nStatus, false);
 
             savedb.AddIntValueInList("DevType", 1, false);
             savedb.AddIntValueInList("RtuType", 1, false);
 
             savedb.AddTextValueInList("RtuAddress", strAddress, false);
-            dataGridView1.Rows[rows].Cells["设备地址"].Value = strAddress;
+            dataGridView1.Rows[nRow].Cells["设备地址"].Value = strAddress;
 
             //采集方案
             if (cboReadScheme.SelectedItem != null)
@@ -480,11 +477,11 @@ namespace AppBasicForm
             //通道
             Common.ComboBoxItem cmb1 = (Common.ComboBoxItem)cboChannel.SelectedItem;
             savedb.AddIntValueInList("Channel1", (int)cmb1.Value, false);
-            dataGridView1.Rows[rows].Cells["所属通道"].Tag = (int)cmb1.Value;
-            dataGridView1.Rows[rows].Cells["所属通道"].Value = cmb1.Text;
+            dataGridView1.Rows[nRow].Cells["所属通道"].Tag = (int)cmb1.Value;
+            dataGridView1.Rows[nRow].Cells["所属通道"].Value = cmb1.Text;
             //密码
             savedb.AddTextValueInList("HighPwd", txtBoxPWD.Text, false);
-            dataGridView1.Rows[rows].Cells["密码"].Value = txtBoxPWD.Text;
+            dataGridView1.Rows[nRow].Cells["密码"].Value = txtBoxPWD.Text;
             // The record is written with the same RtuID, so the save replaces the fields of the
             // existing terminal.
             DataDealCache.CCacheServer.UpdateRecordInParaTable(savedb);

@@ -72,7 +72,7 @@ namespace AppBasicForm
         }
 
         //界面第一次加载时
-        private void AutoTestChanPara_Load(object sender, EventArgs e)
+        private void BFChanParaList_Load(object sender, EventArgs e)
         {
             // Runs after the constructor has added the grid columns, which LoadPara fills by
             // position.
@@ -1141,7 +1141,7 @@ namespace AppBasicForm
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
             this.Name = "BFChanParaList";
             this.Text = "AutoTestChanConfig";
-            this.Load += new System.EventHandler(this.AutoTestChanPara_Load);
+            this.Load += new System.EventHandler(this.BFChanParaList_Load);
             ((System.ComponentModel.ISupportInitialize)(this.dataGridView1)).EndInit();
             this.groupBox1.ResumeLayout(false);
             this.groupBox1.PerformLayout();

@@ -84,7 +84,7 @@ namespace AppBasicForm
                     {
                         color = Color.Green;
                     }
-                    _DataMsg.ShowClientTextAMessage((string)obj, color);
+                    _DataMsg.ShowClientTextAMessage(strSend, color);
                 }
             }
             else if (1 == nType)
