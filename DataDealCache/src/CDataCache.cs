@@ -95,18 +95,16 @@ namespace DataDealCache
                                 {
                                     bValidInfo = true;
                                     UnitItemData itemData = new UnitItemData();
+                                    itemData.nPointID = nPointID;
+                                    try
                                     {
-                                        itemData.nPointID = nPointID;
-                                        try
-                                        {
-                                            itemData.fileTime = Convert.ToInt64(dtInd.Rows[iRow][1]);
-                                            szValue = dtInd.Rows[iRow][2].ToString();  //通用数值
-                                            itemData.dataValue = szValue.ToCharArray();
-                                        }
-                                        catch
-                                        {
-                                            bValidInfo = false;
-                                        }
+                                        itemData.fileTime = Convert.ToInt64(dtInd.Rows[iRow][1]);
+                                        szValue = dtInd.Rows[iRow][2].ToString();  //通用数值
+                                        itemData.dataValue = szValue.ToCharArray();
+                                    }
+                                    catch
+                                    {
+                                        bValidInfo = false;
                                     }
                                     if (!bValidInfo) continue;
                                     objDataCache[_nCurrentNum].AddItemData(itemData.fileTime, itemData);

@@ -84,7 +84,7 @@ namespace DataDealCache
         public int GetNum(long fromFileTime, long toFileTime)
         {
             // Counts keys in the inclusive range from..to; an inverted range counts zero.
-            int num = 0;
+            int nCount = 0;
             // This call also recomputes the min/max file time bounds from the map's keys.
             _minFileTime = DateTime.Now.ToFileTime();
             _maxFileTime = 0;
@@ -92,14 +92,14 @@ namespace DataDealCache
             {
                 if (key >= fromFileTime && key <= toFileTime)
                 {
-                    num++;
+                    nCount++;
                 }			
                 if (key < _minFileTime)
                     _minFileTime = key;
                 if (key > _maxFileTime)
                     _maxFileTime = key;
             }
-            return num;
+            return nCount;
         }
 
         /// <summary>
