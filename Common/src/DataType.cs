@@ -29,7 +29,7 @@ namespace Common
         /// <summary>
         /// 最大接收命令字节长度(收发命令都不能超过此长度)
         /// </summary>
-        public static int _max_recive_lentgh = 0x2800;
+        public static int _max_receive_length = 0x2800;
     }
 
     /// <summary>

@@ -81,9 +81,7 @@ namespace Common
             // CpyCStringToByte reverses the pair order, so RtuAddr[0] holds the last two digits.
             // The sum below reads them little-endian, giving 0x1234 for "1234".
             CpyCStringToByte(TemAddr, ref RtuAddr, 0, 4, 0xAA);
-            int iRTUID = Convert.ToInt32(RtuAddr[0] + RtuAddr[1] * 0x100 + RtuAddr[2] * 0x10000 + RtuAddr[3] * 0x1000000);
-
-            return iRTUID;
+            return RtuAddr[0] + RtuAddr[1] * 0x100 + RtuAddr[2] * 0x10000 + RtuAddr[3] * 0x1000000;
         }
 
         /// <summary>

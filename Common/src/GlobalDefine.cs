@@ -19,7 +19,7 @@ namespace Common
             return _this;
         }
 
-        public const int _max_recive_lentgh = 10240;                                           //最大接收报文长度
+        public const int _max_receive_length = 10240;                                           //最大接收报文长度
         /// <summary>
         /// This only wraps bExitFlag; true is the communication thread's exit signal.
         /// </summary>

@@ -12,8 +12,8 @@ namespace NetSocket
 		/// <summary>
 		/// 初始化服务端长户端
 		/// </summary>
-        private const int _max_recive_lentgh_ex = 5120;
-        private byte[] m_RecData = new byte[_max_recive_lentgh_ex];
+        private const int _max_receive_length_ex = 5120;
+        private byte[] m_RecData = new byte[_max_receive_length_ex];
         CFormClient m_ClientSocket;
 		private Thread m_OnTimerthread;
 		private int m_ReceivePtr=0;
@@ -79,17 +79,17 @@ namespace NetSocket
             lock (m_RecData)
 			{
             // A read that does not fit the free ring space is dropped, so no unparsed byte is overwritten.
-            if (nDataLen > (m_DealPointer + _max_recive_lentgh_ex - m_ReceivePtr - 1) % _max_recive_lentgh_ex)
+            if (nDataLen > (m_DealPointer + _max_receive_length_ex - m_ReceivePtr - 1) % _max_receive_length_ex)
                 return;
             int nPtr = m_ReceivePtr;
 			{
 				for(int i=0;i<nDataLen;i++)
 				{
                     m_RecData[nPtr] = DataBuf[i];
-                    nPtr = (nPtr + 1) % _max_recive_lentgh_ex;
+                    nPtr = (nPtr + 1) % _max_receive_length_ex;
 				}
 			}
-            m_ReceivePtr = (m_ReceivePtr + nDataLen) % _max_recive_lentgh_ex;
+            m_ReceivePtr = (m_ReceivePtr + nDataLen) % _max_receive_length_ex;
 			}
 		}
         #region 解析采集器透明??之?，数据帧传递接口
@@ -102,49 +102,49 @@ namespace NetSocket
             {
             int nDealCnt = 0;
             int nDealAdd = m_ReceivePtr;
-            while ((nDealAdd + _max_recive_lentgh_ex - m_DealPointer) % _max_recive_lentgh_ex != 0)
+            while ((nDealAdd + _max_receive_length_ex - m_DealPointer) % _max_receive_length_ex != 0)
             {
                 if (bQuitFlag) break;
-                nDealCnt = (nDealAdd + _max_recive_lentgh_ex - m_DealPointer) % _max_recive_lentgh_ex;
+                nDealCnt = (nDealAdd + _max_receive_length_ex - m_DealPointer) % _max_receive_length_ex;
                 if (nDealCnt < 16) break;//?据?度不足
                 //如果不符?透明??据式????？帧起始字符,抛弃此?据
-                if (105 != m_RecData[m_DealPointer%_max_recive_lentgh_ex])
+                if (105 != m_RecData[m_DealPointer%_max_receive_length_ex])
                 {
-                    m_DealPointer = (m_DealPointer + 1) % _max_recive_lentgh_ex;
+                    m_DealPointer = (m_DealPointer + 1) % _max_receive_length_ex;
                     continue;
                 }
 
                 //数据?度不足以解析信息属性
-                if (105 != m_RecData[(m_DealPointer + 5) % _max_recive_lentgh_ex])
+                if (105 != m_RecData[(m_DealPointer + 5) % _max_receive_length_ex])
                 {
-                    m_DealPointer = (m_DealPointer + 1) % _max_recive_lentgh_ex;
+                    m_DealPointer = (m_DealPointer + 1) % _max_receive_length_ex;
                     continue;
                 }
-                int nLength = m_RecData[(m_DealPointer+2)%_max_recive_lentgh_ex]* 256 + m_RecData[(m_DealPointer+1)%_max_recive_lentgh_ex];//每帧的数据长度
+                int nLength = m_RecData[(m_DealPointer+2)%_max_receive_length_ex]* 256 + m_RecData[(m_DealPointer+1)%_max_receive_length_ex];//每帧的数据长度
                //检测长度正确性
-                if (nLength != m_RecData[(m_DealPointer + 4) % _max_recive_lentgh_ex] * 256 + m_RecData[(m_DealPointer + 3) % _max_recive_lentgh_ex])
+                if (nLength != m_RecData[(m_DealPointer + 4) % _max_receive_length_ex] * 256 + m_RecData[(m_DealPointer + 3) % _max_receive_length_ex])
                 {
-                    m_DealPointer = (m_DealPointer + 1) % _max_recive_lentgh_ex;
+                    m_DealPointer = (m_DealPointer + 1) % _max_receive_length_ex;
                     continue;
                 }
                 if (nLength + 17 > nDealCnt) break;//??得到??据?度?
 
-                if (23 !=m_RecData[(m_DealPointer+ nLength + 16)%_max_recive_lentgh_ex])
+                if (23 !=m_RecData[(m_DealPointer+ nLength + 16)%_max_receive_length_ex])
                 {
-                    m_DealPointer = (m_DealPointer + 1) % _max_recive_lentgh_ex;
+                    m_DealPointer = (m_DealPointer + 1) % _max_receive_length_ex;
                     continue;
                 }
-                byte[] DataByteBuffer = new byte[GlobalCommon._max_recive_lentgh];
-                for (int i = 0; i < Math.Min(GlobalCommon._max_recive_lentgh, nDealCnt); i++)
+                byte[] DataByteBuffer = new byte[GlobalCommon._max_receive_length];
+                for (int i = 0; i < Math.Min(GlobalCommon._max_receive_length, nDealCnt); i++)
                 {
-                    DataByteBuffer[i] = m_RecData[(m_DealPointer + i)%_max_recive_lentgh_ex];
+                    DataByteBuffer[i] = m_RecData[(m_DealPointer + i)%_max_receive_length_ex];
                 }
 
                 //检?数据，???位?地?据?度???
                 byte btMessageType = DataByteBuffer[6];//信息类型
                 if (DataByteBuffer[nLength + 5+10] != GlobalBaseFun.CheckSum(DataByteBuffer, 6, nLength + 9))
                 {
-                    m_DealPointer = (m_DealPointer + 1) % _max_recive_lentgh_ex;
+                    m_DealPointer = (m_DealPointer + 1) % _max_receive_length_ex;
                     continue;//异常?据帧
                 }
                 int nID = GlobalBaseFun.GetByteFromBCD(DataByteBuffer[7]) + GlobalBaseFun.GetByteFromBCD( DataByteBuffer[8])*100 +GlobalBaseFun.GetByteFromBCD (DataByteBuffer[9])* 10000
@@ -162,7 +162,7 @@ namespace NetSocket
                 DataReceived(MsgBuf, nLength);
                 m_FromID = -1;
                 m_FromType = -1;
-                m_DealPointer = (m_DealPointer + 17 + nLength) % _max_recive_lentgh_ex;
+                m_DealPointer = (m_DealPointer + 17 + nLength) % _max_receive_length_ex;
             }
             }
         }

@@ -76,7 +76,7 @@ namespace NetSocket
             }
             m_bClientServer = false;
             m_bLinked = false;
-            m_pRecBuffer = new byte[GlobalCommon._max_recive_lentgh];
+            m_pRecBuffer = new byte[GlobalCommon._max_receive_length];
             m_nSocetid = 1;
         }
         public CSocketClient(CSocketServer pServer, Socket tcpClient)
@@ -90,7 +90,7 @@ namespace NetSocket
 
             m_bClientServer = false;
             m_bLinked = false;
-            m_pRecBuffer = new byte[GlobalCommon._max_recive_lentgh];
+            m_pRecBuffer = new byte[GlobalCommon._max_receive_length];
             m_nSocetid = 1;
         }
 
@@ -107,13 +107,13 @@ namespace NetSocket
 
             if (m_nRecPtr != m_nDealPtr)
             {
-                sum = (m_nRecPtr - m_nDealPtr + GlobalCommon._max_recive_lentgh) % GlobalCommon._max_recive_lentgh;
+                sum = (m_nRecPtr - m_nDealPtr + GlobalCommon._max_receive_length) % GlobalCommon._max_receive_length;
 
                 int len = Math.Min(maxlen, sum);
 
                 for (int i = 0; i < len; i++)
                 {
-                    pBuf[i] = m_pRecBuffer[(m_nDealPtr + i) % GlobalCommon._max_recive_lentgh];
+                    pBuf[i] = m_pRecBuffer[(m_nDealPtr + i) % GlobalCommon._max_receive_length];
                 }
                 sum = len;
             }
@@ -184,7 +184,7 @@ namespace NetSocket
             int len, i;
             if (m_nRecPtr <= 0) return 0;
 
-            len = Math.Min(GlobalCommon._max_recive_lentgh - 1, Math.Min(m_nRecPtr, maxlen));
+            len = Math.Min(GlobalCommon._max_receive_length - 1, Math.Min(m_nRecPtr, maxlen));
 
             for (i = 0; i < len; i++)
             {
@@ -227,7 +227,7 @@ namespace NetSocket
                 {
                     int len = (pRecBuf[i + 1] + pRecBuf[i + 2] * 256) >> 2;
                     if (len + 8 > nLen - i) break;
-                    if (len + 8 >= GlobalCommon._max_recive_lentgh)
+                    if (len + 8 >= GlobalCommon._max_receive_length)
                     {
                         i++;
                         continue;
@@ -351,7 +351,7 @@ namespace NetSocket
                         }
                         break;
                     }
-                    if (len + 13 >= GlobalCommon._max_recive_lentgh)
+                    if (len + 13 >= GlobalCommon._max_receive_length)
                     {
                         continue;
                     }

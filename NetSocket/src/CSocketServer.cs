@@ -194,7 +194,7 @@ namespace NetSocket
                     for (int i = 0; i < bytesReceived && client.m_pRecBuffer != null; i++)
                     {
                         client.m_pRecBuffer[client.m_nRecPtr] = client.buffer[i];
-                        client.m_nRecPtr = (client.m_nRecPtr + 1) % GlobalCommon._max_recive_lentgh;
+                        client.m_nRecPtr = (client.m_nRecPtr + 1) % GlobalCommon._max_receive_length;
                     }
                     if (!client.m_bClientServer)
                         client.CheckLoginFrame(client.buffer, bytesReceived);

@@ -113,23 +113,23 @@ namespace NetSocket
                         if (nRead > 0)//消息????零?
                         {
                             int nPtr = client.m_nDealPtr;
-                            int nEnd = client.m_nRecPtr % GlobalCommon._max_recive_lentgh;
+                            int nEnd = client.m_nRecPtr % GlobalCommon._max_receive_length;
                             int cnt = 0;
-                            while ((nEnd + GlobalCommon._max_recive_lentgh - nPtr) % GlobalCommon._max_recive_lentgh != 0)
+                            while ((nEnd + GlobalCommon._max_receive_length - nPtr) % GlobalCommon._max_receive_length != 0)
                             {
-                                cnt = (nEnd + GlobalCommon._max_recive_lentgh-nPtr) % GlobalCommon._max_recive_lentgh;
+                                cnt = (nEnd + GlobalCommon._max_receive_length-nPtr) % GlobalCommon._max_receive_length;
                                 //如?数据?度?峋??式中最大包需要?度小，直接跳出不解析
                                 // Frames run up to 4096 bytes and several may wait; only more than the ring
                                 // holds beside one more receive (2048 bytes) may be overwritten, and is skipped.
-                                if (cnt > GlobalCommon._max_recive_lentgh - 2048)
+                                if (cnt > GlobalCommon._max_receive_length - 2048)
                                 {
                                     nPtr += cnt;
                                     break;
                                 }
                                 //如果不符?透明?？??????帧起始字符,抛弃??个?据
-                                if (105 != client.m_pRecBuffer[nPtr % GlobalCommon._max_recive_lentgh])
+                                if (105 != client.m_pRecBuffer[nPtr % GlobalCommon._max_receive_length])
                                 {
-                                    nPtr = (nPtr + 1) % GlobalCommon._max_recive_lentgh;
+                                    nPtr = (nPtr + 1) % GlobalCommon._max_receive_length;
                                     continue;
                                 }
                                 //数据?度不足以γ?信息属性
@@ -140,27 +140,27 @@ namespace NetSocket
                                 else
                                 {
                                     //数据?度不足以γ?信息属性
-                                    if (105 != client.m_pRecBuffer[(nPtr + 7) % GlobalCommon._max_recive_lentgh])
+                                    if (105 != client.m_pRecBuffer[(nPtr + 7) % GlobalCommon._max_receive_length])
                                     {
-                                        nPtr = (nPtr + 1) % GlobalCommon._max_recive_lentgh;
+                                        nPtr = (nPtr + 1) % GlobalCommon._max_receive_length;
                                         continue;
                                     }
                                     int nLength = 0;
-                                    byte btMessageType = client.m_pRecBuffer[(nPtr + 8) % GlobalCommon._max_recive_lentgh];
+                                    byte btMessageType = client.m_pRecBuffer[(nPtr + 8) % GlobalCommon._max_receive_length];
                                     //每位送入的???据?度
-                                    nLength = client.m_pRecBuffer[(nPtr + 9) % GlobalCommon._max_recive_lentgh] + 256 * client.m_pRecBuffer[(nPtr + 10) % GlobalCommon._max_recive_lentgh];
+                                    nLength = client.m_pRecBuffer[(nPtr + 9) % GlobalCommon._max_receive_length] + 256 * client.m_pRecBuffer[(nPtr + 10) % GlobalCommon._max_receive_length];
                                     if (nLength + 13 > 4096)
                                     {
-                                        nPtr = (nPtr + 1) % GlobalCommon._max_recive_lentgh;
+                                        nPtr = (nPtr + 1) % GlobalCommon._max_receive_length;
                                         continue;
                                     }
 
                                     //检?????字符共12?字符?未到?尾部,再等?
                                     if (nLength + 13 > cnt)
                                         break;
-                                    if (23 != client.m_pRecBuffer[(nPtr + nLength + 12) % GlobalCommon._max_recive_lentgh])
+                                    if (23 != client.m_pRecBuffer[(nPtr + nLength + 12) % GlobalCommon._max_receive_length])
                                     {
-                                        nPtr = (nPtr + 1) % GlobalCommon._max_recive_lentgh;
+                                        nPtr = (nPtr + 1) % GlobalCommon._max_receive_length;
                                         continue;
                                     }
  
@@ -168,13 +168,13 @@ namespace NetSocket
                                     byte[] DataBuffer = new byte[4096];
                                     for (int i2 = 0; i2 < Math.Min(4096, nLength + 13); i2++)
                                     {
-                                        DataBuffer[i2] = client.m_pRecBuffer[(nPtr + i2) % GlobalCommon._max_recive_lentgh];
+                                        DataBuffer[i2] = client.m_pRecBuffer[(nPtr + i2) % GlobalCommon._max_receive_length];
                                     }
                                     ExplainData(client, DataBuffer, nLength + 13);
-                                    nPtr = (nPtr + nLength + 13) % GlobalCommon._max_recive_lentgh;
+                                    nPtr = (nPtr + nLength + 13) % GlobalCommon._max_receive_length;
                                 }
                             }
-                            client.m_nDealPtr = nPtr % GlobalCommon._max_recive_lentgh;
+                            client.m_nDealPtr = nPtr % GlobalCommon._max_receive_length;
                         }
                     }
                 }
