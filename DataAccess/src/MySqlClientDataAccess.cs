@@ -93,19 +93,19 @@ namespace DataAccess
                 }
             }
             // These are declared outside the try block so the catch block can reach the adapter.
-            MySqlDataAdapter	sqlDataAdatper=null;
+            MySqlDataAdapter	sqlDataAdapter=null;
             DataTable			dt=null;           
             try
             {
-                sqlDataAdatper=new MySqlDataAdapter(strSQL,conn as MySqlConnection);
+                sqlDataAdapter=new MySqlDataAdapter(strSQL,conn as MySqlConnection);
                 dt=new DataTable();
-                sqlDataAdatper.Fill(dt);
-                sqlDataAdatper.Dispose();
+                sqlDataAdapter.Fill(dt);
+                sqlDataAdapter.Dispose();
                
             }
             catch (Exception ex)
             {
-                sqlDataAdatper.Dispose();
+                sqlDataAdapter.Dispose();
                 // When bImmediatelyClose is set, the connection is closed on both the failure and
                 // the success path, so each call opens and closes it once.
                 if (bImmediatelyClose) 

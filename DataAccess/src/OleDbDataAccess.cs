@@ -93,14 +93,14 @@ namespace DataAccess
                     return null;
                 }
             }
-            OleDbDataAdapter	sqlDataAdatper=null;
+            OleDbDataAdapter	sqlDataAdapter=null;
             DataTable			dt=null;           
             try
             {
-                sqlDataAdatper=new OleDbDataAdapter(strSQL,conn as OleDbConnection);
+                sqlDataAdapter=new OleDbDataAdapter(strSQL,conn as OleDbConnection);
                 dt=new DataTable();
-                sqlDataAdatper.Fill(dt);
-                sqlDataAdatper.Dispose();
+                sqlDataAdapter.Fill(dt);
+                sqlDataAdapter.Dispose();
                
             }
             catch (Exception ex)
