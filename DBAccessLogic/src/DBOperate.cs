@@ -198,19 +198,11 @@ namespace DBAccessLogic
             {
                 using (OleDbCommand cmd = new OleDbCommand(SQLString, connection))
                 {
-                    try
-                    {
-                        connection.Open();
-                        cmd.Parameters.AddRange(cmdParms);
-                        int rows = cmd.ExecuteNonQuery();
-                        cmd.Parameters.Clear();
-                        return rows;
-                    }
-                    catch (OleDbException)
-                    {
-                        throw;
-
-                    }
+                    connection.Open();
+                    cmd.Parameters.AddRange(cmdParms);
+                    int rows = cmd.ExecuteNonQuery();
+                    cmd.Parameters.Clear();
+                    return rows;
                 }
             }
         }
