@@ -42,7 +42,7 @@ namespace ExceptionHandle
            // thread.
            if(uploadThread==null)
            {
-              uploadThread=new Thread( UploadExeption);
+              uploadThread=new Thread( UploadException);
               uploadThread.IsBackground = true;
               uploadThread.Start();
            }
@@ -51,7 +51,7 @@ namespace ExceptionHandle
        /// <summary>
        /// 从错误信息队列中取出一条信息上传到服务器
        /// </summary>
-       private static void UploadExeption()
+       private static void UploadException()
        {
            // Up to 10 probes one minute apart, then a five-minute pause before the next round
            // while the queue still has entries.
@@ -67,7 +67,7 @@ namespace ExceptionHandle
                    bool connected = false;
                    for (int i = 0; i < retryCount; i++)
                    {
-                       if (JugeWebSeviceURL())
+                       if (JudgeWebServiceURL())
                        {
                            connected = true;
                            break;
@@ -150,7 +150,7 @@ namespace ExceptionHandle
        /// 判断Web服务是否能连上
        /// </summary>
        /// <returns></returns>
-       public static bool JugeWebSeviceURL()
+       public static bool JudgeWebServiceURL()
        {
            string url = "";
 
