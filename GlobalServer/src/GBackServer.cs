@@ -68,9 +68,9 @@ namespace GlobalServer
         
         //*******************提供给上层应用数据服务器使用的对外接口*****************************
         //获得本地数据表格
-        public DataTable GetCacheTable(string TaleName)
+        public DataTable GetCacheTable(string TableName)
         {
-            return DataDealCache.CCacheServer.GetObjectParaTable(TaleName);
+            return DataDealCache.CCacheServer.GetObjectParaTable(TableName);
         }
 
         public static bool ExcuteSQL(string strSQL)

@@ -25,7 +25,6 @@ namespace GlobalServer
     {
         public static bool TryToExplainData(Byte[] pInData, int nInLen, ref SMASTERFRAME masterItem)//解释主站命令并判断是否有效命令
         {
-            bool bFlag = false;
             Int32 nStartIndex = 0;
             Int32 Len;
             Int32 nDataLen = 0;
@@ -76,7 +75,7 @@ namespace GlobalServer
                 ExplainData(pInData, nStartIndex, nInLen, ref masterItem);
                 return true;
             }
-            return bFlag;
+            return false;
         }
         static void ExplainData(Byte[] pData, Int32 nStartIndex, Int32 nDataLen, ref SMASTERFRAME masterItem)
         {
@@ -106,7 +105,6 @@ namespace GlobalServer
             {
                 masterItem.DataBuf[i] = pData[ind + i];
             }
-            ind = ind + Len;
 
         }
         public static int GetSendPacketFrame(ref Byte[] pOutBuf, SMASTERHEAD HeadTag, Byte[] pData, int nDataLen)
