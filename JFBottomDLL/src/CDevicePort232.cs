@@ -277,9 +277,9 @@ namespace JFBottomDLL
         {
             try
             {
-                int rcoun=Math.Min(maxlen,port.BytesToRead);
-                port.Read(buf, 0, rcoun);
-                return rcoun;
+                int nReadCount=Math.Min(maxlen,port.BytesToRead);
+                port.Read(buf, 0, nReadCount);
+                return nReadCount;
             }
             catch 
             {
@@ -392,7 +392,7 @@ namespace JFBottomDLL
             // Takes everything buffered at this moment and passes it to Received.
             byte[] bytes = new byte[port.BytesToRead];
             port.Read(bytes, 0, bytes.Length);
-            if (Received != null) Received(sender, new PortDataReciveEventArgs(bytes));
+            if (Received != null) Received(sender, new PortDataReceiveEventArgs(bytes));
         }
         public bool IsOpen()
         {
@@ -402,14 +402,14 @@ namespace JFBottomDLL
     /// <summary>
     /// 数据接收事件
     /// </summary>
-    public class PortDataReciveEventArgs : EventArgs
+    public class PortDataReceiveEventArgs : EventArgs
     {
         /// <summary>
         /// 存储接收到的数据
         /// </summary>
         private byte[] data;
         
-        public PortDataReciveEventArgs()
+        public PortDataReceiveEventArgs()
         {
             data = null;
         }
@@ -417,7 +417,7 @@ namespace JFBottomDLL
         /// <summary>
         /// Keeps the given array itself; no copy is made.
         /// </summary>
-        public PortDataReciveEventArgs(byte[] data)
+        public PortDataReceiveEventArgs(byte[] data)
         {
             this.data = data;
         }
@@ -435,7 +435,7 @@ namespace JFBottomDLL
     /// <summary>
     /// 串口数据接收事件委托
     /// </summary>
-    public delegate void PortDataReceivedEventHandle(object sender, PortDataReciveEventArgs e);
+    public delegate void PortDataReceivedEventHandle(object sender, PortDataReceiveEventArgs e);
 
     /// <summary>
     /// Win32串口设备控制块（GetCommState）
