@@ -82,12 +82,10 @@ namespace NetSocket
             if (nDataLen > (m_DealPointer + _max_receive_length_ex - m_ReceivePtr - 1) % _max_receive_length_ex)
                 return;
             int nPtr = m_ReceivePtr;
+			for(int i=0;i<nDataLen;i++)
 			{
-				for(int i=0;i<nDataLen;i++)
-				{
-                    m_RecData[nPtr] = DataBuf[i];
-                    nPtr = (nPtr + 1) % _max_receive_length_ex;
-				}
+                m_RecData[nPtr] = DataBuf[i];
+                nPtr = (nPtr + 1) % _max_receive_length_ex;
 			}
             m_ReceivePtr = (m_ReceivePtr + nDataLen) % _max_receive_length_ex;
 			}

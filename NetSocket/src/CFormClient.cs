@@ -68,13 +68,13 @@ namespace NetSocket
 
         public void SendData(byte[] DataBuf, int nLen)
         {
-            byte[] sebuffer = new byte[nLen];
+            byte[] sendBuffer = new byte[nLen];
             for (int i = 0; i < nLen; i++)
             {
-                sebuffer[i] = DataBuf[i];
+                sendBuffer[i] = DataBuf[i];
             }
 
-            Send(sebuffer);
+            Send(sendBuffer);
         }
         #region trans socket Event
         public delegate void SocketBufferRec(byte[] DataBuf, int nDataLen);
@@ -107,12 +107,12 @@ namespace NetSocket
         public void Send(String szData)
         {
             char[] StrByte = szData.ToCharArray();
-            byte[] SendBufer = new byte[szData.Length];
+            byte[] SendBuffer = new byte[szData.Length];
             for (int i = 0; i < szData.Length; i++)
             {
-                SendBufer[i] = Convert.ToByte(StrByte[i]);
+                SendBuffer[i] = Convert.ToByte(StrByte[i]);
             }
-            Send(SendBufer);
+            Send(SendBuffer);
         }
 
         //回调写数据

@@ -59,7 +59,7 @@ namespace NetSocket
 
         string m_csPeerAddr = "";
         int m_nPeerPort = 0;
-        public int m_nSocetid = 0;
+        public int m_nSocketID = 0;
         public int BufferSize = 2048;
         public byte[] buffer = new byte[2048];
         public StringBuilder sb = new StringBuilder();
@@ -77,7 +77,7 @@ namespace NetSocket
             m_bClientServer = false;
             m_bLinked = false;
             m_pRecBuffer = new byte[GlobalCommon._max_receive_length];
-            m_nSocetid = 1;
+            m_nSocketID = 1;
         }
         public CSocketClient(CSocketServer pServer, Socket tcpClient)
         {
@@ -91,7 +91,7 @@ namespace NetSocket
             m_bClientServer = false;
             m_bLinked = false;
             m_pRecBuffer = new byte[GlobalCommon._max_receive_length];
-            m_nSocetid = 1;
+            m_nSocketID = 1;
         }
 
         //将接收到的数据读出
@@ -151,7 +151,7 @@ namespace NetSocket
             }
             catch
             {
-                m_nSocetid = -1;
+                m_nSocketID = -1;
             }
             return nLen;
         }

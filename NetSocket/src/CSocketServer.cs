@@ -202,7 +202,7 @@ namespace NetSocket
                 else
                 {
                     // The peer closed its side: no read is armed again, and MaintainLink drops the link.
-                    client.m_nSocetid = -1;
+                    client.m_nSocketID = -1;
                     return;
                 }
 
@@ -327,7 +327,7 @@ namespace NetSocket
                         tempSocketClient.m_Socket.Close();
                         tempSocketClient.m_bLinked = false;
                     }
-                    else if (tempSocketClient.m_nSocetid < 0)
+                    else if (tempSocketClient.m_nSocketID < 0)
                     {
                         m_strShow = string.Format("断开socket连接-{0}:{1}", tempPeerName, PeerPort);
                         if (this.eventExplainHandle != null)

@@ -101,7 +101,7 @@ namespace NetSocket
                         continue;
                     }
 
-                    if (client.m_nSocetid < 0)
+                    if (client.m_nSocketID < 0)
                     {
                         continue;
                     }

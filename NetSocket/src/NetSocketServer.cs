@@ -20,7 +20,7 @@ namespace NetSocket
         /// 当前每?个?端连接的管理
         /// </summary>
         List<CSocketServer> m_SocketServerList = new List<CSocketServer>();
-        System.Collections.Generic.Dictionary<string, CSocketClient> m_GPRSMapDictory = new Dictionary<string, CSocketClient>();
+        System.Collections.Generic.Dictionary<string, CSocketClient> m_GPRSMapDictionary = new Dictionary<string, CSocketClient>();
         public Common.ENERGYCHANNEL Attr;
         public NetSocketServer(Common. ENERGYCHANNEL chanItem)
         {
@@ -75,7 +75,7 @@ namespace NetSocket
         /// <param name="socketServer"></param>
         public void Add(CSocketServer socketServer)
         {
-            socketServer.eventLinkHandle += new NetPlatServer.ClientLinkEvent(LinkGPRSTcpClientToDevic);
+            socketServer.eventLinkHandle += new NetPlatServer.ClientLinkEvent(LinkGPRSTcpClientToDevice);
             m_SocketServerList.Add(socketServer);
         }
 
@@ -88,7 +88,7 @@ namespace NetSocket
         /// <param name="strID">??接?位的?符（GPRS分配的???）</param>
         /// <param name="pClient">?建的??接?象</param>
         /// <param name="bAdd">true?建??接 Flase 断??接</param>
-        public void LinkGPRSTcpClientToDevic(string strID,CSocketClient pClient,bool bAdd)
+        public void LinkGPRSTcpClientToDevice(string strID,CSocketClient pClient,bool bAdd)
         {
             if (pClient == null)
                 return;
@@ -98,17 +98,17 @@ namespace NetSocket
             }
             else
                 pClient.m_bLinked = false;
-            if (m_GPRSMapDictory.ContainsKey(strID))
+            if (m_GPRSMapDictionary.ContainsKey(strID))
             {
                 if (bAdd)
                 {
-                    m_GPRSMapDictory[strID] = pClient;
+                    m_GPRSMapDictionary[strID] = pClient;
                 }
                 else
-                    m_GPRSMapDictory.Remove(strID);
+                    m_GPRSMapDictionary.Remove(strID);
             }
             else if (bAdd)
-                m_GPRSMapDictory.Add(strID, pClient);
+                m_GPRSMapDictionary.Add(strID, pClient);
             if (eventLinkHandle != null)
                 eventLinkHandle(strID, pClient, bAdd);
         }
