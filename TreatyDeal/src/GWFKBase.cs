@@ -79,7 +79,7 @@ namespace TreatyDeal
         public static int GetLastMonthDaysFromCTime(DateTime mon_tm)
         {
             DateTime oLast;
-            DateTime oCurret = new DateTime(mon_tm.Year, mon_tm.Month, 1, 0, 0, 0);
+            DateTime oCurrent = new DateTime(mon_tm.Year, mon_tm.Month, 1, 0, 0, 0);
 
             if (mon_tm.Month == 1)
             {
@@ -92,17 +92,15 @@ namespace TreatyDeal
 
             // The gap between the first days of the two months is the length of the previous
             // month. January goes back to December of the previous year, which gives 31.
-            return Convert.ToInt32((oCurret - oLast).TotalDays);
+            return Convert.ToInt32((oCurrent - oLast).TotalDays);
         }
 
         public static int GetHourFrozen2009(byte Value)
         {
-            int ret;
-            int nUnitSecond = Value & 0x0f;
-            int nSecond = (Value >> 4) & 0x03;
+            int nUnits = Value & 0x0f;
+            int nTens = (Value >> 4) & 0x03;
             // Bits 0-3 are units and bits 4-5 are tens, so 0x23 gives 23.
-            ret = nSecond * 10 + nUnitSecond;
-            return ret;
+            return nTens * 10 + nUnits;
         }
 
         /// <summary>
@@ -223,15 +221,15 @@ namespace TreatyDeal
         }
 
         /// <summary>
-        /// Writes four bytes from nSartIndex, so the caller's array must have room for them.
+        /// Writes four bytes from nStartIndex, so the caller's array must have room for them.
         /// </summary>
-        public static bool SetDIItem(ushort pn, ushort Fn, ref byte[] pData, int nSartIndex, ref ushort len)
+        public static bool SetDIItem(ushort pn, ushort Fn, ref byte[] pData, int nStartIndex, ref ushort len)
         {
             len = 4;
-            pData[nSartIndex] = Common.GlobalBaseFun.LOBYTE(pn);
-            pData[nSartIndex + 1] = Common.GlobalBaseFun.HIBYTE(pn);
-            pData[nSartIndex + 2] = Common.GlobalBaseFun.LOBYTE(Fn);
-            pData[nSartIndex + 3] = Common.GlobalBaseFun.HIBYTE(Fn);
+            pData[nStartIndex] = Common.GlobalBaseFun.LOBYTE(pn);
+            pData[nStartIndex + 1] = Common.GlobalBaseFun.HIBYTE(pn);
+            pData[nStartIndex + 2] = Common.GlobalBaseFun.LOBYTE(Fn);
+            pData[nStartIndex + 3] = Common.GlobalBaseFun.HIBYTE(Fn);
             return true;
         }
 

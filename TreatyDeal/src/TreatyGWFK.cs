@@ -917,7 +917,7 @@ namespace TreatyDeal
         void SaveHourFrozenDataForClassOne(int nRtuID, byte TnCode, List<CDataItem> pVLst, int nType)
         {
             CDataItem oneData;
-            int num = pVLst.Count;
+            int nCount = pVLst.Count;
             oneData = pVLst[0];
 
             string strF = "";//浮点值
@@ -925,18 +925,18 @@ namespace TreatyDeal
             //获取当前的抄读参数
             if (oneData.m_ByteNum == 2)
             {
-                int nTemp = GetHourFrozen2009(oneData.m_ByteValue[0]);
+                int nHour = GetHourFrozen2009(oneData.m_ByteValue[0]);
                 int nMinutes = 1;
                 int tmDensity = 0;
                 GetDensityNum2009(oneData.m_ByteValue[1], ref tmDensity, ref nMinutes);
-                if (nTemp >= 0 && nTemp < 24)
+                if (nHour >= 0 && nHour < 24)
                 {
-                    DateTime TmS = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, nTemp, 0, 0);
-                    if (nTemp > DateTime.Now.Hour)
+                    DateTime TmS = new DateTime(DateTime.Now.Year, DateTime.Now.Month, DateTime.Now.Day, nHour, 0, 0);
+                    if (nHour > DateTime.Now.Hour)
                     {
                         TmS = TmS - new TimeSpan(1, 0, 0, 0);
                     }
-                    for (int i = 1; i < num; i++)
+                    for (int i = 1; i < nCount; i++)
                     {
                         oneData = pVLst[i];
                         TmS += new TimeSpan(0, 0, nMinutes, 0);
@@ -955,12 +955,12 @@ namespace TreatyDeal
                         if (oneData.m_ByteNum == 4)
                         {
                             bool bInvalid = false;
-                            byte hbit, lbit;
+                            byte nLowDigit, nHighDigit;
                             for (int l = 0; l < 4; l++)
                             {
-                                hbit = Convert.ToByte(oneData.m_ByteValue[l] & 0x0F);
-                                lbit = Convert.ToByte(oneData.m_ByteValue[l] >> 4);
-                                if (hbit > 9 || lbit > 9)
+                                nLowDigit = Convert.ToByte(oneData.m_ByteValue[l] & 0x0F);
+                                nHighDigit = Convert.ToByte(oneData.m_ByteValue[l] >> 4);
+                                if (nLowDigit > 9 || nHighDigit > 9)
                                 {
                                     bInvalid = true;
                                     break;
