@@ -350,8 +350,7 @@ namespace AppBasicForm
             // row's index, and the method does nothing if it is not found.
             for (i = 0; i < dataGridView1.RowCount; i++)//判断是否有重名
             {
-                itemp = (int)dataGridView1.Rows[i].Cells[0].Value;
-                if (itemp != this._nSchemeID)
+                if ((int)dataGridView1.Rows[i].Cells[0].Value != this._nSchemeID)
                 {
                     if (strValue == dataGridView1.Rows[i].Cells[1].Value.ToString())
                     {

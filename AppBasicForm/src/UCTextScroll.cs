@@ -131,7 +131,6 @@ namespace AppBasicForm
             string strSend = "";
             string strLine = "";
             string strText = "";
-            int linePos=0;
 
             for (int i = 0; i < _currentNum; i++)
             {
