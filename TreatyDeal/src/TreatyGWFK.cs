@@ -47,9 +47,7 @@ namespace TreatyDeal
                     ExplainReadClassOneData(nRtuID, ref ReadContinue, DataBuf, nLength, ref nextTime, ref nNextMeterIndex);
                     break;
                 case 13://请求二类数据
-                    ExplainReadClassTwoData(
-
-        nRtuID, ref ReadContinue, DataBuf, nLength, ref nextTime, ref nNextMeterIndex);
+                    ExplainReadClassTwoData(nRtuID, ref ReadContinue, DataBuf, nLength, ref nextTime, ref nNextMeterIndex);
                     break;
                 case 14:
                     break;
@@ -178,23 +176,23 @@ namespace TreatyDeal
             byte PhaseTmp;
             /**********以下是国家电网数据项格式对应的程序**********/
             oneData = pVLst[0];
-            int m_day, m_hour, m_min, m_month, m_year;
+            int nDay, nHour, nMinute, nMonth, nYear;
             byte tNum;
             switch (oneData.m_DI)
             { //0x00, 0x10, 0x20 0x30 正反有功、四象限无功电量
                 case 0x01: //02010001, 02010002
                 case 0x02: //这两数据项没有抄读，但本软件增加此分支处理
                     PhaseTmp = 0;
-                    m_min = 0;
-                    m_hour = 0;
+                    nMinute = 0;
+                    nHour = 0;
 
                     //bcd码月份
-                    m_day = GlobalBaseFun.GetByteFromBCD(pData[0]);
-                    m_month = GlobalBaseFun.GetByteFromBCD(pData[1]);
-                    m_year = GlobalBaseFun.GetByteFromBCD(pData[2]) + 2000;
+                    nDay = GlobalBaseFun.GetByteFromBCD(pData[0]);
+                    nMonth = GlobalBaseFun.GetByteFromBCD(pData[1]);
+                    nYear = GlobalBaseFun.GetByteFromBCD(pData[2]) + 2000;
                     try
                     {
-                        lDdT = new DateTime(m_year, m_month, m_day, m_hour, m_min, 0);
+                        lDdT = new DateTime(nYear, nMonth, nDay, nHour, nMinute, 0);
                     }
                     catch (Exception)
                     {
@@ -226,19 +224,19 @@ namespace TreatyDeal
                 case 0x04: //02020001, 02020002
                 case 0x08: //02020004, 02020008
                     PhaseTmp = 0;
-                    m_min = 0;
-                    m_hour = 0;
+                    nMinute = 0;
+                    nHour = 0;
 
                     //bcd码月份
-                    m_day = GlobalBaseFun.GetByteFromBCD(pData[0]);
-                    m_month = GlobalBaseFun.GetByteFromBCD(pData[1]);
-                    m_year = GlobalBaseFun.GetByteFromBCD(pData[2]) + 2000;
+                    nDay = GlobalBaseFun.GetByteFromBCD(pData[0]);
+                    nMonth = GlobalBaseFun.GetByteFromBCD(pData[1]);
+                    nYear = GlobalBaseFun.GetByteFromBCD(pData[2]) + 2000;
 
                     tNum = pData[8];
 
                     try
                     {
-                        lDdT = new DateTime(m_year, m_month, m_day, m_hour, m_min, 0);
+                        lDdT = new DateTime(nYear, nMonth, nDay, nHour, nMinute, 0);
                     }
                     catch (Exception)
                     {
@@ -269,15 +267,15 @@ namespace TreatyDeal
 
                             //测量点列表中的第k个
                             CDataItem tmpDataItem1 = pVLst[j + tNum];
-                            m_min = GlobalBaseFun.GetByteFromBCD(tmpDataItem1.m_ByteValue[0]);
-                            m_hour = GlobalBaseFun.GetByteFromBCD(tmpDataItem1.m_ByteValue[1]);
-                            m_day = Math.Max(1, Math.Min(31, Convert.ToInt32(GlobalBaseFun.GetByteFromBCD(tmpDataItem1.m_ByteValue[2]))));
-                            m_month = Math.Max(1, Math.Min(12, Convert.ToInt32(GlobalBaseFun.GetByteFromBCD(tmpDataItem1.m_ByteValue[3]))));
-                            m_year = lDdT.Year;
+                            nMinute = GlobalBaseFun.GetByteFromBCD(tmpDataItem1.m_ByteValue[0]);
+                            nHour = GlobalBaseFun.GetByteFromBCD(tmpDataItem1.m_ByteValue[1]);
+                            nDay = Math.Max(1, Math.Min(31, Convert.ToInt32(GlobalBaseFun.GetByteFromBCD(tmpDataItem1.m_ByteValue[2]))));
+                            nMonth = Math.Max(1, Math.Min(12, Convert.ToInt32(GlobalBaseFun.GetByteFromBCD(tmpDataItem1.m_ByteValue[3]))));
+                            nYear = lDdT.Year;
                             DateTime tSysTimeHour;
                             try
                             {
-                                tSysTimeHour = new DateTime(m_year, m_month, m_day, m_hour, m_min, 0);
+                                tSysTimeHour = new DateTime(nYear, nMonth, nDay, nHour, nMinute, 0);
                             }
                             catch (Exception)
                             {
@@ -308,25 +306,25 @@ namespace TreatyDeal
                 //日冻结
                 case 769:
                 case 1025: //无功
-                    m_min = 0;
-                    m_hour = 0;
+                    nMinute = 0;
+                    nHour = 0;
 
                     //上报日期时间
                     if (oneData.m_DI == 769)
                     {
-                        m_day = GlobalBaseFun.GetByteFromBCD(pData[0]);
-                        m_month = GlobalBaseFun.GetByteFromBCD(pData[1]);
-                        m_year = GlobalBaseFun.GetByteFromBCD(pData[2]) + 2000;
+                        nDay = GlobalBaseFun.GetByteFromBCD(pData[0]);
+                        nMonth = GlobalBaseFun.GetByteFromBCD(pData[1]);
+                        nYear = GlobalBaseFun.GetByteFromBCD(pData[2]) + 2000;
                     }
                     else
                     {
-                        m_day = 1;
-                        m_month = GlobalBaseFun.GetByteFromBCD(pData[0]);
-                        m_year = GlobalBaseFun.GetByteFromBCD(pData[1]) + 2000;
+                        nDay = 1;
+                        nMonth = GlobalBaseFun.GetByteFromBCD(pData[0]);
+                        nYear = GlobalBaseFun.GetByteFromBCD(pData[1]) + 2000;
                     }
                     try
                     {
-                        lDdT = new DateTime(m_year, m_month, m_day, m_hour, m_min, 0);
+                        lDdT = new DateTime(nYear, nMonth, nDay, nHour, nMinute, 0);
                     }
                     catch (Exception)
                     {
@@ -346,25 +344,25 @@ namespace TreatyDeal
                 //1 2 3 4象限最大无功功率及发生时间
                 case 770:
                 case 1026:
-                    m_min = 0;
-                    m_hour = 0;
+                    nMinute = 0;
+                    nHour = 0;
 
                     if (oneData.m_DI == 770)
                     {
-                        m_day = GlobalBaseFun.GetByteFromBCD(pData[0]);
-                        m_month = GlobalBaseFun.GetByteFromBCD(pData[1]);
-                        m_year = GlobalBaseFun.GetByteFromBCD(pData[2]) + 2000;
+                        nDay = GlobalBaseFun.GetByteFromBCD(pData[0]);
+                        nMonth = GlobalBaseFun.GetByteFromBCD(pData[1]);
+                        nYear = GlobalBaseFun.GetByteFromBCD(pData[2]) + 2000;
                     }
                     else
                     {
-                        m_day = 1;
-                        m_month = GlobalBaseFun.GetByteFromBCD(pData[0]);
-                        m_year = GlobalBaseFun.GetByteFromBCD(pData[1]) + 2000;
+                        nDay = 1;
+                        nMonth = GlobalBaseFun.GetByteFromBCD(pData[0]);
+                        nYear = GlobalBaseFun.GetByteFromBCD(pData[1]) + 2000;
                     }
 
                     try
                     {
-                        lDdT = new DateTime(m_year, m_month, m_day, m_hour, m_min, 0);
+                        lDdT = new DateTime(nYear, nMonth, nDay, nHour, nMinute, 0);
                     }
                     catch (Exception)
                     {
@@ -384,15 +382,15 @@ namespace TreatyDeal
 
                         //当前的发生时间
                         CDataItem tmpDataItem1 = pVLst[j * tNum + 2];
-                        m_min = GlobalBaseFun.GetByteFromBCD(tmpDataItem1.m_ByteValue[0]);
-                        m_hour = GlobalBaseFun.GetByteFromBCD(tmpDataItem1.m_ByteValue[1]);
-                        m_day = Math.Max(1, Math.Min(31, Convert.ToInt32(GlobalBaseFun.GetByteFromBCD(tmpDataItem1.m_ByteValue[2]))));
-                        m_month = lDdT.Month;
-                        m_year = lDdT.Year;
+                        nMinute = GlobalBaseFun.GetByteFromBCD(tmpDataItem1.m_ByteValue[0]);
+                        nHour = GlobalBaseFun.GetByteFromBCD(tmpDataItem1.m_ByteValue[1]);
+                        nDay = Math.Max(1, Math.Min(31, Convert.ToInt32(GlobalBaseFun.GetByteFromBCD(tmpDataItem1.m_ByteValue[2]))));
+                        nMonth = lDdT.Month;
+                        nYear = lDdT.Year;
                         DateTime tSysTimeDay;
                         try
                         {
-                            tSysTimeDay = new DateTime(m_year, m_month, m_day, m_hour, m_min, 0);
+                            tSysTimeDay = new DateTime(nYear, nMonth, nDay, nHour, nMinute, 0);
                         }
                         catch (Exception)
                         {
@@ -408,24 +406,24 @@ namespace TreatyDeal
                 //电网的数据项
                 case 1793:
                 case 1800:
-                    m_min = 0;
-                    m_hour = 0;
+                    nMinute = 0;
+                    nHour = 0;
 
                     if (oneData.m_DI == 770)
                     {
-                        m_day = GlobalBaseFun.GetByteFromBCD(pData[0]);
-                        m_month = GlobalBaseFun.GetByteFromBCD(pData[1]);
-                        m_year = GlobalBaseFun.GetByteFromBCD(pData[2]) + 2000;
+                        nDay = GlobalBaseFun.GetByteFromBCD(pData[0]);
+                        nMonth = GlobalBaseFun.GetByteFromBCD(pData[1]);
+                        nYear = GlobalBaseFun.GetByteFromBCD(pData[2]) + 2000;
                     }
                     else
                     {
-                        m_day = 1;
-                        m_month = GlobalBaseFun.GetByteFromBCD(pData[0]);
-                        m_year = GlobalBaseFun.GetByteFromBCD(pData[1]) + 2000;
+                        nDay = 1;
+                        nMonth = GlobalBaseFun.GetByteFromBCD(pData[0]);
+                        nYear = GlobalBaseFun.GetByteFromBCD(pData[1]) + 2000;
                     }
                     try
                     {
-                        lDdT = new DateTime(m_year, m_month, m_day, m_hour, m_min, 0);
+                        lDdT = new DateTime(nYear, nMonth, nDay, nHour, nMinute, 0);
                     }
                     catch (Exception)
                     {
@@ -447,15 +445,15 @@ namespace TreatyDeal
                     tNum = 0;
                     if (oneData.m_DI == 1794 || oneData.m_DI == 1796)
                     {
-                        m_min = 0;
-                        m_hour = 0;
+                        nMinute = 0;
+                        nHour = 0;
 
-                        m_day = GlobalBaseFun.GetByteFromBCD(pData[0]);
-                        m_month = GlobalBaseFun.GetByteFromBCD(pData[1]);
-                        m_year = GlobalBaseFun.GetByteFromBCD(pData[2]) + 2000;
+                        nDay = GlobalBaseFun.GetByteFromBCD(pData[0]);
+                        nMonth = GlobalBaseFun.GetByteFromBCD(pData[1]);
+                        nYear = GlobalBaseFun.GetByteFromBCD(pData[2]) + 2000;
                         try
                         {
-                            lDdT = new DateTime(m_year, m_month, m_day, m_hour, m_min, 0);
+                            lDdT = new DateTime(nYear, nMonth, nDay, nHour, nMinute, 0);
                         }
                         catch (Exception)
                         {
@@ -471,15 +469,15 @@ namespace TreatyDeal
                     else
                     {
 
-                        m_min = 0;
-                        m_hour = 0;
-                        m_day = 1;
-                        m_month = GlobalBaseFun.GetByteFromBCD(pData[0]);
-                        m_year = GlobalBaseFun.GetByteFromBCD(pData[1]) + 2000;
+                        nMinute = 0;
+                        nHour = 0;
+                        nDay = 1;
+                        nMonth = GlobalBaseFun.GetByteFromBCD(pData[0]);
+                        nYear = GlobalBaseFun.GetByteFromBCD(pData[1]) + 2000;
 
                         try
                         {
-                            lDdT = new DateTime(m_year, m_month, m_day, m_hour, m_min, 0);
+                            lDdT = new DateTime(nYear, nMonth, nDay, nHour, nMinute, 0);
                         }
                         catch (Exception)
                         {
@@ -511,14 +509,14 @@ namespace TreatyDeal
                 //谐波无功电量总及各相累加值
                 case 2308:
                 case 2312:
-                    m_min = GlobalBaseFun.GetByteFromBCD(pData[0]);
-                    m_hour = GlobalBaseFun.GetByteFromBCD(pData[1]);
-                    m_day = GlobalBaseFun.GetByteFromBCD(pData[2]);
-                    m_month = GlobalBaseFun.GetByteFromBCD(pData[3]);
-                    m_year = GlobalBaseFun.GetByteFromBCD(pData[4]) + 2000;
+                    nMinute = GlobalBaseFun.GetByteFromBCD(pData[0]);
+                    nHour = GlobalBaseFun.GetByteFromBCD(pData[1]);
+                    nDay = GlobalBaseFun.GetByteFromBCD(pData[2]);
+                    nMonth = GlobalBaseFun.GetByteFromBCD(pData[3]);
+                    nYear = GlobalBaseFun.GetByteFromBCD(pData[4]) + 2000;
                     try
                     {
-                        lDdT = new DateTime(m_year, m_month, m_day, m_hour, m_min, 0);
+                        lDdT = new DateTime(nYear, nMonth, nDay, nHour, nMinute, 0);
                     }
                     catch (Exception)
                     {
@@ -548,14 +546,14 @@ namespace TreatyDeal
                 //2306 谐波分量
                 case 2305:
                 case 2306:
-                    m_min = GlobalBaseFun.GetByteFromBCD(pData[0]);
-                    m_hour = GlobalBaseFun.GetByteFromBCD(pData[1]);
-                    m_day = GlobalBaseFun.GetByteFromBCD(pData[2]);
-                    m_month = GlobalBaseFun.GetByteFromBCD(pData[3]);
-                    m_year = GlobalBaseFun.GetByteFromBCD(pData[4]) + 2000;
+                    nMinute = GlobalBaseFun.GetByteFromBCD(pData[0]);
+                    nHour = GlobalBaseFun.GetByteFromBCD(pData[1]);
+                    nDay = GlobalBaseFun.GetByteFromBCD(pData[2]);
+                    nMonth = GlobalBaseFun.GetByteFromBCD(pData[3]);
+                    nYear = GlobalBaseFun.GetByteFromBCD(pData[4]) + 2000;
                     try
                     {
-                        lDdT = new DateTime(m_year, m_month, m_day, m_hour, m_min, 0);
+                        lDdT = new DateTime(nYear, nMonth, nDay, nHour, nMinute, 0);
                     }
                     catch (Exception)
                     {
@@ -578,15 +576,15 @@ namespace TreatyDeal
 
                 case 513:
                 case 514:
-                    m_min = 0;
-                    m_hour = 0;
-                    m_day = 1;
-                    m_month = GlobalBaseFun.GetByteFromBCD(pData[0]);
-                    m_year = GlobalBaseFun.GetByteFromBCD(pData[1]) + 2000;
+                    nMinute = 0;
+                    nHour = 0;
+                    nDay = 1;
+                    nMonth = GlobalBaseFun.GetByteFromBCD(pData[0]);
+                    nYear = GlobalBaseFun.GetByteFromBCD(pData[1]) + 2000;
 
                     try
                     {
-                        lDdT = new DateTime(m_year, m_month, m_day, m_hour, m_min, 0);
+                        lDdT = new DateTime(nYear, nMonth, nDay, nHour, nMinute, 0);
                     }
                     catch (Exception)
                     {
@@ -617,15 +615,15 @@ namespace TreatyDeal
                 case 516:
                 case 520:
                     PhaseTmp = 0;
-                    m_min = 0;
-                    m_hour = 0;
-                    m_day = 1;
-                    m_month = GlobalBaseFun.GetByteFromBCD(pData[0]);
-                    m_year = GlobalBaseFun.GetByteFromBCD(pData[1]) + 2000;
+                    nMinute = 0;
+                    nHour = 0;
+                    nDay = 1;
+                    nMonth = GlobalBaseFun.GetByteFromBCD(pData[0]);
+                    nYear = GlobalBaseFun.GetByteFromBCD(pData[1]) + 2000;
 
                     try
                     {
-                        lDdT = new DateTime(m_year, m_month, m_day, m_hour, m_min, 0);
+                        lDdT = new DateTime(nYear, nMonth, nDay, nHour, nMinute, 0);
                     }
                     catch (Exception)
                     {
@@ -652,15 +650,15 @@ namespace TreatyDeal
 
                             //测量点列表中的第k个
                             CDataItem tmpDataItem1 = pVLst[j + tNum];
-                            m_min = GlobalBaseFun.GetByteFromBCD(tmpDataItem1.m_ByteValue[0]);
-                            m_hour = GlobalBaseFun.GetByteFromBCD(tmpDataItem1.m_ByteValue[1]);
-                            m_day = Math.Max(1, Math.Min(31, Convert.ToInt32(GlobalBaseFun.GetByteFromBCD(tmpDataItem1.m_ByteValue[2]))));
-                            m_month = Math.Max(1, Math.Min(12, Convert.ToInt32(GlobalBaseFun.GetByteFromBCD(tmpDataItem1.m_ByteValue[3]))));
-                            m_year = lDdT.Year;
+                            nMinute = GlobalBaseFun.GetByteFromBCD(tmpDataItem1.m_ByteValue[0]);
+                            nHour = GlobalBaseFun.GetByteFromBCD(tmpDataItem1.m_ByteValue[1]);
+                            nDay = Math.Max(1, Math.Min(31, Convert.ToInt32(GlobalBaseFun.GetByteFromBCD(tmpDataItem1.m_ByteValue[2]))));
+                            nMonth = Math.Max(1, Math.Min(12, Convert.ToInt32(GlobalBaseFun.GetByteFromBCD(tmpDataItem1.m_ByteValue[3]))));
+                            nYear = lDdT.Year;
                             DateTime tSysTimeDay;
                             try
                             {
-                                tSysTimeDay = new DateTime(m_year, m_month, m_day, m_hour, m_min, 0);
+                                tSysTimeDay = new DateTime(nYear, nMonth, nDay, nHour, nMinute, 0);
                             }
                             catch (Exception)
                             {
@@ -701,14 +699,14 @@ namespace TreatyDeal
                 case 3330:
                 case 3332:
                 case 3336:
-                    m_min = 0;
-                    m_hour = 0;
-                    m_day = 1;
-                    m_month = GlobalBaseFun.GetByteFromBCD(pData[0]);
-                    m_year = GlobalBaseFun.GetByteFromBCD(pData[1]) + 2000;
+                    nMinute = 0;
+                    nHour = 0;
+                    nDay = 1;
+                    nMonth = GlobalBaseFun.GetByteFromBCD(pData[0]);
+                    nYear = GlobalBaseFun.GetByteFromBCD(pData[1]) + 2000;
                     try
                     {
-                        lDdT = new DateTime(m_year, m_month, m_day, m_hour, m_min, 0);
+                        lDdT = new DateTime(nYear, nMonth, nDay, nHour, nMinute, 0);
                     }
                     catch (Exception)
                     {
@@ -733,14 +731,14 @@ namespace TreatyDeal
                 case 3136: //有功
                 case 3200: //无功
                     PhaseTmp = 0;
-                    m_min = 0;
-                    m_hour = 0;
-                    m_day = 1;
-                    m_month = GlobalBaseFun.GetByteFromBCD(pData[0]);
-                    m_year = GlobalBaseFun.GetByteFromBCD(pData[1]) + 2000;
+                    nMinute = 0;
+                    nHour = 0;
+                    nDay = 1;
+                    nMonth = GlobalBaseFun.GetByteFromBCD(pData[0]);
+                    nYear = GlobalBaseFun.GetByteFromBCD(pData[1]) + 2000;
                     try
                     {
-                        lDdT = new DateTime(m_year, m_month, m_day, m_hour, m_min, 0);
+                        lDdT = new DateTime(nYear, nMonth, nDay, nHour, nMinute, 0);
                     }
                     catch (Exception)
                     {
