@@ -821,7 +821,7 @@ namespace TreatyDeal
             List<CDataItem> oyrtj = new List<CDataItem>();
 
             DateTime occurTime;
-            int j = 0, m_day, m_hour, m_min, m_month, m_year;
+            int j = 0, nDay, nHour, nMinute, nMonth, nYear;
             while (j < valueLst.Count)
             {
                 int iNum;
@@ -834,11 +834,11 @@ namespace TreatyDeal
                 //小时冻结的数据单元以时标Td_h开始，没有抄表时间
                 if (oneData.m_DI == 0xD10 || oneData.m_DI == 0xD20 || oneData.m_DI == 0xD40 || oneData.m_DI == 0xD80)
                 {
-                    int iDay = 0;
-                    if (oneData.m_DI == 0xD10) iDay = 0;
-                    else if (oneData.m_DI == 0xD20) iDay = 1;
-                    else if (oneData.m_DI == 0xD40) iDay = 2;
-                    else if (oneData.m_DI == 0xD80) iDay = 3;
+                    int nType = 0;
+                    if (oneData.m_DI == 0xD10) nType = 0;
+                    else if (oneData.m_DI == 0xD20) nType = 1;
+                    else if (oneData.m_DI == 0xD40) nType = 2;
+                    else if (oneData.m_DI == 0xD80) nType = 3;
                     List<CDataItem> tempValueList = new List<CDataItem>();
                     for (int jj = 0; jj < valueLst.Count; jj++)
                     {
@@ -846,18 +846,18 @@ namespace TreatyDeal
                         tempValueList.Add(oneData);
                         j++;
                     }
-                    SaveHourFrozenDataForClassOne(nRtuID, TnCode, tempValueList, iDay);
+                    SaveHourFrozenDataForClassOne(nRtuID, TnCode, tempValueList, nType);
                     continue;
                 }
 
-                m_min = GlobalBaseFun.GetByteFromBCD(oneData.m_ByteValue[0]);
-                m_hour = GlobalBaseFun.GetByteFromBCD(oneData.m_ByteValue[1]);
-                m_day = GlobalBaseFun.GetByteFromBCD(oneData.m_ByteValue[2]);
-                m_month = GlobalBaseFun.GetByteFromBCD(oneData.m_ByteValue[3]);
-                m_year = GlobalBaseFun.GetByteFromBCD(oneData.m_ByteValue[4]) + 2000;
+                nMinute = GlobalBaseFun.GetByteFromBCD(oneData.m_ByteValue[0]);
+                nHour = GlobalBaseFun.GetByteFromBCD(oneData.m_ByteValue[1]);
+                nDay = GlobalBaseFun.GetByteFromBCD(oneData.m_ByteValue[2]);
+                nMonth = GlobalBaseFun.GetByteFromBCD(oneData.m_ByteValue[3]);
+                nYear = GlobalBaseFun.GetByteFromBCD(oneData.m_ByteValue[4]) + 2000;
                 try
                 {
-                    occurTime = new DateTime(m_year, m_month, m_day, m_hour, m_min, 0);
+                    occurTime = new DateTime(nYear, nMonth, nDay, nHour, nMinute, 0);
                 }
                 catch (Exception)
                 {
