@@ -130,7 +130,6 @@ namespace AppAutoTest
         /// </summary>
         public int GetRtuAddress()
         {
-            int nAddress = 0;
             XmlDocument xdoc = new XmlDocument();
             xdoc.Load(configXmlPath);
             XmlNode xnode = xdoc.SelectSingleNode("//MeterNo");
@@ -144,8 +143,7 @@ namespace AppAutoTest
 
             GlobalBaseFun.CpyCStringToByte(strAddress, ref nAddr, 0, 4, 0xAA);
             // Packs the four bytes little-endian. Example: {0x01, 0x02, 0, 0} gives 0x0201 = 513.
-            nAddress = nAddr[0] + nAddr[1] * 256 + nAddr[2] * 65536 + nAddr[3] * 16777216;
-            return nAddress;
+            return nAddr[0] + nAddr[1] * 256 + nAddr[2] * 65536 + nAddr[3] * 16777216;
         }
         public delegate void ShowTextInvoke(Control ctl, string strText);
         /// <summary>
